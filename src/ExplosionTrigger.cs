@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ExplosionTrigger : MonoBehaviour {
+    void OnTriggerEnter(Collider other) {
+        transform.parent.GetComponent<Explosion>().Explode();
+    }
+}

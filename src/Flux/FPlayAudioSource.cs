@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Flux {
+    [FEvent("Audio/Play Audio Source", typeof(FLegacyAnimationTrack))]
+    public class FPlayAudioSource : FEvent {
+        protected override void OnTrigger(int framesSinceTrigger, float timeSinceTrigger) {
+            ((Component) Owner).GetComponent<AudioSource>().Play();
+        }
+
+        protected override void OnUpdateEvent (int framesSinceTrigger, float timeSinceTrigger) {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract class GeneratorBehaviour : MonoBehaviour {
+
+    public abstract void Regenerate();
+
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class GlobalTicker : AutoDestroySingleton<GlobalTicker>
+{
+    /// <summary>
+    /// Counts fixed steps since load; it is static, so it is not reset by replacing the ticker
+    /// object.
+    /// </summary>
+    public static int FixedFrameCount = 0;
+
+    public static TickerBase Ticker
+    {
+        // Expects a TickerBase on the same object as the singleton.
+        get { return SingletonMonoBehaviour<GlobalTicker>.Instance.GetComponent<TickerBase>(); }
+    }
+
+    protected override void Awake()
+    {
+        // This call to base.Awake() tags the object with AutoDestroySingleton.  
+        // Without this call... the object will not be auto destroyed.
+        base.Awake();
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+    }
+
+    void FixedUpdate()
+    {
+        FixedFrameCount++;
+    }
+}

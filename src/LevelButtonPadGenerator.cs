@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Rebuilds one non-editable level pad under this object for each child of LevelButtonsParent,
+/// copying its position, rotation and scale.
+/// </summary>
+public class LevelButtonPadGenerator : GeneratorBehaviour
+{
+    public GameObject LevelPadPrefab;
+    public Transform LevelButtonsParent;
+
+    public override void Regenerate()
+    {
+        // Children are destroyed immediately, so the loop ends when none remain; a delayed Destroy
+        // would keep childCount unchanged.
+        while (transform.childCount > 0)
+        {
+            DestroyImmediate(transform.GetChild(0).gameObject);
+        }
+
+        for (int i = 0; i < LevelButtonsParent.childCount; i++)
+        {
+            Transform parent = LevelButtonsParent.GetChild(i);
+            GameObject child = (GameObject)Instantiate(LevelPadPrefab);
+            child.transform.parent = transform;
+            child.transform.position = parent.transform.position;
+            child.transform.rotation = parent.transform.rotation;
+            child.transform.localScale = parent.transform.localScale;
+            child.SetHideFlagsRecusive(HideFlags.NotEditable);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Prime31
+{
+	public class GameCenterEventListener : MonoBehaviour
+	{}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using System;
+
+public class RandomShow : MonoBehaviour {
+
+	/// <summary>
+	/// Activates exactly one random child; with no children none stay active.
+	/// </summary>
+	public void EnterAsInstance(System.Random random) {
+		var childs = transform.childCount;
+		var index = random.Next(0, childs);
+		for (int i = 0; i < transform.childCount; i++) {
+			transform.GetChild(i).gameObject.SetActive(i == index);
+		}
+	}
+}
