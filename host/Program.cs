@@ -1,0 +1,1 @@
+namespace Host { static class Program { static void Main(string[] args) { } } }
