@@ -47,6 +47,7 @@ namespace FluffyUnderware.Curvy.Generator {
 }
 
 namespace FluffyUnderware.Curvy.Generator.Modules {
+	internal static class Namespace { }
 }
 
 namespace FluffyUnderware.Curvy.Utils {
