@@ -23,6 +23,7 @@ namespace UnityEngine
 		}
 	}
 
+	[Serializable]
 	public class AnimationCurve
 	{
 		public Keyframe[] keys { get; set; }
@@ -76,7 +77,7 @@ namespace UnityEngine
 
 		public void SampleAnimation(GameObject go, float time)
 		{
-			var values = new Dictionary<(Transform, string), Vector4>();
+			var values = new Dictionary<(Transform, string), float[]>();
 			foreach (var b in bindings)
 			{
 				if (!typeof(Transform).IsAssignableFrom(b.type)) continue;
@@ -86,19 +87,19 @@ namespace UnityEngine
 				string kind = Kind(b.property.Substring(0, dot));
 				int comp = "xyzw".IndexOf(b.property[dot + 1]);
 				if (kind == null || comp < 0) continue;
-				if (!values.TryGetValue((t, kind), out var v)) v = Read(t, kind);
+				if (!values.TryGetValue((t, kind), out var v)) values[(t, kind)] = v = Read(t, kind);
 				v[comp] = b.curve.Evaluate(time);
-				values[(t, kind)] = v;
 			}
 			foreach (var kv in values)
 			{
 				var t = kv.Key.Item1; var v = kv.Value;
+				var v3 = new Vector3(v[0], v[1], v[2]);
 				switch (kv.Key.Item2)
 				{
-					case "p": t.localPosition = v; break;
-					case "s": t.localScale = v; break;
-					case "e": t.localEulerAngles = v; break;
-					default: t.localRotation = new Quaternion(v.x, v.y, v.z, v.w).normalized; break;
+					case "p": t.localPosition = v3; break;
+					case "s": t.localScale = v3; break;
+					case "e": t.localRotation = Quaternion.Euler(v3); break;
+					default: t.localRotation = new Quaternion(v[0], v[1], v[2], v[3]).normalized; break;
 				}
 			}
 		}
@@ -115,18 +116,15 @@ namespace UnityEngine
 			}
 		}
 
-		static Vector4 Read(Transform t, string kind)
+		static float[] Read(Transform t, string kind)
 		{
-			switch (kind)
-			{
-				case "p": return t.localPosition;
-				case "s": return t.localScale;
-				case "e": return t.localEulerAngles;
-				default: var q = t.localRotation; return new Vector4(q.x, q.y, q.z, q.w);
-			}
+			var q = t.localRotation;
+			var v = kind == "p" ? t.localPosition : kind == "s" ? t.localScale : q.eulerAngles;
+			return kind == "r" ? new[] { q.x, q.y, q.z, q.w } : new[] { v.x, v.y, v.z, 0f };
 		}
 	}
 
+	[Serializable]
 	public class AnimationState
 	{
 		internal Animation owner;
@@ -167,7 +165,7 @@ namespace UnityEngine
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
 		AnimationClip defaultClip;
-		bool autoPlayed;
+		[NonSerialized] bool autoPlayed;
 
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
