@@ -51,6 +51,7 @@ namespace UnityEngine
 
 		public static void Reset(string dataFolder = null)
 		{
+			if (PlayerPrefs.dirty) PlayerPrefs.Save();
 			foreach (GameObject go in sceneObjects.Where(g => g.transform.parent == null).ToList())
 				DestroyNow(go);
 			foreach (Object asset in assetCache.Values) if (!ReferenceEquals(asset, null)) asset.destroyed = true;
@@ -72,6 +73,9 @@ namespace UnityEngine
 			DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(DataFolder);
 			PlayerPrefs.prefs = null;
+			PlayerPrefs.dirty = false;
+			Screen.width = 1280;
+			Screen.height = 720;
 			OnReset?.Invoke();
 		}
 
@@ -117,7 +121,15 @@ namespace UnityEngine
 				Coroutines.Resume(Coroutines.Phase.EndOfFrame);
 				ProcessDestroys();
 				ProcessLevels();
+				if (PlayerPrefs.dirty) PlayerPrefs.Save();
 			}
+		}
+
+		/// Sends OnApplicationPause(paused) to every active behaviour, as the device does when the app goes to the background and back.
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (MonoBehaviour mb in Behaviours())
+				if (!mb.destroyed && mb.go.activeInHierarchy) Call(mb, "OnApplicationPause", paused, true);
 		}
 
 		static void FixedStep()
@@ -321,7 +333,8 @@ namespace UnityEngine
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && best == null; t = t.BaseType)
 			{
 				var ms = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == name && !m.IsGenericMethodDefinition).ToList();
-				best = (withArg ? ms.FirstOrDefault(m => m.GetParameters().Length == 1) : null) ?? ms.FirstOrDefault(m => m.GetParameters().Length == 0);
+				MethodInfo one = ms.FirstOrDefault(m => m.GetParameters().Length == 1), none = ms.FirstOrDefault(m => m.GetParameters().Length == 0);
+				best = withArg ? one ?? none : none ?? one;
 			}
 			return messageCache[key] = best;
 		}

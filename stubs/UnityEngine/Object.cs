@@ -1,4 +1,5 @@
 // Stands in for UnityEngine.Object: destroyed objects equal null, Instantiate deep-copies, Destroy at end of frame.
+#pragma warning disable SYSLIB0050
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,35 +78,26 @@ namespace UnityEngine
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-
-		internal Object ShallowCopy()
-		{
-			var copy = (Object)MemberwiseClone();
-			Cloner.SetId(copy, ++nextId);
-			copy.destroyed = false;
-			return copy;
-		}
 	}
 
 	/// Deep copy of a GameObject tree for Object.Instantiate.
 	static class Cloner
 	{
-		static readonly FieldInfo idField = typeof(Object).GetField("instanceId", BindingFlags.Instance | BindingFlags.NonPublic);
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
-
-		internal static void SetId(Object o, int id) => idField.SetValue(o, id);
 
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
+			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			if (srcRoot == null)
 			{
-				Object copy = original.ShallowCopy();
+				var copy = (Object)CreateInstance(original.GetType());
+				map[original] = copy;
+				CopyFields(original, copy, map);
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
-			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			var gos = new List<GameObject>();
 			GameObject root = CopyTree(srcRoot, null, map, gos);
 			root.name = srcRoot.name + "(Clone)";
@@ -159,7 +151,7 @@ namespace UnityEngine
 				var list = new List<FieldInfo>();
 				for (Type t = type; t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (!f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsDefined(typeof(EngineOwnedAttribute)))
+						if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsDefined(typeof(EngineOwnedAttribute)))
 							list.Add(f);
 				return fieldCache[type] = list.ToArray();
 			}
@@ -191,7 +183,7 @@ namespace UnityEngine
 				foreach (object item in (IList)v) list.Add(CopyValue(item, map));
 				return list;
 			}
-			if (t.IsSerializable && t.Assembly != typeof(object).Assembly && !(v is Delegate))
+			if ((t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly && !(v is Delegate))
 			{
 				object copy = CreateInstance(t);
 				map[v] = copy;

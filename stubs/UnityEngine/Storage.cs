@@ -10,6 +10,7 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		internal static Dictionary<string, object> prefs;
+		internal static bool dirty;
 
 		static string FilePath => Path.Combine(Engine.DataFolder, "PlayerPrefs.json");
 
@@ -37,7 +38,7 @@ namespace UnityEngine
 		static void Set(string key, object value)
 		{
 			Prefs[key] = value;
-			Save();
+			dirty = true;
 		}
 
 		public static void SetInt(string key, int value) => Set(key, value);
@@ -52,13 +53,13 @@ namespace UnityEngine
 
 		public static void DeleteKey(string key)
 		{
-			if (Prefs.Remove(key)) Save();
+			if (Prefs.Remove(key)) dirty = true;
 		}
 
 		public static void DeleteAll()
 		{
 			Prefs.Clear();
-			Save();
+			dirty = true;
 		}
 
 		public static void Save()
@@ -66,12 +67,32 @@ namespace UnityEngine
 			var json = Prefs.ToDictionary(kv => kv.Key, kv => new object[] { kv.Value is int ? "i" : kv.Value is float ? "f" : "s", kv.Value });
 			Directory.CreateDirectory(Engine.DataFolder);
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(json));
+			dirty = false;
 		}
 	}
 
 	public static class Resources
 	{
-		static readonly string[] extensions = { ".txt", ".yaml", ".yml", ".bytes", ".json", ".xml", ".csv", "" };
+		static Dictionary<string, string> files;
+
+		/// Resources/ files by path without extension, case-insensitive as Unity's lookup is.
+		static Dictionary<string, string> Files
+		{
+			get
+			{
+				if (files != null) return files;
+				files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+				string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+				if (Directory.Exists(root))
+					foreach (string f in Directory.EnumerateFiles(root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+					{
+						string rel = Path.GetRelativePath(root, f).Replace('\\', '/');
+						string key = Path.ChangeExtension(rel, null);
+						if (!files.ContainsKey(key)) files[key] = f;
+					}
+				return files;
+			}
+		}
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 
@@ -91,9 +112,7 @@ namespace UnityEngine
 		{
 			string key = "text:" + path;
 			if (Engine.assetCache.TryGetValue(key, out Object cached)) return (TextAsset)cached;
-			string baseName = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-			string file = extensions.Select(e => baseName + e).FirstOrDefault(File.Exists);
-			if (file == null) return null;
+			if (!Files.TryGetValue(path.Trim('/'), out string file)) return null;
 			var asset = new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
 			Engine.assetCache[key] = asset;
 			return asset;
