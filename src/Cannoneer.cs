@@ -338,7 +338,7 @@ public class Cannoneer : BaseMonoBehaviour
                         bounce_direction *= efficiency;
                     }
 
-                    trajectory.Start(hitPosition, bounce_direction, Vector3.down * 0.3f);
+                    trajectory.Start(hitPosition, bounce_direction, Vector3.down * 0.3f, 0);
 
                     if (onBouncer != null)
                     {

@@ -4,9 +4,23 @@ public class GlobalTicker : AutoDestroySingleton<GlobalTicker>
 {
     /// <summary>
     /// Counts fixed steps since load; it is static, so it is not reset by replacing the ticker
-    /// object.
+    /// object. It moves on at the first read in each fixed step, so every Ticker sees the new step
+    /// whatever order the FixedUpdates run in.
     /// </summary>
-    public static int FixedFrameCount = 0;
+    public static int FixedFrameCount
+    {
+        get
+        {
+            if (Time.fixedTime != countedFixedTime)
+            {
+                countedFixedTime = Time.fixedTime;
+                fixedFrameCount++;
+            }
+            return fixedFrameCount;
+        }
+    }
+    static int fixedFrameCount;
+    static float countedFixedTime = -1;
 
     public static TickerBase Ticker
     {
@@ -24,10 +38,5 @@ public class GlobalTicker : AutoDestroySingleton<GlobalTicker>
     protected override void OnDestroy()
     {
         base.OnDestroy();
-    }
-
-    void FixedUpdate()
-    {
-        FixedFrameCount++;
     }
 }

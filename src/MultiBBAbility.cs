@@ -145,7 +145,7 @@ public class MultiBBAbility : Ability
 		// Destroying the last live clone in clone mode kills the player.
 		if (nextClone == null && cloneMode) {
 			BulletBoy.PowerupInvincible = false;
-			BulletBoy.Die("MultiBB");
+			BulletBoy.Die("MultiBB", 0);
 		}
 	}
 

@@ -12,7 +12,7 @@ public class RunnerMenuCamera : SingletonMonoBehaviour<RunnerMenuCamera>
     public float StartDraggingDelay = .05f;
     public Collider BoundingBoxNormal
     {
-        get { return SingletonMonoBehaviour<RunnerMenu>.Instance.CurrentScreen == RunnerMenuScreenType.Adventure ? BoundingBoxAdventure : BoundingBoxEvents; }
+        get { return SingletonMonoBehaviour<RunnerMenu>.Instance.CurrentScreen == RunnerMenu.Screen.Levels ? BoundingBoxAdventure : BoundingBoxEvents; }
     }
     private VelocityTracker velocityTracker = new VelocityTracker();
     public Collider BoundingBoxAdventure;

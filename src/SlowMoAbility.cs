@@ -91,7 +91,7 @@ public class SlowMoAbility : Ability
 		GameTime.NormalSpeed(SlowMoPriority.SlowMo);
 
 		// Skipped during teardown when the audio or ticker singletons are already gone.
-		if (MainAudio.HasInstance() && GlobalTicker.HasInstance())
+		if (MainAudio.HasInstance() && global::GlobalTicker.HasInstance())
 			MainAudio.Instance.FadePitch(1, 0.5f);
 
 		// The tutorial only counts as complete after the button was held for more than one real

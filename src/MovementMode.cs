@@ -1,0 +1,8 @@
+/// <summary>
+/// How a cannon rotation moves between its directions.
+/// </summary>
+public enum MovementMode {
+	Continuous,
+	Discrete,
+	Tween
+}
