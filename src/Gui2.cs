@@ -251,7 +251,7 @@ public class Gui2 : BaseMonoBehaviour {
 	private Gui2View FindViewInPosition(Vector3 position) {
 		Vector3 viewportPosition = new Vector3(position.x, position.y, 0);
 		Ray ray = GuiCamera.ScreenPointToRay(viewportPosition);
-		RaycastHit2D[] hits = Physics2D.RaycastAll(ray.origin, ray.direction, 100.0f, guiLayer);
+		RaycastHit2D[] hits = Physics2D.RaycastAll(ray.origin, ray.direction, 100.0f, 1 << guiLayer);
 		foreach (RaycastHit2D hit in hits) {
 			if (hit.collider) {
 				Gui2View widget = hit.collider.GetComponent<Gui2View>();
