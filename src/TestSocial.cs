@@ -1,7 +1,7 @@
 using UnityEngine;
 using SocialBB;
 using System.Collections;
-using SocialBB.Leaderboard;
+using static SocialBB.Leaderboard;
 
 public class TestSocial : BaseMonoBehaviour {
 	// Use this for initialization
