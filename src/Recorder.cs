@@ -251,7 +251,7 @@ public class Recorder : SingletonMonoBehaviour<Recorder>
 	public static void PlayRecording(string recording)
 	{
 		NextRecording = (Dictionary<string, object>) Json.Deserialize(recording);
-		Runner.NextLoadLevel = Int(NextRecording["level"]);
+		Runner.NextLoadLevel = Int(NextRecording["level"]) - 1;
 
 		object o;
 		NextRecording.TryGetValue("powerUp", out o);

@@ -527,10 +527,12 @@ public class Runner : SingletonMonoBehaviour<Runner>
 
 		if (CurrentScene.EndlessMode)
 		{
-			// Endless losses score coins from lastDistance, which is unscaled. The meter label
-			// beside them shows the scaled distance.
+			// Endless losses earn coins from lastDistance (an endless course has no end cannon to
+			// measure from) and keep it as the course's record.
 			int coins = (int)(lastDistance * GameVars.CoinsPerMeterOnWin);
-			ScoreCount.AddScoreCount(I2.Loc.ScriptLocalization.MetersQuantity.Replace("{Meters}", distance.ToString("N0", I2.Loc.LocalizationManager.CurrentCulture)), coins);
+			ScoreCount.AddScoreCount(I2.Loc.ScriptLocalization.MetersQuantity.Replace("{Meters}", lastDistance.ToString("N0", I2.Loc.LocalizationManager.CurrentCulture)), coins);
+			RunnerSaveGame.AddCoinsGame(coins);
+			RunnerSaveGame.UpdateLevelRecord(LoadResource, lastDistance);
 			currentLoseView.SmallTitle.text = I2.Loc.ScriptLocalization.MetersQuantity.Replace("{Meters}", lastDistance.ToString("N0", I2.Loc.LocalizationManager.CurrentCulture));
 		}
 		else
