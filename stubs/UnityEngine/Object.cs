@@ -151,10 +151,23 @@ namespace UnityEngine
 				var list = new List<FieldInfo>();
 				for (Type t = type; t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsDefined(typeof(EngineOwnedAttribute)))
+						if (t.Assembly == typeof(Object).Assembly ? !f.IsDefined(typeof(EngineOwnedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType) : Serialized(f))
 							list.Add(f);
 				return fieldCache[type] = list.ToArray();
 			}
+		}
+
+		/// Unity's rule for the game's own fields: public or [SerializeField], not [NonSerialized] or readonly, of a serializable type;
+		/// the others keep the value the constructor gives them. The stand-in's own types copy every field.
+		static bool Serialized(FieldInfo f) =>
+			(f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && SerializableType(f.FieldType, true);
+
+		static bool SerializableType(Type t, bool allowContainer)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly) return true;
+			if (t.IsArray) return allowContainer && t.GetArrayRank() == 1 && SerializableType(t.GetElementType(), false);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return allowContainer && SerializableType(t.GetGenericArguments()[0], false);
+			return (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsAbstract && !t.IsGenericType && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)
