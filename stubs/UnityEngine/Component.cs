@@ -19,11 +19,7 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 
-		public Component[] GetComponents(Type type) => go.GetComponents(type);
-
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => go.GetComponentInChildren(type, includeInactive);
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
@@ -31,11 +27,7 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessageUpwards(methodName, value, options);
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
 
 		/// Each fixed step, after the FixedUpdate messages, for the stand-in's own components on active objects.
 		internal virtual void OnEngineFixedUpdate(float dt) { }
@@ -58,8 +50,6 @@ namespace UnityEngine
 				if (this is MonoBehaviour mb) Engine.EnabledChanged(mb);
 			}
 		}
-
-		public bool isActiveAndEnabled => enabledValue && go != null && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour

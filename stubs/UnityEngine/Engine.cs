@@ -36,7 +36,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Object> assetCache = new Dictionary<string, Object>();
 		internal static bool buildingAsset;
 
-		internal static double time, fixedTime, unscaledTime;
+		internal static double time, fixedTime;
 		internal static int frameCount, fixedCount;
 		internal static bool inFixed;
 		internal static float timeScale = 1f, fixedDeltaTime = 0.02f;
@@ -61,7 +61,7 @@ namespace UnityEngine
 			pendingDestroys.Clear();
 			pendingLevels.Clear();
 			assetCache.Clear();
-			time = fixedTime = unscaledTime = 0;
+			time = fixedTime = 0;
 			frameCount = fixedCount = 0;
 			inFixed = false;
 			timeScale = 1f;
@@ -98,7 +98,6 @@ namespace UnityEngine
 			for (int f = 0; f < frames; f++)
 			{
 				frameCount++;
-				unscaledTime += FrameTime;
 				time += FrameTime * timeScale;
 				RunStarts();
 				while (fixedTime + fixedDeltaTime <= time + 1e-7)

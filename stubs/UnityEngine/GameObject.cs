@@ -18,11 +18,6 @@ namespace UnityEngine
 
 		public GameObject(string name) : this(name, true) { }
 
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		internal GameObject(string name, bool register)
 		{
 			this.name = name;
@@ -36,8 +31,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 
 		public int layer { get; set; }
-
-		public string tag { get; set; } = "Untagged";
 
 		public bool activeSelf => activeSelfValue;
 
@@ -76,8 +69,6 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-		public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c)).ToArray();
-
 		public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 
 		public Component GetComponentInChildren(Type type, bool includeInactive = false) => InChildren(type, includeInactive).FirstOrDefault();
@@ -113,15 +104,11 @@ namespace UnityEngine
 					yield return c;
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			if (!Engine.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
 
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -130,15 +117,6 @@ namespace UnityEngine
 				received |= Engine.SendMessage(t.gameObject, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (GameObject go in InChildren(typeof(Transform), false).Select(c => c.gameObject).ToList())
-				received |= Engine.SendMessage(go, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name)
