@@ -7,6 +7,7 @@ namespace UnityEngine
 	{
 		public static float time => (float)(Engine.inFixed ? Engine.fixedTime : Engine.time);
 		public static float deltaTime => Engine.inFixed ? Engine.fixedDeltaTime : Engine.FrameTime * Engine.timeScale;
+		public static float unscaledDeltaTime => Engine.FrameTime;
 		public static float fixedTime => (float)Engine.fixedTime;
 		public static float fixedDeltaTime { get => Engine.fixedDeltaTime; set => Engine.fixedDeltaTime = value; }
 		public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = value; }

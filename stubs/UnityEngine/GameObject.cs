@@ -32,6 +32,8 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
+		public string tag { get; set; } = "Untagged";
+
 		public bool activeSelf => activeSelfValue;
 
 		public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);

@@ -27,6 +27,8 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
+		public int GetInstanceID() => instanceId;
+
 		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
 		public static bool operator ==(Object a, Object b)
@@ -114,6 +116,7 @@ namespace UnityEngine
 		{
 			var go = new GameObject(src.name, false);
 			go.layer = src.layer;
+			go.tag = src.tag;
 			go.hideFlags = src.hideFlags;
 			go.activeSelfValue = src.activeSelf;
 			map[src] = go;
