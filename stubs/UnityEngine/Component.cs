@@ -27,6 +27,8 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
+
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessageUpwards(methodName, value, options);
 
 		/// Each fixed step, after the FixedUpdate messages, for the stand-in's own components on active objects.
