@@ -37,9 +37,6 @@ namespace UnityEngine
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
 		}
 
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-			=> new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-
 		public float Evaluate(float time)
 		{
 			if (keys.Length == 0) return 0f;
@@ -63,9 +60,7 @@ namespace UnityEngine
 		readonly List<Binding> bindings = new List<Binding>();
 
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
 
 		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
 		{

@@ -18,20 +18,11 @@ namespace UnityEngine
 		}
 
 		int mask;
-		public int value { get => mask; set => mask = value; }
 
 		public static implicit operator int(LayerMask m) => m.mask;
 		public static implicit operator LayerMask(int v) => new LayerMask { mask = v };
 
 		public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-			return m;
-		}
 	}
 
 	public struct RaycastHit
@@ -48,8 +39,6 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
 	}
 
 	public class Collision
@@ -218,10 +207,10 @@ namespace UnityEngine
 			var bounds = cols.Select(c => c.bounds).ToList();
 			var now = new Dictionary<(int, int), Contact>();
 			for (int i = 0; i < cols.Count; i++)
-				for (int j = i + 1; j < cols.Count; j++)
+				for (int j = 0; j < cols.Count; j++)
 				{
 					Rigidbody ra = bodies[i], rb = bodies[j];
-					if (ra == null && rb == null || ra == rb) continue;
+					if (ra == null || (rb != null && j <= i) || ra == rb) continue;
 					var a = cols[i]; var b = cols[j];
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
@@ -272,7 +261,7 @@ namespace UnityEngine
 				collider = other,
 				rigidbody = ro,
 				relativeVelocity = vo - vs,
-				contacts = new[] { new ContactPoint { point = po + n * other.Radius, normal = n, thisCollider = self, otherCollider = other } },
+				contacts = new[] { new ContactPoint { point = po + n * other.Radius, normal = n } },
 			};
 		}
 

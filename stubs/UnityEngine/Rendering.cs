@@ -34,7 +34,6 @@ namespace UnityEngine
 			pixels = new Color[width * height];
 		}
 
-		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
 		public Color[] GetPixels() => (Color[])pixels.Clone();
 		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
@@ -131,7 +130,6 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 		public bool isVisible => enabled && gameObject.activeInHierarchy;
-		public int sortingOrder { get; set; }
 
 		public Material[] sharedMaterials { get => (Material[])shared.Clone(); set => shared = (Material[])(value ?? new Material[0]).Clone(); }
 
@@ -187,7 +185,6 @@ namespace UnityEngine
 	{
 		Vector3[] positions = new Vector3[2];
 
-		public void SetVertexCount(int count) => Array.Resize(ref positions, count);
 		public void SetPosition(int index, Vector3 position) { if (index >= positions.Length) Array.Resize(ref positions, index + 1); positions[index] = position; }
 	}
 
@@ -202,21 +199,18 @@ namespace UnityEngine
 	{
 		public bool isPlaying { get; private set; }
 		public float playbackSpeed { get; set; } = 1f;
-		public int particleCount { get; private set; }
 
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Clear() { particleCount = 0; }
-		public void Emit(int count) { particleCount += count; }
+		public void Clear() { }
 	}
 
 	public class ParticleEmitter : Component
 	{
 		public bool emit { get; set; } = true;
-		public int particleCount { get; private set; }
 
-		public void Emit() { particleCount++; }
-		public void ClearParticles() { particleCount = 0; }
+		public void Emit() { }
+		public void ClearParticles() { }
 	}
 
 	public static class GL
