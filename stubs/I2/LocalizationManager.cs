@@ -95,6 +95,10 @@ namespace I2.Loc {
 			OnLocalize();
 		}
 
+		private void Start() {
+			OnLocalize();
+		}
+
 		private void OnDisable() {
 			LocalizationManager.OnLocalizeEvent -= OnLocalize;
 		}

@@ -1,0 +1,197 @@
+using Flux;
+using I2.Loc;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The GUI as the game joins it: Gui2 routing touches to views, views playing their Flux sequences.</summary>
+public class GuiTests
+{
+	static T View<T>(Transform parent, string name) where T : Gui2View
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = Vector3.zero;
+		return go.AddComponent<T>();
+	}
+
+	static FSequence Sequence(Gui2View view, string name, int length)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = view.transform;
+		var sequence = go.AddComponent<FSequence>();
+		sequence.Length = length;
+		return sequence;
+	}
+
+	static T Event<T>(FSequence sequence, Gui2View owner, int frame) where T : FEvent
+	{
+		var go = new GameObject("Track");
+		go.transform.parent = sequence.transform;
+		go.AddComponent<FTrack>().Owner = owner.transform;
+		var e = go.AddComponent<T>();
+		e.StartFrame = frame;
+		return e;
+	}
+
+	static TextMeshPro Text(Component parent)
+	{
+		var go = new GameObject("Text");
+		go.transform.parent = parent.transform;
+		return go.AddComponent<TextMeshPro>();
+	}
+
+	/// <summary>A Gui2 root with its GUI camera (orthographic, looking at the root), a loading view and the input singleton.</summary>
+	static Gui2 GuiRoot()
+	{
+		var gui = new GameObject("Gui2").AddComponent<Gui2>();
+		var camera = new GameObject("GuiCamera").AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.transform.parent = gui.transform;
+		camera.transform.localPosition = new Vector3(0, 0, -10);
+		gui.GuiCamera = camera;
+		gui.LoadingView = View<Gui2View>(gui.transform, "LoadingView");
+		// No gameplay here: presses that no view takes do not fire.
+		new GameObject("BBInput").AddComponent<BBInput>().CanFire = false;
+		return gui;
+	}
+
+	static Gui2Button Button(Gui2View parent, string name, float x)
+	{
+		var button = View<Gui2Button>(parent.transform, name);
+		button.transform.localPosition = new Vector3(x, 0, 0);
+		button.gameObject.layer = LayerMask.NameToLayer("Gui");
+		button.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
+		return button;
+	}
+
+	static void Click(Gui2 gui, Gui2Button button)
+	{
+		Vector3 p = gui.GuiCamera.WorldToScreenPoint(button.transform.position);
+		InputDevice.SetMouse(p, true);
+		Engine.Step();
+		InputDevice.SetMouse(p, false);
+		Engine.Step();
+	}
+
+	[Fact]
+	public void ShownAnimatedViewPlaysItsIntroToTheEndWhileGameTimeIsPaused()
+	{
+		Engine.Reset();
+		var view = View<Gui2View>(null, "View");
+		Sequence(view, "Intro", 30);
+		Sequence(view, "Outro", 0);
+		Engine.Step();
+		view.Hide();
+		bool finished = false;
+
+		view.ShowAnimated();
+		GameTime.Pause();
+		view.Play("Intro", () => finished = true);
+		Assert.True(view.Visible && view.IsPlaying);
+		Engine.Step(20);
+		Assert.False(finished);
+		Engine.Step(15);
+		Assert.True(finished);
+		Assert.False(view.IsPlaying);
+
+		// A blank outro still ends, with its callback: the view hides.
+		view.HideAnimated();
+		Engine.Step();
+		Assert.False(view.Visible);
+	}
+
+	[Fact]
+	public void MessageEventsReachTheViewAtTheirFrame()
+	{
+		Engine.Reset();
+		var gui = GuiRoot();
+		var view = View<CoinCounterView>(gui.transform, "CoinCounterView");
+		view.CoinText = Text(view);
+		var increment = Sequence(view, "Increment", 20);
+		Event<FGuiUpdateText>(increment, view, 10);
+		Engine.Step();
+		view.Show();
+
+		view.IncrementCoins(1234, false);
+		Engine.Step(5);
+		Assert.Equal("", view.CoinText.text);
+		Engine.Step(10);
+		Assert.Equal(1234.ToString("N0", LocalizationManager.CurrentCulture), view.CoinText.text);
+	}
+
+	[Fact]
+	public void BackButtonPopsPushedViewsInOrder()
+	{
+		Engine.Reset();
+		var gui = GuiRoot();
+		var back = gui.BackButtonView = View<BackButtonView>(gui.transform, "BackButtonView");
+		back.BackButton = Button(back, "Back", 0);
+		var menu = View<Gui2View>(gui.transform, "Menu");
+		var store = View<Gui2View>(gui.transform, "Store");
+		var confirm = View<Gui2View>(gui.transform, "Confirm");
+		Engine.Step();
+		menu.Show();
+
+		back.PushView(store, menu);
+		store.Show();
+		back.PushView(confirm);
+		confirm.Show();
+		Assert.False(menu.Visible);
+		Assert.Same(confirm, back.TopView);
+
+		Click(gui, back.BackButton);
+		Assert.False(confirm.Visible);
+		Assert.True(store.Visible);
+		Click(gui, back.BackButton);
+		Assert.False(store.Visible);
+		Assert.True(menu.Visible);
+		Assert.Null(back.TopView);
+	}
+
+	[Fact]
+	public void ClickOnAButtonRunsItsHandlerOnlyWhenItsViewTakesTouches()
+	{
+		Engine.Reset();
+		var gui = GuiRoot();
+		var panel = View<Gui2View>(gui.transform, "Panel");
+		var play = Button(panel, "Play", -2);
+		var quit = Button(panel, "Quit", 2);
+		int plays = 0, quits = 0;
+		play.Click = () => plays++;
+		quit.Click = () => quits++;
+		Engine.Step();
+
+		Click(gui, play);
+		Assert.Equal(0, plays);
+
+		panel.Show();
+		Click(gui, play);
+		Click(gui, play);
+		Assert.Equal(2, plays);
+		Assert.Equal(0, quits);
+
+		panel.TouchEnabled = false;
+		Click(gui, quit);
+		Assert.Equal(0, quits);
+	}
+
+	[Fact]
+	public void SetLanguageChangesTheTextsViewsShow()
+	{
+		Engine.Reset();
+		var view = View<TutorialTextView>(null, "DiveTutorialView");
+		view.Text = Text(view);
+		view.Text.gameObject.AddComponent<Localize>().Term = "DiveTutorial";
+		var spanish = new GameObject("Spanish").AddComponent<SetLanguage>();
+		spanish._Language = "Spanish";
+		Engine.Step();
+		string english = view.Text.text;
+		Assert.Equal("en", LocalizationManager.CurrentLanguageCode);
+
+		spanish.SendMessage("OnClick");
+		Assert.Equal("es", LocalizationManager.CurrentLanguageCode);
+		Assert.NotEqual(english, view.Text.text);
+		Assert.Equal(ScriptLocalization.Get("DiveTutorial"), view.Text.text);
+	}
+}
