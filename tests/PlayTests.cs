@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Audio;
 using Xunit;
 
 /// <summary>
@@ -101,6 +104,105 @@ public class PlayTests {
 		Engine.Step(10);
 	}
 
+	Runner runner;
+	Gui2 gui;
+	List<string> errors = new List<string>();
+
+	/// <summary>
+	/// The "RunnerLevel" scene as LevelPreloader meets it: Ingame/ZoneRunner with the Runner and the
+	/// run's objects, the GUI with every view, and a level scene "RunnerCity" whose Sections hold
+	/// sections tagged "A" and an end section tagged "End".
+	/// </summary>
+	void RunWorld(int seed, params string[] sections) {
+		World();
+		Application.logMessageReceived += (text, stack, type) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(text); };
+		RunnerLevels.Reload();
+		GameVars.Reload();
+		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
+		audio.Mixer = new AudioMixer();
+		new GameObject("SupersonicManager").AddComponent<SupersonicManager>();
+		gui = new GameObject("Gui2").AddComponent<Gui2>();
+		gui.GuiCamera = Make("GuiCamera", gui.transform).AddComponent<Camera>();
+		Fill(gui, 2);
+		var camera = GameObject.Find("Main Camera");
+		camera.transform.parent = ingame.transform;
+		camera.tag = "MainCamera";
+		camera.AddComponent<FocusCamera>();
+		Make("CannonManager", ingame.transform).AddComponent<CannonManager>();
+		runner = Make("ZoneRunner", ingame.transform).AddComponent<Runner>();
+		runner.Wall = Make("MovingWall", ingame.transform).AddComponent<MovingWall>();
+		runner.Wall.transform.position = new Vector3(-30, 0, 0);
+
+		var root = new GameObject("RunnerCity");
+		var holder = Make("Sections", root.transform);
+		holder.SetActive(false);
+		foreach (var name in sections) {
+			Section(holder.transform, name, name.StartsWith("End") ? "End" : "A");
+		}
+
+		Runner.NextSeed = seed;
+		var level = new RunnerLevel { Index = 0, Distance = 40, Scenes = new[] { new RunnerScene { Name = "RunnerCity", Subscenes = new[] {
+			new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 30, MaxDistance = 30 },
+			new RunnerSubscene { IncludeTags = new[] { "End" }, MinDistance = 0, MaxDistance = 0 } } } } };
+		Engine.Step();
+		runner.Load(level);
+		Engine.Step();
+		runner.ActivateLevel();
+		Engine.Step(10);
+	}
+
+	/// <summary>
+	/// A section 20 wide: its start cannon at 0 aiming 45 degrees right, its End at 20; an end
+	/// section carries a RunnerEndCannon at 0 instead.
+	/// </summary>
+	void Section(Transform holder, string name, string tag) {
+		var section = Make(name, holder);
+		var start = MakeCannon("Start", Vector3.zero, 45);
+		start.transform.parent = section.transform;
+		start.IsSafeStart = true;
+		var end = Make("End", section.transform);
+		end.transform.localPosition = new Vector3(20, 0, 0);
+		var floor = Make("Floor", section.transform);
+		floor.transform.localPosition = new Vector3(10, -5, 0);
+		floor.AddComponent<BoxCollider>().size = new Vector3(20, 1, 4);
+		if (tag == "End") {
+			start.AutoFire = true;
+			start.gameObject.AddComponent<RunnerEndCannon>();
+		}
+		var runnerSection = section.AddComponent<RunnerSection>();
+		runnerSection.Start = start.transform;
+		runnerSection.End = end.transform;
+		runnerSection.Tags = new[] { tag };
+		runnerSection.PossibleEnds = new Transform[0];
+	}
+
+	/// <summary>
+	/// Gives each public field that holds a component or object a new child carrying it, so every
+	/// view and the views' own parts exist.
+	/// </summary>
+	static void Fill(Component c, int depth) {
+		foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+			var t = f.FieldType;
+			if (t.IsArray && (typeof(Component).IsAssignableFrom(t.GetElementType()) || t.GetElementType() == typeof(GameObject))) {
+				var items = Array.CreateInstance(t.GetElementType(), 3);
+				for (int i = 0; i < 3; i++) items.SetValue(Create(t.GetElementType(), c.transform, f.Name + i, depth), i);
+				f.SetValue(c, items);
+			} else if (f.GetValue(c) == null || f.GetValue(c).Equals(null)) {
+				var v = Create(t, c.transform, f.Name, depth);
+				if (v != null) f.SetValue(c, v);
+			}
+		}
+	}
+
+	static object Create(Type t, Transform parent, string name, int depth) {
+		if (t == typeof(GameObject)) return Make(name, parent);
+		if (t == typeof(Transform)) return Make(name, parent).transform;
+		if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Camera)) return null;
+		var component = Make(name, parent).AddComponent(t);
+		if (depth > 0 && component is MonoBehaviour) Fill(component, depth - 1);
+		return component;
+	}
+
 	[Fact]
 	public void FiredCharacterLandsInTheNextCannon() {
 		World();
@@ -173,5 +275,18 @@ public class PlayTests {
 		Engine.Step(2);
 		Assert.Equal(CannoneerState.Flying, bb.State);
 		Assert.Equal(first, bb.LastCannon);
+	}
+
+	[Fact]
+	public void ALevelLoadsWithTheSameSectionOrderForTheSameSeed() {
+		RunWorld(42, "A1", "A2", "A3", "End");
+		var order = string.Join(",", runner.CurrentScene.SectionSequence.ConvertAll(i => i.Section.name));
+		Assert.Equal(42, runner.Seed);
+		Assert.Equal(runner.CurrentScene.StartCannon, bb.CurrentCannon);
+		Assert.EndsWith("End", order);
+		Assert.True(gui.CounterView.Visible);
+
+		RunWorld(42, "A1", "A2", "A3", "End");
+		Assert.Equal(order, string.Join(",", runner.CurrentScene.SectionSequence.ConvertAll(i => i.Section.name)));
 	}
 }
