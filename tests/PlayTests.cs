@@ -26,7 +26,7 @@ public class PlayTests {
 		GameTime.Resume();
 		GameTime.NormalSpeedAll();
 		GameTime.SetFixedTime(0);
-		RunnerSaveGame.Store = new SaveGameStore();
+		RunnerSaveGame.ClearWithoutSave();
 		Cannon.SaveCheckpoint = true;
 		Engine.RegisterAsset("HelmetSparks", () => { var s = new GameObject("HelmetSparks"); s.AddComponent<ParticleEmitter>(); return s; });
 		var global = new GameObject("Global");
@@ -37,6 +37,9 @@ public class PlayTests {
 		Make("Main Camera", null).AddComponent<Camera>();
 		var powerUps = Make("PowerUpManager", ingame.transform);
 		Make("Bouncy", powerUps.transform).AddComponent<BounceAbility>();
+		Make("DrillHead", powerUps.transform).AddComponent<DrillHeadAbility>();
+		Make("SlowMo", powerUps.transform).AddComponent<SlowMoAbility>();
+		Make("Dive", powerUps.transform).AddComponent<DiveAbility>();
 		powerUps.AddComponent<PowerUpManager>();
 		Make("BBInput", ingame.transform).AddComponent<BBInput>();
 		var bbObject = Make("BulletBoy", ingame.transform);
@@ -124,6 +127,7 @@ public class PlayTests {
 		gui = new GameObject("Gui2").AddComponent<Gui2>();
 		gui.GuiCamera = Make("GuiCamera", gui.transform).AddComponent<Camera>();
 		Fill(gui, 2);
+		gui.ReviveView.Timer.AddComponent<MeshRenderer>();
 		var camera = GameObject.Find("Main Camera");
 		camera.transform.parent = ingame.transform;
 		camera.tag = "MainCamera";
@@ -288,5 +292,101 @@ public class PlayTests {
 
 		RunWorld(42, "A1", "A2", "A3", "End");
 		Assert.Equal(order, string.Join(",", runner.CurrentScene.SectionSequence.ConvertAll(i => i.Section.name)));
+	}
+
+	static void Playable(int index) {
+		var save = RunnerSaveGame.GetLevel(index);
+		save.Playable = true;
+		RunnerSaveGame.SaveLevel(save);
+	}
+
+	/// <summary>
+	/// Taps once seated and steps until the character sits in another cannon (or the time runs out).
+	/// </summary>
+	void FireAndLand() {
+		var from = bb.CurrentCannon;
+		BBInput.Instance.Fire();
+		for (int i = 0; i < 200 && (bb.CurrentCannon == null || bb.CurrentCannon == from); i++) Engine.Step();
+		Engine.Step(10);
+	}
+
+	/// <summary>
+	/// An obstacle over the first section, in the way of the first shot.
+	/// </summary>
+	void ObstacleInFirstFlight() {
+		var wall = Make("Wall", runner.CurrentScene.SectionSequence[0].Section.transform);
+		wall.transform.localPosition = new Vector3(6, 6, 0);
+		wall.AddComponent<BoxCollider>().size = new Vector3(1, 4, 4);
+		wall.AddComponent<Obstacle>();
+		Engine.Step();
+	}
+
+	[Fact]
+	public void ReachingTheEndCannonSavesTheLevelCompleteTheNextPlayableAndTheCoins() {
+		RunWorld(7, "A1", "A2", "End");
+		Playable(GameVars.EnableCoinsLevel - 1);
+		RunnerSaveGame.FirstPowerupTutorialComplete = true;
+		FireAndLand();
+		FireAndLand();
+		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
+
+		for (int i = 0; i < 400 && !runner.LevelEnded; i++) Engine.Step();
+		Engine.Step(5);
+		Assert.True(runner.LevelEnded);
+		Assert.True(RunnerSaveGame.GetLevel(0).Completed);
+		Assert.True(RunnerSaveGame.GetLevel(1).Playable);
+		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
+		Assert.True(gui.WinView.Visible);
+	}
+
+	[Fact]
+	public void DeathWithoutRevivesShowsTheLoseView() {
+		RunWorld(7, "A1", "A2", "End");
+		ObstacleInFirstFlight();
+		BBInput.Instance.Fire();
+		Engine.Step(200);
+		Assert.Equal(CannoneerState.Dying, bb.State);
+		Assert.True(gui.LoseView.Visible);
+		Assert.False(BBInput.Instance.enabled);
+		Assert.False(RunnerSaveGame.GetLevel(0).Completed);
+	}
+
+	[Fact]
+	public void ARevivePaysRevivesAndSeatsTheCharacterInTheLastSafeCannon() {
+		RunWorld(7, "A1", "A2", "End");
+		Playable(GameVars.EnableRevivesLevel - 1);
+		RunnerSaveGame.AddRevives(5 - RunnerSaveGame.Revives);
+		FireAndLand();
+		var safe = bb.CurrentCannon;
+		Assert.Equal(runner.CurrentScene.SectionSequence[1].Section.Start, safe.transform);
+		bb.HitSomething(safe.ActualTransform.GetComponent<Collider>());
+		Engine.Step(120);
+		Assert.True(gui.ReviveView.Visible);
+
+		gui.ReviveView.ReviveButton.Click();
+		Engine.Step(60);
+		Assert.Equal(4, RunnerSaveGame.Revives);
+		Assert.Equal(1, runner.ReviveCount);
+		Assert.Equal(safe, bb.CurrentCannon);
+		Assert.False(gui.LoseView.Visible);
+	}
+
+	[Fact]
+	public void PauseStopsGameTimeAndTheFlight() {
+		RunWorld(7, "A1", "A2", "End");
+		BBInput.Instance.Fire();
+		Engine.Step(20);
+		gui.PauseView.PauseButton.Click();
+		float time = GameTime.FixedTime;
+		var position = bb.transform.position;
+		Engine.Step(30);
+		Assert.True(GameTime.Paused);
+		Assert.Equal(time, GameTime.FixedTime);
+		Assert.Equal(position, bb.transform.position);
+
+		gui.PauseView.ContinueButton.Click();
+		Engine.Step(5);
+		Assert.True(GameTime.FixedTime > time);
+		Assert.NotEqual(position, bb.transform.position);
 	}
 }
