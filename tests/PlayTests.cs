@@ -117,6 +117,10 @@ public class PlayTests {
 	/// sections tagged "A" and an end section tagged "End".
 	/// </summary>
 	void RunWorld(int seed, params string[] sections) {
+		RunWorld(seed, false, sections);
+	}
+
+	void RunWorld(int seed, bool endless, params string[] sections) {
 		World();
 		Application.logMessageReceived += (text, stack, type) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(text); };
 		RunnerLevels.Reload();
@@ -148,6 +152,10 @@ public class PlayTests {
 		var level = new RunnerLevel { Index = 0, Distance = 40, Scenes = new[] { new RunnerScene { Name = "RunnerCity", Subscenes = new[] {
 			new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 30, MaxDistance = 30 },
 			new RunnerSubscene { IncludeTags = new[] { "End" }, MinDistance = 0, MaxDistance = 0 } } } } };
+		if (endless) {
+			level = new RunnerLevel { Index = -1, LoadResource = "endlessCity.yaml", Scenes = new[] { new RunnerScene { Name = "RunnerCity", EndlessMode = true,
+				Subscenes = new[] { new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 1000, MaxDistance = 1000 } } } } };
+		}
 		Engine.Step();
 		runner.Load(level);
 		Engine.Step();
@@ -173,6 +181,7 @@ public class PlayTests {
 			start.AutoFire = true;
 			start.gameObject.AddComponent<RunnerEndCannon>();
 		}
+		section.AddComponent<MeshRenderer>();
 		var runnerSection = section.AddComponent<RunnerSection>();
 		runnerSection.Start = start.transform;
 		runnerSection.End = end.transform;
@@ -388,5 +397,19 @@ public class PlayTests {
 		Engine.Step(5);
 		Assert.True(GameTime.FixedTime > time);
 		Assert.NotEqual(position, bb.transform.position);
+	}
+
+	[Fact]
+	public void AnEndlessLossKeepsTheDistanceAsTheRecordAndPaysItsCoins() {
+		RunWorld(3, true, "A1", "A2");
+		FireAndLand();
+		FireAndLand();
+		Assert.Equal(40f, bb.transform.position.x, 2);
+		bb.HitSomething(bb.CurrentCannon.ActualTransform.GetComponent<Collider>());
+		Engine.Step(150);
+		Assert.True(gui.EndlessLoseView.Visible);
+		Assert.Equal(40, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
+		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
+		Assert.True(runner.CurrentScene.SectionSequence.Count > 0);
 	}
 }
