@@ -37,9 +37,9 @@ public class PlayTests {
 		Make("Main Camera", null).AddComponent<Camera>();
 		var powerUps = Make("PowerUpManager", ingame.transform);
 		Make("Bouncy", powerUps.transform).AddComponent<BounceAbility>();
-		Make("DrillHead", powerUps.transform).AddComponent<DrillHeadAbility>();
+		Make("DrillHead", powerUps.transform).AddComponent<DrillHeadAbility>().HotheadDebrisPrefab = Particles("Debris");
 		Make("SlowMo", powerUps.transform).AddComponent<SlowMoAbility>();
-		Make("Dive", powerUps.transform).AddComponent<DiveAbility>();
+		Make("Dive", powerUps.transform).AddComponent<DiveAbility>().ParticlesPrefab = Particles("DiveParticles");
 		powerUps.AddComponent<PowerUpManager>();
 		Make("BBInput", ingame.transform).AddComponent<BBInput>();
 		var bbObject = Make("BulletBoy", ingame.transform);
@@ -64,13 +64,20 @@ public class PlayTests {
 		character.RagdollPrefab.SetActive(false);
 		character.EndLevelCamera = Make("EndLevelCamera", g.transform).AddComponent<Camera>();
 		var gear = Make("Gear", g.transform).AddComponent<BulletBoyGear>();
-		gear.DrillHelmet = new GameObject[0];
-		gear.BounceHelmet = new GameObject[0];
+		gear.DrillHelmet = new[] { Make("DrillHelmet", gear.transform) };
+		gear.BounceHelmet = new[] { Make("BounceHelmet", gear.transform) };
 		gear.Helmet = Make("Helmet", gear.transform);
 		gear.BallisticsLaser = Make("Laser", gear.transform);
 		character.Gear = gear;
 		character.CheerClip = character.FallClip = character.AuchClip = character.LongCheerClip = Clips(g.transform);
 		return character;
+	}
+
+	static GameObject Particles(string name) {
+		var prefab = new GameObject(name);
+		prefab.AddComponent<ParticleSystem>();
+		prefab.SetActive(false);
+		return prefab;
 	}
 
 	static MainAudioClips Clips(Transform parent) {
@@ -128,6 +135,7 @@ public class PlayTests {
 		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
 		audio.Mixer = new AudioMixer();
 		new GameObject("SupersonicManager").AddComponent<SupersonicManager>();
+		GameObject.Find("Global").AddComponent<StoreManager>();
 		gui = new GameObject("Gui2").AddComponent<Gui2>();
 		gui.GuiCamera = Make("GuiCamera", gui.transform).AddComponent<Camera>();
 		Fill(gui, 2);
@@ -212,6 +220,7 @@ public class PlayTests {
 		if (t == typeof(Transform)) return Make(name, parent).transform;
 		if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Camera)) return null;
 		var component = Make(name, parent).AddComponent(t);
+		if (component is Animation) ((Animation)component).clip = new AnimationClip();
 		if (depth > 0 && component is MonoBehaviour) Fill(component, depth - 1);
 		return component;
 	}
@@ -411,5 +420,35 @@ public class PlayTests {
 		Assert.Equal(40, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
 		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
 		Assert.True(runner.CurrentScene.SectionSequence.Count > 0);
+	}
+
+	/// <summary>
+	/// The run's power-up offer as the drill head level shows it, with the given coins.
+	/// </summary>
+	void OfferPowerUps(int coins) {
+		RunWorld(7, "A1", "A2", "End");
+		for (int i = 0; i < GameVars.EnableDrillHeadLevel; i++) Playable(i);
+		RunnerSaveGame.FirstPowerupTutorialComplete = true;
+		RunnerSaveGame.AddCoinsGame(coins);
+		gui.PowerUpsView.ShowAnimated();
+		gui.PowerUpsView.DrillHeadButton.Click();
+		Engine.Step(3);
+	}
+
+	[Fact]
+	public void BuyingTheDrillHeadWithEnoughCoinsStartsIt() {
+		OfferPowerUps(GameVars.DrillHeadPrice + 50);
+		Assert.Equal(50, RunnerSaveGame.TotalCoins);
+		Assert.True(PowerUpManager.Instance.DrillHead.Enabled);
+		Assert.True(bb.PowerupInvincible);
+		Assert.False(gui.CoinStoreView.Visible);
+	}
+
+	[Fact]
+	public void BuyingTheDrillHeadWithTooFewCoinsOpensTheCoinStoreInstead() {
+		OfferPowerUps(GameVars.DrillHeadPrice - 1);
+		Assert.Equal(GameVars.DrillHeadPrice - 1, RunnerSaveGame.TotalCoins);
+		Assert.False(PowerUpManager.Instance.DrillHead.Enabled);
+		Assert.True(gui.CoinStoreView.Visible);
 	}
 }
