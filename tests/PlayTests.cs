@@ -127,8 +127,15 @@ public class PlayTests {
 		RunWorld(seed, false, sections);
 	}
 
+	/// <summary>
+	/// Levels made playable (and the first power-up tutorial done) before the level starts.
+	/// </summary>
+	int unlocked;
+
 	void RunWorld(int seed, bool endless, params string[] sections) {
 		World();
+		for (int i = 0; i < unlocked; i++) Playable(i);
+		RunnerSaveGame.FirstPowerupTutorialComplete = unlocked > 0;
 		Application.logMessageReceived += (text, stack, type) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(text); };
 		RunnerLevels.Reload();
 		GameVars.Reload();
@@ -145,6 +152,7 @@ public class PlayTests {
 		camera.tag = "MainCamera";
 		camera.AddComponent<FocusCamera>();
 		Make("CannonManager", ingame.transform).AddComponent<CannonManager>();
+		Make("ComboManager", ingame.transform).AddComponent<ComboManager>();
 		runner = Make("ZoneRunner", ingame.transform).AddComponent<Runner>();
 		runner.Wall = Make("MovingWall", ingame.transform).AddComponent<MovingWall>();
 		runner.Wall.transform.position = new Vector3(-30, 0, 0);
@@ -450,5 +458,17 @@ public class PlayTests {
 		Assert.Equal(GameVars.DrillHeadPrice - 1, RunnerSaveGame.TotalCoins);
 		Assert.False(PowerUpManager.Instance.DrillHead.Enabled);
 		Assert.True(gui.CoinStoreView.Visible);
+	}
+
+	[Fact]
+	public void AComboOfLandingsPaysTheComboCoins() {
+		unlocked = GameVars.EnableCoinsLevel;
+		RunWorld(7, "A1", "A2", "End");
+		FireAndLand();
+		Engine.Step(30);
+		Assert.Equal(0, RunnerSaveGame.TotalCoins);
+		FireAndLand();
+		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
+		Assert.Equal(Mathf.RoundToInt(Mathf.Pow(2, GameVars.ComboCoinsExponent) * GameVars.ComboCoinsFactor), RunnerSaveGame.TotalCoins);
 	}
 }
