@@ -471,4 +471,31 @@ public class PlayTests {
 		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
 		Assert.Equal(Mathf.RoundToInt(Mathf.Pow(2, GameVars.ComboCoinsExponent) * GameVars.ComboCoinsFactor), RunnerSaveGame.TotalCoins);
 	}
+
+	[Fact]
+	public void ARecordingReplaysItsLevelAndSeedAndFeedsItsInputsOnTime() {
+		RunWorld(7, "A1", "A2", "End");
+		new GameObject("LoadingScreen").AddComponent<LoadingScreen>().FadeOutOnStart = false;
+		Engine.RegisterScene("InterScene", () => new GameObject("InterScene").AddComponent<InterScene>());
+		Engine.RegisterScene("RunnerLevel", () => {
+			var global = new GameObject("Global");
+			global.AddComponent<GlobalTicker>();
+			global.AddComponent<Ticker>();
+			new GameObject("LoadingScreen").AddComponent<LoadingScreen>();
+			var root = new GameObject("Ingame");
+			root.AddComponent<Ticker>();
+			Make("BBInput", root.transform).AddComponent<BBInput>();
+			Make("Recorder", root.transform).AddComponent<Recorder>();
+		});
+
+		Recorder.PlayRecording("{\"level\":1,\"levelSeed\":9,\"startGameTime\":0.5,\"inputs\":[[2.0,0,0,0,0],[2.1,2,0,0,0]]}");
+		Assert.Equal(0, Runner.NextLoadLevel);
+		for (int i = 0; i < 60 && Runner.NextSeed != 9; i++) Engine.Step();
+		Assert.Equal(9, Runner.NextSeed);
+		Assert.True(GameTime.FixedTime < 1);
+		for (int i = 0; i < 200 && GameTime.FixedTime < 2.05f; i++) Engine.Step();
+		Assert.True(BBInput.Instance.Fired);
+		Assert.Equal(2.0f, BBInput.Instance.TouchStartTime, 1);
+		Runner.NextLoadLevel = Runner.NextSeed = -1;
+	}
 }
