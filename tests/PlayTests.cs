@@ -8,9 +8,21 @@ using Xunit;
 /// <summary>
 /// The run: cannons seating and firing the character, flights, landings and deaths.
 /// </summary>
-public class PlayTests {
+public class PlayTests : IDisposable {
 	GameObject ingame;
 	BulletBoy bb;
+
+	/// <summary>
+	/// Gives back the static state a run changes (saving off, time scale, queued level and seed).
+	/// </summary>
+	public void Dispose() {
+		RunnerSaveGame.EnableSave = true;
+		GameTime.Resume();
+		GameTime.NormalSpeedAll();
+		Runner.NextLoadLevel = Runner.NextSeed = -1;
+		Runner.NextLoadResource = null;
+		Cannon.SaveCheckpoint = true;
+	}
 
 	static GameObject Make(string name, Transform parent) {
 		var g = new GameObject(name);
@@ -496,6 +508,5 @@ public class PlayTests {
 		for (int i = 0; i < 200 && GameTime.FixedTime < 2.05f; i++) Engine.Step();
 		Assert.True(BBInput.Instance.Fired);
 		Assert.Equal(2.0f, BBInput.Instance.TouchStartTime, 1);
-		Runner.NextLoadLevel = Runner.NextSeed = -1;
 	}
 }
