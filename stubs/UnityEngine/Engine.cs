@@ -29,6 +29,7 @@ namespace UnityEngine
 
 		internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
 		internal static readonly List<Component> components = new List<Component>();
+		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<KeyValuePair<Object, double>> pendingDestroys = new List<KeyValuePair<Object, double>>();
 		static readonly List<KeyValuePair<string, bool>> pendingLevels = new List<KeyValuePair<string, bool>>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -57,6 +58,7 @@ namespace UnityEngine
 			foreach (Object asset in assetCache.Values) if (!ReferenceEquals(asset, null)) asset.destroyed = true;
 			sceneObjects.Clear();
 			components.Clear();
+			behaviours.Clear();
 			Coroutines.running.Clear();
 			pendingDestroys.Clear();
 			pendingLevels.Clear();
@@ -109,14 +111,14 @@ namespace UnityEngine
 					finally { inFixed = false; }
 				}
 				RunStarts();
-				foreach (MonoBehaviour mb in Behaviours())
-					if (mb.started && Live(mb)) Call(mb, "Update");
+				foreach (MonoBehaviour mb in behaviours.ToArray())
+					if (mb.started) Run(LoopOf(mb.GetType()).Update, mb);
 				Coroutines.Resume(Coroutines.Phase.Update);
 				float dt = FrameTime * timeScale;
-				foreach (Component c in components.ToList())
-					if (HookLive(c)) Guard(() => c.OnEngineUpdate(dt));
-				foreach (MonoBehaviour mb in Behaviours())
-					if (mb.started && Live(mb)) Call(mb, "LateUpdate");
+				foreach (Component c in components.ToArray())
+					if (LoopOf(c.GetType()).Hooks && HookLive(c)) Guard(() => c.OnEngineUpdate(dt));
+				foreach (MonoBehaviour mb in behaviours.ToArray())
+					if (mb.started) Run(LoopOf(mb.GetType()).LateUpdate, mb);
 				Coroutines.Resume(Coroutines.Phase.EndOfFrame);
 				ProcessDestroys();
 				ProcessLevels();
@@ -127,25 +129,64 @@ namespace UnityEngine
 		/// Sends OnApplicationPause(paused) to every active behaviour, as the device does when the app goes to the background and back.
 		public static void ApplicationPause(bool paused)
 		{
-			foreach (MonoBehaviour mb in Behaviours())
+			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (!mb.destroyed && mb.go.activeInHierarchy) Call(mb, "OnApplicationPause", paused, true);
 		}
 
 		static void FixedStep()
 		{
-			foreach (MonoBehaviour mb in Behaviours())
-				if (Live(mb) && FindMessage(mb.GetType(), "FixedUpdate", false) != null)
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+			{
+				Action<MonoBehaviour> fixedUpdate = LoopOf(mb.GetType()).FixedUpdate;
+				if (fixedUpdate != null && Live(mb))
 				{
 					if (!mb.started) DoStart(mb);
-					Call(mb, "FixedUpdate");
+					Run(fixedUpdate, mb);
 				}
-			foreach (Component c in components.ToList())
-				if (HookLive(c)) Guard(() => c.OnEngineFixedUpdate(fixedDeltaTime));
+			}
+			foreach (Component c in components.ToArray())
+				if (LoopOf(c.GetType()).Hooks && HookLive(c)) Guard(() => c.OnEngineFixedUpdate(fixedDeltaTime));
 			Guard(() => Physics.Step(fixedDeltaTime));
 			Coroutines.Resume(Coroutines.Phase.Fixed);
 		}
 
-		static List<MonoBehaviour> Behaviours() => components.OfType<MonoBehaviour>().ToList();
+		/// The per-frame messages of a type as compiled calls, and whether it has the stand-in's hooks.
+		sealed class Loop
+		{
+			public Action<MonoBehaviour> Update, FixedUpdate, LateUpdate;
+			public bool Hooks;
+		}
+
+		static readonly Dictionary<Type, Loop> loops = new Dictionary<Type, Loop>();
+
+		static Loop LoopOf(Type type)
+		{
+			if (loops.TryGetValue(type, out Loop loop)) return loop;
+			var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+			loop = new Loop { Hooks = type.GetMethod("OnEngineUpdate", flags).DeclaringType != typeof(Component) || type.GetMethod("OnEngineFixedUpdate", flags).DeclaringType != typeof(Component) };
+			if (typeof(MonoBehaviour).IsAssignableFrom(type))
+			{
+				loop.Update = Compile(FindMessage(type, "Update", false));
+				loop.FixedUpdate = Compile(FindMessage(type, "FixedUpdate", false));
+				loop.LateUpdate = Compile(FindMessage(type, "LateUpdate", false));
+			}
+			return loops[type] = loop;
+		}
+
+		static Action<MonoBehaviour> Compile(MethodInfo m)
+		{
+			if (m == null || m.GetParameters().Length != 0) return null;
+			var p = System.Linq.Expressions.Expression.Parameter(typeof(MonoBehaviour));
+			var call = System.Linq.Expressions.Expression.Call(System.Linq.Expressions.Expression.Convert(p, m.DeclaringType), m);
+			return System.Linq.Expressions.Expression.Lambda<Action<MonoBehaviour>>(call, p).Compile();
+		}
+
+		static void Run(Action<MonoBehaviour> message, MonoBehaviour mb)
+		{
+			if (message == null || !Live(mb)) return;
+			try { message(mb); }
+			catch (Exception e) { Debug.LogException(e); }
+		}
 
 		static bool Live(MonoBehaviour mb) => !mb.destroyed && mb.awoken && mb.enabledValue && mb.go.activeInHierarchy;
 
@@ -153,7 +194,7 @@ namespace UnityEngine
 
 		static void RunStarts()
 		{
-			foreach (MonoBehaviour mb in Behaviours())
+			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (!mb.started && Live(mb)) DoStart(mb);
 		}
 
@@ -176,13 +217,16 @@ namespace UnityEngine
 			if (go.isAsset) return;
 			sceneObjects.Add(go);
 			components.AddRange(go.components);
+			behaviours.AddRange(go.components.OfType<MonoBehaviour>());
 		}
 
 		internal static void Added(Component c)
 		{
 			if (c.go.isAsset) return;
 			components.Add(c);
-			if (c is MonoBehaviour mb && c.go.activeInHierarchy) Enable(mb);
+			if (!(c is MonoBehaviour mb)) return;
+			behaviours.Add(mb);
+			if (c.go.activeInHierarchy) Enable(mb);
 		}
 
 		/// Awake and OnEnable for the behaviours under go (now active in the hierarchy).
@@ -247,8 +291,14 @@ namespace UnityEngine
 			var due = pendingDestroys.Where(p => p.Value <= time + 1e-7).ToList();
 			pendingDestroys.RemoveAll(p => p.Value <= time + 1e-7);
 			foreach (var p in due) DestroyNow(p.Key);
+			Compact();
+		}
+
+		static void Compact()
+		{
 			sceneObjects.RemoveAll(g => g.destroyed);
 			components.RemoveAll(c => c.destroyed);
+			behaviours.RemoveAll(c => c.destroyed);
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -312,8 +362,7 @@ namespace UnityEngine
 				{
 					foreach (GameObject go in sceneObjects.Where(g => !g.destroyed && g.transform.parent == null && !g.dontDestroyOnLoad).ToList())
 						DestroyNow(go);
-					sceneObjects.RemoveAll(g => g.destroyed);
-					components.RemoveAll(c => c.destroyed);
+					Compact();
 					loadedLevelName = level.Key;
 				}
 				Guard(build);
