@@ -18,6 +18,11 @@ namespace UnityEngine
 
 		public GameObject(string name) : this(name, true) { }
 
+		public GameObject(string name, params Type[] components) : this(name, true)
+		{
+			foreach (Type t in components) AddComponent(t);
+		}
+
 		internal GameObject(string name, bool register)
 		{
 			this.name = name;
