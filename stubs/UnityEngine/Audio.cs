@@ -22,9 +22,9 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		bool playing;
-		double start, last, oneShotEnd;
-		int playFrame, seenFrame = -2;
+		[System.NonSerialized] bool playing;
+		[System.NonSerialized] double start, last, oneShotEnd;
+		[System.NonSerialized] int playFrame, seenFrame = -2;
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;

@@ -216,8 +216,11 @@ namespace UnityEngine
 					if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
 					var key = Key(a, b);
 					if (ignored.Contains(key) || !bounds[i].Intersects(bounds[j])) continue;
-					if (Separation(a, b, out _, out _) > 0.01f) continue;
+					float sep = Separation(a, b, out var pa, out var pb);
+					if (sep > 0.01f) continue;
 					now[key] = new Contact { a = a, b = b, trigger = trigger };
+					bool da = ra != null && !ra.isKinematic, db = rb != null && !rb.isKinematic;
+					if (!trigger && da != db) PushOut(da ? ra : rb, da ? pa - pb : pb - pa, sep);
 				}
 
 			var before = contacts;
@@ -233,6 +236,16 @@ namespace UnityEngine
 				if (now.TryGetValue(kv.Key, out var n) && n.trigger == c.trigger) continue;
 				if (c.a != null && c.b != null && c.a.Live && c.b.Live) Send(c, "Exit");
 			}
+		}
+
+		// A dynamic body is moved out of a static or kinematic collider and loses its velocity into it.
+		static void PushOut(Rigidbody body, Vector3 outward, float sep)
+		{
+			if (sep >= 0f || outward.sqrMagnitude < 1e-10f) return;
+			var n = outward.normalized;
+			body.transform.position -= n * sep;
+			float vn = Vector3.Dot(body.velocity, n);
+			if (vn < 0f) body.velocity -= n * vn;
 		}
 
 		static void Send(Contact c, string phase)
