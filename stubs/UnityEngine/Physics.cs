@@ -78,14 +78,7 @@ namespace UnityEngine
 			return x < y ? (x, y) : (y, x);
 		}
 
-		internal static IEnumerable<T> Live<T>() where T : Component
-		{
-			foreach (var o in Object.FindObjectsOfType(typeof(T)))
-			{
-				var c = (T)o;
-				if (c != null && c.gameObject.activeInHierarchy) yield return c;
-			}
-		}
+		internal static IEnumerable<T> Live<T>() where T : Component => Object.FindObjectsOfType(typeof(T)).Cast<T>();
 
 		static IEnumerable<Collider> Colliders(int layerMask) =>
 			Live<Collider>().Where(c => c.enabled && c.HasShape && (layerMask & (1 << c.gameObject.layer)) != 0);

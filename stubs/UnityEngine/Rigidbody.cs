@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Rigidbody: velocity, forces and gravity integrated at each fixed step (no contact response).
+// Stands in for UnityEngine.Rigidbody: velocity, forces and gravity integrated at each fixed step; the physics part pushes dynamic bodies out of static colliders (no bounce, no friction).
 namespace UnityEngine
 {
 	public class Rigidbody : Component
