@@ -20,7 +20,7 @@ public class GlobalTicker : AutoDestroySingleton<GlobalTicker>
         }
     }
     static int fixedFrameCount;
-    static float countedFixedTime = -1;
+    static float countedFixedTime;
 
     public static TickerBase Ticker
     {
