@@ -57,6 +57,7 @@ public class SaveTests
 
 		// The portal page answers as the signed-in user 42.
 		GameObject persistent = null;
+		var page = Engine.ExternalEval;
 		Engine.ExternalEval = script =>
 		{
 			if (script.Contains("loadAPI")) persistent.SendMessage("KongregateWebAPILoaded");
@@ -66,7 +67,7 @@ public class SaveTests
 		persistent = new GameObject("Persistent");
 		persistent.AddComponent<KongregateWebAPI>();
 		Engine.Step(3);
-		Engine.ExternalEval = null;
+		Engine.ExternalEval = page;
 		Assert.True(KongregateWebAPI.Instance.Loaded);
 		RunnerSaveGame.Save();
 
