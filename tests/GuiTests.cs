@@ -101,23 +101,66 @@ public class GuiTests
 		Assert.False(view.Visible);
 	}
 
+	static FGuiMessageEvent Message(FSequence sequence, Gui2View owner, int frame, string message)
+	{
+		var e = Event<FGuiMessageEvent>(sequence, owner, frame);
+		e.Message = message;
+		return e;
+	}
+
+	/// <summary>The global ticker (coroutines of views) and MainAudio with the score count's sound.</summary>
+	static void TickerAndAudio()
+	{
+		var ticker = new GameObject("GlobalTicker");
+		ticker.AddComponent<TickerBase>();
+		ticker.AddComponent<Ticker>();
+		ticker.AddComponent<GlobalTicker>();
+		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
+		audio.Mixer = new UnityEngine.Audio.AudioMixer();
+		var combo = new GameObject("SFX Combo");
+		combo.transform.parent = audio.transform;
+		combo.AddComponent<MainAudioClips>().Clips = new[] { new MainAudioClips.ClipVariation { Clip = new AudioClip() } };
+	}
+
 	[Fact]
-	public void MessageEventsReachTheViewAtTheirFrame()
+	public void WinViewCountsTheScoreAtItsMessagesThenWaitsUntilHidden()
 	{
 		Engine.Reset();
-		var gui = GuiRoot();
-		var view = View<CoinCounterView>(gui.transform, "CoinCounterView");
-		view.CoinText = Text(view);
-		var increment = Sequence(view, "Increment", 20);
-		Event<FGuiUpdateText>(increment, view, 10);
+		TickerAndAudio();
+		var runner = new GameObject("Runner").AddComponent<Runner>();
+		var win = View<WinView>(null, "WinView");
+		win.NextLevelButton = View<Gui2Button>(win.transform, "Next");
+		win.ReplayButton = View<Gui2Button>(win.transform, "Replay");
+		win.SkipButton = View<Gui2Button>(win.transform, "Skip");
+		win.FacebookLoginButton = View<Gui2Button>(win.transform, "Facebook");
+		win.ScoreCount = new GameObject("ScoreCount");
+		win.ScoreCount.AddComponent<Animation>();
+		win.ScoreCountTitle = new[] { Text(win), Text(win) };
+		win.ScoreCountValue = new[] { Text(win), Text(win) };
+		win.ScoreCountTotal = Text(win);
+		win.ScoreCountTotalAnimation = win.ScoreCount.GetComponent<Animation>();
+		win.CoinsText = Text(win);
+		win.LevelCompleteText = Text(win);
+		win.Leaderboard = Text(win);
+		var intro = Sequence(win, GameVars.CoinsEnabled ? "Intro" : "IntroNoCoins", 45);
+		Message(intro, win, 10, "ScoreCount");
+		Message(intro, win, 30, "Wait");
+		Event<FGuiHideEvent>(intro, win, 40);
 		Engine.Step();
-		view.Show();
+		runner.ScoreCount.AddScoreCount(ScriptLocalization.HighStakes, 50);
 
-		view.IncrementCoins(1234, false);
+		win.ShowAnimated();
 		Engine.Step(5);
-		Assert.Equal("", view.CoinText.text);
+		Assert.Equal("", win.ScoreCountTotal.text);
 		Engine.Step(10);
-		Assert.Equal(1234.ToString("N0", LocalizationManager.CurrentCulture), view.CoinText.text);
+		Assert.Equal(ScriptLocalization.HighStakes, win.ScoreCountTitle[0].text);
+		Assert.Equal("+50", win.ScoreCountTotal.text);
+
+		Engine.Step(100);
+		Assert.True(win.Visible && win.IsPlaying);
+		win.HideAnimated();
+		Engine.Step(15);
+		Assert.False(win.Visible);
 	}
 
 	[Fact]
