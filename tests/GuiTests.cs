@@ -41,6 +41,15 @@ public class GuiTests
 		return go.AddComponent<TextMeshPro>();
 	}
 
+	/// <summary>The global ticker that runs the views' coroutines.</summary>
+	static void GlobalTicker()
+	{
+		var ticker = new GameObject("GlobalTicker");
+		ticker.AddComponent<TickerBase>();
+		ticker.AddComponent<Ticker>();
+		ticker.AddComponent<global::GlobalTicker>();
+	}
+
 	/// <summary>A Gui2 root with its GUI camera (orthographic, looking at the root), a loading view and the input singleton.</summary>
 	static Gui2 GuiRoot()
 	{
@@ -51,6 +60,7 @@ public class GuiTests
 		camera.transform.localPosition = new Vector3(0, 0, -10);
 		gui.GuiCamera = camera;
 		gui.LoadingView = View<Gui2View>(gui.transform, "LoadingView");
+		GlobalTicker();
 		// No gameplay here: presses that no view takes do not fire.
 		new GameObject("BBInput").AddComponent<BBInput>().CanFire = false;
 		return gui;
@@ -108,13 +118,9 @@ public class GuiTests
 		return e;
 	}
 
-	/// <summary>The global ticker (coroutines of views) and MainAudio with the score count's sound.</summary>
-	static void TickerAndAudio()
+	/// <summary>MainAudio with the score count's sound.</summary>
+	static void Audio()
 	{
-		var ticker = new GameObject("GlobalTicker");
-		ticker.AddComponent<TickerBase>();
-		ticker.AddComponent<Ticker>();
-		ticker.AddComponent<GlobalTicker>();
 		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
 		audio.Mixer = new UnityEngine.Audio.AudioMixer();
 		var combo = new GameObject("SFX Combo");
@@ -126,7 +132,8 @@ public class GuiTests
 	public void WinViewCountsTheScoreAtItsMessagesThenWaitsUntilHidden()
 	{
 		Engine.Reset();
-		TickerAndAudio();
+		GlobalTicker();
+		Audio();
 		var runner = new GameObject("Runner").AddComponent<Runner>();
 		var win = View<WinView>(null, "WinView");
 		win.NextLevelButton = View<Gui2Button>(win.transform, "Next");
