@@ -85,30 +85,32 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void ShownAnimatedViewPlaysItsIntroToTheEndWhileGameTimeIsPaused()
+	public void ViewSequencesPlayToTheirEndAndCallBackWhileGameTimeIsPaused()
 	{
 		Engine.Reset();
 		var view = View<Gui2View>(null, "View");
 		Sequence(view, "Intro", 30);
-		Sequence(view, "Outro", 0);
+		Sequence(view, "Outro", 30);
+		Sequence(view, "Blank", 0);
 		Engine.Step();
 		view.Hide();
-		bool finished = false;
+		GameTime.Pause();
 
 		view.ShowAnimated();
-		GameTime.Pause();
-		view.Play("Intro", () => finished = true);
 		Assert.True(view.Visible && view.IsPlaying);
-		Engine.Step(20);
-		Assert.False(finished);
-		Engine.Step(15);
-		Assert.True(finished);
+		Engine.Step(35);
 		Assert.False(view.IsPlaying);
 
-		// A blank outro still ends, with its callback: the view hides.
 		view.HideAnimated();
-		Engine.Step();
+		Engine.Step(20);
+		Assert.True(view.Visible && view.Hiding);
+		Engine.Step(15);
 		Assert.False(view.Visible);
+
+		bool finished = false;
+		view.Play("Blank", () => finished = true);
+		Engine.Step();
+		Assert.True(finished);
 	}
 
 	static FGuiMessageEvent Message(FSequence sequence, Gui2View owner, int frame, string message)
