@@ -4,12 +4,7 @@ using UnityEngine;
 namespace Flux {
 	[System.AttributeUsage(System.AttributeTargets.Class)]
 	public class FEventAttribute : System.Attribute {
-		public string menu;
-		public System.Type trackType;
-
 		public FEventAttribute(string menu, System.Type trackType) {
-			this.menu = menu;
-			this.trackType = trackType;
 		}
 	}
 
@@ -20,11 +15,10 @@ namespace Flux {
 
 		internal bool triggered, finished;
 
-		public FTrack Track { get { return GetComponentInParent<FTrack>(); } }
-		public Transform Owner { get { FTrack t = Track; return t != null ? t.Owner : null; } }
+		public Transform Owner { get { FTrack t = GetComponentInParent<FTrack>(); return t != null ? t.Owner : null; } }
 		public FSequence Sequence { get { return GetComponentInParent<FSequence>(); } }
 
-		public int EndFrame { get { return StartFrame + Mathf.Clamp(Length, GetMinLength(), GetMaxLength()); } }
+		internal int EndFrame { get { return StartFrame + Mathf.Clamp(Length, GetMinLength(), GetMaxLength()); } }
 
 		protected virtual void OnTrigger(int framesSinceTrigger, float timeSinceTrigger) { }
 		protected virtual void OnUpdateEvent(int framesSinceTrigger, float timeSinceTrigger) { }

@@ -15,8 +15,7 @@ namespace Flux {
 		private int generation;
 
 		public bool IsPlaying { get; private set; }
-		public bool IsPaused { get; private set; }
-		public int CurrentFrame { get; private set; } = -1;
+		private bool paused;
 
 		public int TotalFrames {
 			get {
@@ -28,7 +27,7 @@ namespace Flux {
 
 		public void Play() {
 			if (IsPlaying) {
-				IsPaused = false;
+				paused = false;
 				return;
 			}
 			Stop();
@@ -38,15 +37,14 @@ namespace Flux {
 
 		public void Stop() {
 			generation++;
-			IsPlaying = IsPaused = false;
+			IsPlaying = paused = false;
 			time = 0;
-			CurrentFrame = -1;
 			foreach (FEvent e in Events()) e.Stop();
 		}
 
-		public void Pause() { IsPaused = IsPlaying; }
+		public void Pause() { paused = IsPlaying; }
 
-		public void Resume() { IsPaused = false; }
+		public void Resume() { paused = false; }
 
 		/// <summary>Brings every event to frame (triggering, updating and finishing those it passes); play state is kept.</summary>
 		public void SetCurrentFrame(int frame) {
@@ -63,7 +61,6 @@ namespace Flux {
 		// Returns false when an event restarted or stopped this sequence meanwhile.
 		private bool UpdateEvents(int frame) {
 			int g = generation;
-			CurrentFrame = frame;
 			foreach (FEvent e in Events()) {
 				e.UpdateTo(frame, FrameRate);
 				if (g != generation) return false;
@@ -72,10 +69,10 @@ namespace Flux {
 		}
 
 		private void Update() {
-			if (!IsPlaying || IsPaused) return;
+			if (!IsPlaying || paused) return;
 			int frame = Mathf.FloorToInt(time * FrameRate + 0.001f);
 			time += Time.unscaledDeltaTime;
-			if (!UpdateEvents(frame) || IsPaused) return;
+			if (!UpdateEvents(frame) || paused) return;
 			if (frame >= TotalFrames) {
 				IsPlaying = false;
 				if (Finished != null) Finished();

@@ -14,7 +14,7 @@ namespace I2.Loc {
 		private static int current;
 
 		/// <summary>Raised when the language changes; Localize components refresh their text.</summary>
-		public static event System.Action OnLocalizeEvent;
+		internal static event System.Action OnLocalizeEvent;
 
 		static LocalizationManager() {
 			Engine.OnReset += () => { terms = null; OnLocalizeEvent = null; };
@@ -103,7 +103,7 @@ namespace I2.Loc {
 			LocalizationManager.OnLocalizeEvent -= OnLocalize;
 		}
 
-		public void OnLocalize() {
+		private void OnLocalize() {
 			TMPro.TMP_Text label = GetComponent<TMPro.TMP_Text>();
 			string text = LocalizationManager.GetTermTranslation(Term);
 			if (label != null && text != null) label.text = text;

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace TMPro {
 	public class TMP_Text : MonoBehaviour {
-		public string m_text = "";
+		private string m_text = "";
 
 		public string text {
 			get { return m_text; }
