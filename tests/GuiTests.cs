@@ -111,6 +111,7 @@ public class GuiTests
 		view.Play("Blank", () => finished = true);
 		Engine.Step();
 		Assert.True(finished);
+		GameTime.Resume();
 	}
 
 	static FGuiMessageEvent Message(FSequence sequence, Gui2View owner, int frame, string message)
@@ -226,6 +227,39 @@ public class GuiTests
 		panel.TouchEnabled = false;
 		Click(gui, quit);
 		Assert.Equal(0, quits);
+	}
+
+	[Fact]
+	public void DraggingAListScrollsItsContentWithinTheWindow()
+	{
+		Engine.Reset();
+		var gui = GuiRoot();
+		var list = View<ScrollView>(gui.transform, "List");
+		list.gameObject.layer = LayerMask.NameToLayer("Gui");
+		list.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
+		list.Content = new GameObject("Content").transform;
+		list.Content.parent = list.transform;
+		list.Content.localPosition = Vector3.zero;
+		list.ContentSize = new Vector3(0, 10, 0);
+		list.Window = new Bounds(Vector3.zero, new Vector3(4, 4, 0));
+		Engine.Step();
+		list.Show();
+
+		foreach (var (y, phase) in new[] { (0f, TouchPhase.Began), (3f, TouchPhase.Moved), (3f, TouchPhase.Moved) })
+		{
+			Vector3 p = gui.GuiCamera.WorldToScreenPoint(list.transform.position + new Vector3(0, y, 0));
+			InputDevice.SetTouches(new Touch { fingerId = 0, position = p, phase = phase });
+			Engine.Step();
+		}
+		Assert.Equal(3f, list.Content.localPosition.y, 3);
+
+		Vector3 far = gui.GuiCamera.WorldToScreenPoint(list.transform.position + new Vector3(0, 9, 0));
+		InputDevice.SetTouches(new Touch { fingerId = 0, position = far, phase = TouchPhase.Moved });
+		Engine.Step(2);
+		InputDevice.SetTouches(new Touch { fingerId = 0, position = far, phase = TouchPhase.Ended });
+		Engine.Step();
+		Assert.Equal(6f, list.Content.localPosition.y, 3);
+		Assert.False(gui.IsGrabbingAny);
 	}
 
 	[Fact]
