@@ -1,0 +1,38 @@
+// The start's "GuiScene" builder: Gui2 with every view, each view's own parts, and the GUI camera.
+using UnityEngine;
+
+namespace Host
+{
+	public static class GuiScene
+	{
+		public static void Build()
+		{
+			GameObject root = Scenes.Root("Gui2", typeof(Gui2));
+			Gui2 gui = root.GetComponent<Gui2>();
+			Scenes.Fill(gui);
+			Camera camera = gui.GuiCamera;
+			camera.orthographic = true;
+			camera.depth = 1;
+			camera.transform.localPosition = new Vector3(0, 0, -10);
+			Scenes.Child(gui.TapTutorialView.TapButton.gameObject, "Label", typeof(TMPro.TextMeshPro), typeof(MeshRenderer));
+			Layout(root, 0);
+			Scenes.Activate(root);
+		}
+
+		/// Gives every button and scroll view under root a 2D collider on the "Gui" layer at its own cell of a grid in front
+		/// of the GUI camera (cells from index first on), so that a touch there reaches that button alone.
+		public static int Layout(GameObject root, int first)
+		{
+			int i = first;
+			foreach (Gui2View button in root.GetComponentsInChildren<Gui2View>(true))
+			{
+				if (!(button is Gui2Button || button is ScrollView)) continue;
+				button.gameObject.layer = LayerMask.NameToLayer("Gui");
+				button.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.45f, 0.45f);
+				button.transform.position = root.transform.position + new Vector3(-8.5f + (i % 35) * 0.5f, 4.75f - (i / 35) * 0.5f, 0);
+				i++;
+			}
+			return i;
+		}
+	}
+}
