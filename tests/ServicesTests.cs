@@ -21,6 +21,147 @@ public class ServicesTests
 		ticker.AddComponent<Ticker>();
 	}
 
+	/// <summary>The player's first scene and the GUI, built by the host; the page has answered and the store has settled.</summary>
+	static void Boot()
+	{
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
+		KongregatePage.Install();
+		RunnerSaveGame.ClearWithoutSave();
+		Host.Scenes.RegisterAll();
+		Host.Scenes.Start();
+		// Gui2 loads "GuiScene" once per process; a test after the first builds it itself.
+		if (!Gui2.HasInstance()) Host.GuiScene.Build();
+		Engine.Step(30);
+	}
+
+	static void Buy(string id)
+	{
+		GlobalTicker.Ticker.Run(StoreManager.Instance.BuyMarketItem(id));
+		Engine.Step(30);
+	}
+
+	[Fact]
+	public void UnpaidPurchaseGrantsNothingAndClosesTheStoreProcess()
+	{
+		Boot();
+		Assert.True(KongregateWebAPI.Instance.Loaded);
+		int coins = RunnerSaveGame.TotalCoins;
+
+		Buy(StoreManager.Coins5000Pack);
+
+		Assert.Equal(coins, RunnerSaveGame.TotalCoins);
+		Assert.False(Gui2.Instance.StoreProcessView.Visible);
+		Gui2.Instance.CoinStoreView.ShowAnimated();
+		Engine.Step(5);
+		Assert.True(Gui2.Instance.CoinStoreView.Unavailable.activeSelf);
+		Assert.Contains("purchase " + StoreManager.Coins5000Pack + " x1", KongregateAPI.Recorded);
+	}
+
+	[Fact]
+	public void PaidPurchaseGrantsThePackOnce()
+	{
+		Boot();
+		string server = Path.Combine(Engine.DataFolder, "portal");
+		Directory.CreateDirectory(server);
+		File.WriteAllText(Path.Combine(server, "use_item.json"), "{\"success\":true}");
+		Environment.SetEnvironmentVariable("GAME_URL_MAP", "https://api.kongregate.com/api/=" + server);
+		KongregatePage.PurchasesPaid = true;
+		int coins = RunnerSaveGame.TotalCoins;
+
+		Buy(StoreManager.Coins5000Pack);
+		Assert.Equal(coins + 5000, RunnerSaveGame.TotalCoins);
+		Assert.False(Gui2.Instance.StoreProcessView.Visible);
+
+		KongregatePage.PurchasesPaid = false;
+		Buy(StoreManager.Coins5000Pack);
+		Assert.Equal(coins + 5000, RunnerSaveGame.TotalCoins);
+		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
+	}
+
+	[Fact]
+	public void AWonLevelsScoreIsSavedHereAndListedOnTheLeaderboard()
+	{
+		Boot();
+		var runner = new GameObject("Runner").AddComponent<Runner>();
+		runner.ScoreCount.AddScoreCount("Coins", 1234);
+		WinView win = Gui2.Instance.WinView;
+		win.SetLevelComplete(3);
+		win.ShowAnimated();
+		Engine.Step(5);
+		runner.ScoreCount.ResetScoreCount();
+		runner.ScoreCount.AddScoreCount("Coins", 99);
+
+		win.ShowLeaderBoard();
+		Engine.Step(5);
+
+		Assert.Equal("You 1234\n", win.Leaderboard.text);
+	}
+
+	[Fact]
+	public void ACompletedStatueIsRecordedAsAnAchievement()
+	{
+		Boot();
+		RunnerLevels.Reload();
+		foreach (RunnerLevel level in RunnerLevels.GetLevelsForStatue(0))
+		{
+			RunnerLevelSave save = RunnerSaveGame.GetLevel(level.Index);
+			save.Completed = save.CompletedChecked = save.PieceGrabbed = save.PieceChecked = true;
+			RunnerSaveGame.SaveLevel(save);
+		}
+		Assert.Equal(0, PlayerPrefs.GetInt("Achievement[Statue1]", 0));
+
+		Application.LoadLevel("RunnerLevelsMenu");
+		Engine.Step(30);
+
+		Assert.True(RunnerMenu.HasInstance());
+		Assert.Equal(1, PlayerPrefs.GetInt("Achievement[Statue1]", 0));
+		Assert.Equal(0, PlayerPrefs.GetInt("Achievement[Statue2]", 0));
+	}
+
+	/// <summary>The web build's bundles: the page's address maps to the folder (or nowhere, when folder is null).</summary>
+	static void SelectLevelWithBundle(string folder, int levelIndex)
+	{
+		Boot();
+		Engine.Platform = RuntimePlatform.WindowsWebPlayer;
+		Engine.AbsoluteURL = "https://game.example/Web.unity3d";
+		if (folder != null) Environment.SetEnvironmentVariable("GAME_URL_MAP", "https://game.example/=" + folder);
+		new GameObject("AssetBundlesDownloader").AddComponent<AssetBundlesDownloader>();
+		Application.LoadLevel("RunnerLevelsMenu");
+		Engine.Step(30);
+		if (Gui2.Instance.DownloadingView.ProgressAnimation.clip == null)
+			Gui2.Instance.DownloadingView.ProgressAnimation.clip = new AnimationClip { name = "Progress" };
+
+		RunnerMenu.Instance.SelectLevel(string.Empty, levelIndex);
+		Engine.Step(10);
+		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
+	}
+
+	[Fact]
+	public void ALevelOpensAfterItsBundleDownloads()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "bundles-" + Guid.NewGuid().ToString("N"));
+		string scene = RunnerLevels.GetLevel(5).Scenes[0].Name;
+		string file = Array.Find(AssetBundlesWebPlayer.Bundles, b => b.StartsWith(scene, StringComparison.OrdinalIgnoreCase));
+		Directory.CreateDirectory(Path.Combine(folder, "Build", "AssetBundles"));
+		File.WriteAllText(Path.Combine(folder, "Build", "AssetBundles", file), "bundle");
+
+		SelectLevelWithBundle(folder, 5);
+
+		Assert.NotNull(AssetBundlesDownloader.Instance.DownloadScene(scene).AssetBundle);
+		Assert.True(Gui2.Instance.LevelView.Visible);
+		Assert.False(Gui2.Instance.DownloadingErrorView.Visible);
+	}
+
+	[Fact]
+	public void AnUnreachableBundleShowsTheDownloadError()
+	{
+		SelectLevelWithBundle(null, 5);
+
+		Assert.True(Gui2.Instance.DownloadingErrorView.Visible);
+		Assert.False(Gui2.Instance.LevelView.Visible);
+	}
+
 	[Fact]
 	public void PortalGuestLoadLoadsTheLocalSave()
 	{
