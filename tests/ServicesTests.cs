@@ -119,34 +119,37 @@ public class ServicesTests
 		Assert.Equal(0, PlayerPrefs.GetInt("Achievement[Statue2]", 0));
 	}
 
-	/// <summary>The web build's bundles: the page's address maps to the folder (or nowhere, when folder is null).</summary>
-	static void SelectLevelWithBundle(string folder, int levelIndex)
+	/// <summary>The web build selects a level whose scene is in a bundle, served from a folder or (unmapped) from nowhere.</summary>
+	static string SelectLevelWithBundle(bool served)
 	{
 		Boot();
 		Engine.Platform = RuntimePlatform.WindowsWebPlayer;
 		Engine.AbsoluteURL = "https://game.example/Web.unity3d";
-		if (folder != null) Environment.SetEnvironmentVariable("GAME_URL_MAP", "https://game.example/=" + folder);
+		string scene = RunnerLevels.GetLevel(5).Scenes[0].Name;
+		if (served)
+		{
+			string folder = Path.Combine(Engine.DataFolder, "site");
+			string file = Array.Find(AssetBundlesWebPlayer.Bundles, b => b.StartsWith(scene, StringComparison.OrdinalIgnoreCase));
+			Directory.CreateDirectory(Path.Combine(folder, "Build", "AssetBundles"));
+			File.WriteAllText(Path.Combine(folder, "Build", "AssetBundles", file), "bundle");
+			Environment.SetEnvironmentVariable("GAME_URL_MAP", "https://game.example/=" + folder);
+		}
 		new GameObject("AssetBundlesDownloader").AddComponent<AssetBundlesDownloader>();
 		Application.LoadLevel("RunnerLevelsMenu");
 		Engine.Step(30);
 		if (Gui2.Instance.DownloadingView.ProgressAnimation.clip == null)
 			Gui2.Instance.DownloadingView.ProgressAnimation.clip = new AnimationClip { name = "Progress" };
 
-		RunnerMenu.Instance.SelectLevel(string.Empty, levelIndex);
+		RunnerMenu.Instance.SelectLevel(string.Empty, 5);
 		Engine.Step(10);
 		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
+		return scene;
 	}
 
 	[Fact]
 	public void ALevelOpensAfterItsBundleDownloads()
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "bundles-" + Guid.NewGuid().ToString("N"));
-		string scene = RunnerLevels.GetLevel(5).Scenes[0].Name;
-		string file = Array.Find(AssetBundlesWebPlayer.Bundles, b => b.StartsWith(scene, StringComparison.OrdinalIgnoreCase));
-		Directory.CreateDirectory(Path.Combine(folder, "Build", "AssetBundles"));
-		File.WriteAllText(Path.Combine(folder, "Build", "AssetBundles", file), "bundle");
-
-		SelectLevelWithBundle(folder, 5);
+		string scene = SelectLevelWithBundle(true);
 
 		Assert.NotNull(AssetBundlesDownloader.Instance.DownloadScene(scene).AssetBundle);
 		Assert.True(Gui2.Instance.LevelView.Visible);
@@ -156,7 +159,7 @@ public class ServicesTests
 	[Fact]
 	public void AnUnreachableBundleShowsTheDownloadError()
 	{
-		SelectLevelWithBundle(null, 5);
+		SelectLevelWithBundle(false);
 
 		Assert.True(Gui2.Instance.DownloadingErrorView.Visible);
 		Assert.False(Gui2.Instance.LevelView.Visible);
