@@ -4,10 +4,6 @@ namespace Facebook
 	public delegate void FacebookDelegate(FBResult result);
 }
 
-namespace Facebook.Unity
-{
-}
-
 public static class FB
 {
 	public static bool IsInitialized { get { return false; } }
