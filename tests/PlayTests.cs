@@ -26,7 +26,7 @@ public class PlayTests {
 		GameTime.Resume();
 		GameTime.NormalSpeedAll();
 		GameTime.SetFixedTime(0);
-		RunnerSaveGame.Store = new SaveGameStore();
+		RunnerSaveGame.ClearWithoutSave();
 		Cannon.SaveCheckpoint = true;
 		Engine.RegisterAsset("HelmetSparks", () => { var s = new GameObject("HelmetSparks"); s.AddComponent<ParticleEmitter>(); return s; });
 		var global = new GameObject("Global");
@@ -37,6 +37,9 @@ public class PlayTests {
 		Make("Main Camera", null).AddComponent<Camera>();
 		var powerUps = Make("PowerUpManager", ingame.transform);
 		Make("Bouncy", powerUps.transform).AddComponent<BounceAbility>();
+		Make("DrillHead", powerUps.transform).AddComponent<DrillHeadAbility>().HotheadDebrisPrefab = Particles("Debris");
+		Make("SlowMo", powerUps.transform).AddComponent<SlowMoAbility>();
+		Make("Dive", powerUps.transform).AddComponent<DiveAbility>().ParticlesPrefab = Particles("DiveParticles");
 		powerUps.AddComponent<PowerUpManager>();
 		Make("BBInput", ingame.transform).AddComponent<BBInput>();
 		var bbObject = Make("BulletBoy", ingame.transform);
@@ -61,13 +64,20 @@ public class PlayTests {
 		character.RagdollPrefab.SetActive(false);
 		character.EndLevelCamera = Make("EndLevelCamera", g.transform).AddComponent<Camera>();
 		var gear = Make("Gear", g.transform).AddComponent<BulletBoyGear>();
-		gear.DrillHelmet = new GameObject[0];
-		gear.BounceHelmet = new GameObject[0];
+		gear.DrillHelmet = new[] { Make("DrillHelmet", gear.transform) };
+		gear.BounceHelmet = new[] { Make("BounceHelmet", gear.transform) };
 		gear.Helmet = Make("Helmet", gear.transform);
 		gear.BallisticsLaser = Make("Laser", gear.transform);
 		character.Gear = gear;
 		character.CheerClip = character.FallClip = character.AuchClip = character.LongCheerClip = Clips(g.transform);
 		return character;
+	}
+
+	static GameObject Particles(string name) {
+		var prefab = new GameObject(name);
+		prefab.AddComponent<ParticleSystem>();
+		prefab.SetActive(false);
+		return prefab;
 	}
 
 	static MainAudioClips Clips(Transform parent) {
@@ -114,21 +124,35 @@ public class PlayTests {
 	/// sections tagged "A" and an end section tagged "End".
 	/// </summary>
 	void RunWorld(int seed, params string[] sections) {
+		RunWorld(seed, false, sections);
+	}
+
+	/// <summary>
+	/// Levels made playable (and the first power-up tutorial done) before the level starts.
+	/// </summary>
+	int unlocked;
+
+	void RunWorld(int seed, bool endless, params string[] sections) {
 		World();
+		for (int i = 0; i < unlocked; i++) Playable(i);
+		RunnerSaveGame.FirstPowerupTutorialComplete = unlocked > 0;
 		Application.logMessageReceived += (text, stack, type) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(text); };
 		RunnerLevels.Reload();
 		GameVars.Reload();
 		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
 		audio.Mixer = new AudioMixer();
 		new GameObject("SupersonicManager").AddComponent<SupersonicManager>();
+		GameObject.Find("Global").AddComponent<StoreManager>();
 		gui = new GameObject("Gui2").AddComponent<Gui2>();
 		gui.GuiCamera = Make("GuiCamera", gui.transform).AddComponent<Camera>();
 		Fill(gui, 2);
+		gui.ReviveView.Timer.AddComponent<MeshRenderer>();
 		var camera = GameObject.Find("Main Camera");
 		camera.transform.parent = ingame.transform;
 		camera.tag = "MainCamera";
 		camera.AddComponent<FocusCamera>();
 		Make("CannonManager", ingame.transform).AddComponent<CannonManager>();
+		Make("ComboManager", ingame.transform).AddComponent<ComboManager>();
 		runner = Make("ZoneRunner", ingame.transform).AddComponent<Runner>();
 		runner.Wall = Make("MovingWall", ingame.transform).AddComponent<MovingWall>();
 		runner.Wall.transform.position = new Vector3(-30, 0, 0);
@@ -144,6 +168,10 @@ public class PlayTests {
 		var level = new RunnerLevel { Index = 0, Distance = 40, Scenes = new[] { new RunnerScene { Name = "RunnerCity", Subscenes = new[] {
 			new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 30, MaxDistance = 30 },
 			new RunnerSubscene { IncludeTags = new[] { "End" }, MinDistance = 0, MaxDistance = 0 } } } } };
+		if (endless) {
+			level = new RunnerLevel { Index = -1, LoadResource = "endlessCity.yaml", Scenes = new[] { new RunnerScene { Name = "RunnerCity", EndlessMode = true,
+				Subscenes = new[] { new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 1000, MaxDistance = 1000 } } } } };
+		}
 		Engine.Step();
 		runner.Load(level);
 		Engine.Step();
@@ -169,6 +197,7 @@ public class PlayTests {
 			start.AutoFire = true;
 			start.gameObject.AddComponent<RunnerEndCannon>();
 		}
+		section.AddComponent<MeshRenderer>();
 		var runnerSection = section.AddComponent<RunnerSection>();
 		runnerSection.Start = start.transform;
 		runnerSection.End = end.transform;
@@ -199,6 +228,7 @@ public class PlayTests {
 		if (t == typeof(Transform)) return Make(name, parent).transform;
 		if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Camera)) return null;
 		var component = Make(name, parent).AddComponent(t);
+		if (component is Animation) ((Animation)component).clip = new AnimationClip();
 		if (depth > 0 && component is MonoBehaviour) Fill(component, depth - 1);
 		return component;
 	}
@@ -288,5 +318,157 @@ public class PlayTests {
 
 		RunWorld(42, "A1", "A2", "A3", "End");
 		Assert.Equal(order, string.Join(",", runner.CurrentScene.SectionSequence.ConvertAll(i => i.Section.name)));
+	}
+
+	static void Playable(int index) {
+		var save = RunnerSaveGame.GetLevel(index);
+		save.Playable = true;
+		RunnerSaveGame.SaveLevel(save);
+	}
+
+	/// <summary>
+	/// Taps once seated and steps until the character sits in another cannon (or the time runs out).
+	/// </summary>
+	void FireAndLand() {
+		var from = bb.CurrentCannon;
+		BBInput.Instance.Fire();
+		for (int i = 0; i < 200 && (bb.CurrentCannon == null || bb.CurrentCannon == from); i++) Engine.Step();
+		Engine.Step(10);
+	}
+
+	/// <summary>
+	/// An obstacle over the first section, in the way of the first shot.
+	/// </summary>
+	void ObstacleInFirstFlight() {
+		var wall = Make("Wall", runner.CurrentScene.SectionSequence[0].Section.transform);
+		wall.transform.localPosition = new Vector3(6, 6, 0);
+		wall.AddComponent<BoxCollider>().size = new Vector3(1, 4, 4);
+		wall.AddComponent<Obstacle>();
+		Engine.Step();
+	}
+
+	[Fact]
+	public void ReachingTheEndCannonSavesTheLevelCompleteTheNextPlayableAndTheCoins() {
+		RunWorld(7, "A1", "A2", "End");
+		Playable(GameVars.EnableCoinsLevel - 1);
+		RunnerSaveGame.FirstPowerupTutorialComplete = true;
+		FireAndLand();
+		FireAndLand();
+		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
+
+		for (int i = 0; i < 400 && !runner.LevelEnded; i++) Engine.Step();
+		Engine.Step(5);
+		Assert.True(runner.LevelEnded);
+		Assert.True(RunnerSaveGame.GetLevel(0).Completed);
+		Assert.True(RunnerSaveGame.GetLevel(1).Playable);
+		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
+		Assert.True(gui.WinView.Visible);
+	}
+
+	[Fact]
+	public void DeathWithoutRevivesShowsTheLoseView() {
+		RunWorld(7, "A1", "A2", "End");
+		ObstacleInFirstFlight();
+		BBInput.Instance.Fire();
+		Engine.Step(200);
+		Assert.Equal(CannoneerState.Dying, bb.State);
+		Assert.True(gui.LoseView.Visible);
+		Assert.False(BBInput.Instance.enabled);
+		Assert.False(RunnerSaveGame.GetLevel(0).Completed);
+	}
+
+	[Fact]
+	public void ARevivePaysRevivesAndSeatsTheCharacterInTheLastSafeCannon() {
+		RunWorld(7, "A1", "A2", "End");
+		Playable(GameVars.EnableRevivesLevel - 1);
+		RunnerSaveGame.AddRevives(5 - RunnerSaveGame.Revives);
+		FireAndLand();
+		var safe = bb.CurrentCannon;
+		Assert.Equal(runner.CurrentScene.SectionSequence[1].Section.Start, safe.transform);
+		bb.HitSomething(safe.ActualTransform.GetComponent<Collider>());
+		Engine.Step(120);
+		Assert.True(gui.ReviveView.Visible);
+
+		gui.ReviveView.ReviveButton.Click();
+		Engine.Step(60);
+		Assert.Equal(4, RunnerSaveGame.Revives);
+		Assert.Equal(1, runner.ReviveCount);
+		Assert.Equal(safe, bb.CurrentCannon);
+		Assert.False(gui.LoseView.Visible);
+	}
+
+	[Fact]
+	public void PauseStopsGameTimeAndTheFlight() {
+		RunWorld(7, "A1", "A2", "End");
+		BBInput.Instance.Fire();
+		Engine.Step(20);
+		gui.PauseView.PauseButton.Click();
+		float time = GameTime.FixedTime;
+		var position = bb.transform.position;
+		Engine.Step(30);
+		Assert.True(GameTime.Paused);
+		Assert.Equal(time, GameTime.FixedTime);
+		Assert.Equal(position, bb.transform.position);
+
+		gui.PauseView.ContinueButton.Click();
+		Engine.Step(5);
+		Assert.True(GameTime.FixedTime > time);
+		Assert.NotEqual(position, bb.transform.position);
+	}
+
+	[Fact]
+	public void AnEndlessLossKeepsTheDistanceAsTheRecordAndPaysItsCoins() {
+		RunWorld(3, true, "A1", "A2");
+		FireAndLand();
+		FireAndLand();
+		Assert.Equal(40f, bb.transform.position.x, 2);
+		bb.HitSomething(bb.CurrentCannon.ActualTransform.GetComponent<Collider>());
+		Engine.Step(150);
+		Assert.True(gui.EndlessLoseView.Visible);
+		Assert.Equal(40, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
+		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
+		Assert.True(runner.CurrentScene.SectionSequence.Count > 0);
+	}
+
+	/// <summary>
+	/// The run's power-up offer as the drill head level shows it, with the given coins.
+	/// </summary>
+	void OfferPowerUps(int coins) {
+		RunWorld(7, "A1", "A2", "End");
+		for (int i = 0; i < GameVars.EnableDrillHeadLevel; i++) Playable(i);
+		RunnerSaveGame.FirstPowerupTutorialComplete = true;
+		RunnerSaveGame.AddCoinsGame(coins);
+		gui.PowerUpsView.ShowAnimated();
+		gui.PowerUpsView.DrillHeadButton.Click();
+		Engine.Step(3);
+	}
+
+	[Fact]
+	public void BuyingTheDrillHeadWithEnoughCoinsStartsIt() {
+		OfferPowerUps(GameVars.DrillHeadPrice + 50);
+		Assert.Equal(50, RunnerSaveGame.TotalCoins);
+		Assert.True(PowerUpManager.Instance.DrillHead.Enabled);
+		Assert.True(bb.PowerupInvincible);
+		Assert.False(gui.CoinStoreView.Visible);
+	}
+
+	[Fact]
+	public void BuyingTheDrillHeadWithTooFewCoinsOpensTheCoinStoreInstead() {
+		OfferPowerUps(GameVars.DrillHeadPrice - 1);
+		Assert.Equal(GameVars.DrillHeadPrice - 1, RunnerSaveGame.TotalCoins);
+		Assert.False(PowerUpManager.Instance.DrillHead.Enabled);
+		Assert.True(gui.CoinStoreView.Visible);
+	}
+
+	[Fact]
+	public void AComboOfLandingsPaysTheComboCoins() {
+		unlocked = GameVars.EnableCoinsLevel;
+		RunWorld(7, "A1", "A2", "End");
+		FireAndLand();
+		Engine.Step(30);
+		Assert.Equal(0, RunnerSaveGame.TotalCoins);
+		FireAndLand();
+		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
+		Assert.Equal(Mathf.RoundToInt(Mathf.Pow(2, GameVars.ComboCoinsExponent) * GameVars.ComboCoinsFactor), RunnerSaveGame.TotalCoins);
 	}
 }
