@@ -1,4 +1,4 @@
-// Stand-in for Flux's event: a span of frames on a track whose hooks the sequence runs as it plays.
+// Stand-in for Flux's events, tracks and the [FEvent] attribute: an event is a span of frames on a track, run by its sequence.
 using UnityEngine;
 
 namespace Flux {
@@ -40,9 +40,11 @@ namespace Flux {
 				finished = false;
 				OnTrigger(since, (float)since / frameRate);
 			}
-			if (finished) return;
-			OnUpdateEvent(Mathf.Min(since, end - StartFrame), (float)Mathf.Min(since, end - StartFrame) / frameRate);
-			if (frame >= end && triggered && !finished) {
+			// Finished, or stopped by its own trigger (a Play of another sequence of the view).
+			if (finished || !triggered) return;
+			int at = Mathf.Min(since, end - StartFrame);
+			OnUpdateEvent(at, (float)at / frameRate);
+			if (frame >= end && triggered) {
 				finished = true;
 				OnFinish();
 			}
