@@ -41,6 +41,15 @@ public class GuiTests
 		return go.AddComponent<TextMeshPro>();
 	}
 
+	/// <summary>The global ticker that runs the views' coroutines.</summary>
+	static void GlobalTicker()
+	{
+		var ticker = new GameObject("GlobalTicker");
+		ticker.AddComponent<TickerBase>();
+		ticker.AddComponent<Ticker>();
+		ticker.AddComponent<global::GlobalTicker>();
+	}
+
 	/// <summary>A Gui2 root with its GUI camera (orthographic, looking at the root), a loading view and the input singleton.</summary>
 	static Gui2 GuiRoot()
 	{
@@ -51,6 +60,7 @@ public class GuiTests
 		camera.transform.localPosition = new Vector3(0, 0, -10);
 		gui.GuiCamera = camera;
 		gui.LoadingView = View<Gui2View>(gui.transform, "LoadingView");
+		GlobalTicker();
 		// No gameplay here: presses that no view takes do not fire.
 		new GameObject("BBInput").AddComponent<BBInput>().CanFire = false;
 		return gui;
@@ -75,49 +85,92 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void ShownAnimatedViewPlaysItsIntroToTheEndWhileGameTimeIsPaused()
+	public void ViewSequencesPlayToTheirEndAndCallBackWhileGameTimeIsPaused()
 	{
 		Engine.Reset();
 		var view = View<Gui2View>(null, "View");
 		Sequence(view, "Intro", 30);
-		Sequence(view, "Outro", 0);
+		Sequence(view, "Outro", 30);
+		Sequence(view, "Blank", 0);
 		Engine.Step();
 		view.Hide();
-		bool finished = false;
+		GameTime.Pause();
 
 		view.ShowAnimated();
-		GameTime.Pause();
-		view.Play("Intro", () => finished = true);
 		Assert.True(view.Visible && view.IsPlaying);
-		Engine.Step(20);
-		Assert.False(finished);
-		Engine.Step(15);
-		Assert.True(finished);
+		Engine.Step(35);
 		Assert.False(view.IsPlaying);
 
-		// A blank outro still ends, with its callback: the view hides.
 		view.HideAnimated();
-		Engine.Step();
+		Engine.Step(20);
+		Assert.True(view.Visible && view.Hiding);
+		Engine.Step(15);
 		Assert.False(view.Visible);
+
+		bool finished = false;
+		view.Play("Blank", () => finished = true);
+		Engine.Step();
+		Assert.True(finished);
+		GameTime.Resume();
+	}
+
+	static FGuiMessageEvent Message(FSequence sequence, Gui2View owner, int frame, string message)
+	{
+		var e = Event<FGuiMessageEvent>(sequence, owner, frame);
+		e.Message = message;
+		return e;
+	}
+
+	/// <summary>MainAudio with the score count's sound.</summary>
+	static void Audio()
+	{
+		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
+		audio.Mixer = new UnityEngine.Audio.AudioMixer();
+		var combo = new GameObject("SFX Combo");
+		combo.transform.parent = audio.transform;
+		combo.AddComponent<MainAudioClips>().Clips = new[] { new MainAudioClips.ClipVariation { Clip = new AudioClip() } };
 	}
 
 	[Fact]
-	public void MessageEventsReachTheViewAtTheirFrame()
+	public void WinViewCountsTheScoreAtItsMessagesThenWaitsUntilHidden()
 	{
 		Engine.Reset();
-		var gui = GuiRoot();
-		var view = View<CoinCounterView>(gui.transform, "CoinCounterView");
-		view.CoinText = Text(view);
-		var increment = Sequence(view, "Increment", 20);
-		Event<FGuiUpdateText>(increment, view, 10);
+		GlobalTicker();
+		Audio();
+		var runner = new GameObject("Runner").AddComponent<Runner>();
+		var win = View<WinView>(null, "WinView");
+		win.NextLevelButton = View<Gui2Button>(win.transform, "Next");
+		win.ReplayButton = View<Gui2Button>(win.transform, "Replay");
+		win.SkipButton = View<Gui2Button>(win.transform, "Skip");
+		win.FacebookLoginButton = View<Gui2Button>(win.transform, "Facebook");
+		win.ScoreCount = new GameObject("ScoreCount");
+		win.ScoreCount.AddComponent<Animation>();
+		win.ScoreCountTitle = new[] { Text(win), Text(win) };
+		win.ScoreCountValue = new[] { Text(win), Text(win) };
+		win.ScoreCountTotal = Text(win);
+		win.ScoreCountTotalAnimation = win.ScoreCount.GetComponent<Animation>();
+		win.CoinsText = Text(win);
+		win.LevelCompleteText = Text(win);
+		win.Leaderboard = Text(win);
+		var intro = Sequence(win, GameVars.CoinsEnabled ? "Intro" : "IntroNoCoins", 45);
+		Message(intro, win, 10, "ScoreCount");
+		Message(intro, win, 30, "Wait");
+		Event<FGuiHideEvent>(intro, win, 40);
 		Engine.Step();
-		view.Show();
+		runner.ScoreCount.AddScoreCount(ScriptLocalization.HighStakes, 50);
 
-		view.IncrementCoins(1234, false);
+		win.ShowAnimated();
 		Engine.Step(5);
-		Assert.Equal("", view.CoinText.text);
+		Assert.Equal("", win.ScoreCountTotal.text);
 		Engine.Step(10);
-		Assert.Equal(1234.ToString("N0", LocalizationManager.CurrentCulture), view.CoinText.text);
+		Assert.Equal(ScriptLocalization.HighStakes, win.ScoreCountTitle[0].text);
+		Assert.Equal("+50", win.ScoreCountTotal.text);
+
+		Engine.Step(100);
+		Assert.True(win.Visible && win.IsPlaying);
+		win.HideAnimated();
+		Engine.Step(15);
+		Assert.False(win.Visible);
 	}
 
 	[Fact]
@@ -174,6 +227,39 @@ public class GuiTests
 		panel.TouchEnabled = false;
 		Click(gui, quit);
 		Assert.Equal(0, quits);
+	}
+
+	[Fact]
+	public void DraggingAListScrollsItsContentWithinTheWindow()
+	{
+		Engine.Reset();
+		var gui = GuiRoot();
+		var list = View<ScrollView>(gui.transform, "List");
+		list.gameObject.layer = LayerMask.NameToLayer("Gui");
+		list.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
+		list.Content = new GameObject("Content").transform;
+		list.Content.parent = list.transform;
+		list.Content.localPosition = Vector3.zero;
+		list.ContentSize = new Vector3(0, 10, 0);
+		list.Window = new Bounds(Vector3.zero, new Vector3(4, 4, 0));
+		Engine.Step();
+		list.Show();
+
+		foreach (var (y, phase) in new[] { (0f, TouchPhase.Began), (3f, TouchPhase.Moved), (3f, TouchPhase.Moved) })
+		{
+			Vector3 p = gui.GuiCamera.WorldToScreenPoint(list.transform.position + new Vector3(0, y, 0));
+			InputDevice.SetTouches(new Touch { fingerId = 0, position = p, phase = phase });
+			Engine.Step();
+		}
+		Assert.Equal(3f, list.Content.localPosition.y, 3);
+
+		Vector3 far = gui.GuiCamera.WorldToScreenPoint(list.transform.position + new Vector3(0, 9, 0));
+		InputDevice.SetTouches(new Touch { fingerId = 0, position = far, phase = TouchPhase.Moved });
+		Engine.Step(2);
+		InputDevice.SetTouches(new Touch { fingerId = 0, position = far, phase = TouchPhase.Ended });
+		Engine.Step();
+		Assert.Equal(6f, list.Content.localPosition.y, 3);
+		Assert.False(gui.IsGrabbingAny);
 	}
 
 	[Fact]

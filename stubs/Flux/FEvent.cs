@@ -1,15 +1,10 @@
-// Stand-in for Flux's event: a span of frames on a track whose hooks the sequence runs as it plays.
+// Stand-in for Flux's events, tracks and the [FEvent] attribute: an event is a span of frames on a track, run by its sequence.
 using UnityEngine;
 
 namespace Flux {
 	[System.AttributeUsage(System.AttributeTargets.Class)]
 	public class FEventAttribute : System.Attribute {
-		public string menu;
-		public System.Type trackType;
-
 		public FEventAttribute(string menu, System.Type trackType) {
-			this.menu = menu;
-			this.trackType = trackType;
 		}
 	}
 
@@ -20,11 +15,10 @@ namespace Flux {
 
 		internal bool triggered, finished;
 
-		public FTrack Track { get { return GetComponentInParent<FTrack>(); } }
-		public Transform Owner { get { FTrack t = Track; return t != null ? t.Owner : null; } }
+		public Transform Owner { get { FTrack t = GetComponentInParent<FTrack>(); return t != null ? t.Owner : null; } }
 		public FSequence Sequence { get { return GetComponentInParent<FSequence>(); } }
 
-		public int EndFrame { get { return StartFrame + Mathf.Clamp(Length, GetMinLength(), GetMaxLength()); } }
+		internal int EndFrame { get { return StartFrame + Mathf.Clamp(Length, GetMinLength(), GetMaxLength()); } }
 
 		protected virtual void OnTrigger(int framesSinceTrigger, float timeSinceTrigger) { }
 		protected virtual void OnUpdateEvent(int framesSinceTrigger, float timeSinceTrigger) { }
@@ -46,9 +40,11 @@ namespace Flux {
 				finished = false;
 				OnTrigger(since, (float)since / frameRate);
 			}
-			if (finished) return;
-			OnUpdateEvent(Mathf.Min(since, end - StartFrame), (float)Mathf.Min(since, end - StartFrame) / frameRate);
-			if (frame >= end && triggered && !finished) {
+			// Finished, or stopped by its own trigger (a Play of another sequence of the view).
+			if (finished || !triggered) return;
+			int at = Mathf.Min(since, end - StartFrame);
+			OnUpdateEvent(at, (float)at / frameRate);
+			if (frame >= end && triggered) {
 				finished = true;
 				OnFinish();
 			}
