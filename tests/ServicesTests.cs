@@ -99,7 +99,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void ACompletedStatueIsRecordedAsAnAchievement()
+	public void ACompletedStatueIsRecordedAsAnAchievementOnce()
 	{
 		Boot();
 		RunnerLevels.Reload();
@@ -109,12 +109,17 @@ public class ServicesTests
 			save.Completed = save.CompletedChecked = save.PieceGrabbed = save.PieceChecked = true;
 			RunnerSaveGame.SaveLevel(save);
 		}
-		Assert.Equal(0, PlayerPrefs.GetInt("Achievement[Statue1]", 0));
+		int unlocked = 0;
+		Application.LogCallback count = (text, stack, type) => { if (text == "Achievement unlocked: Statue1") unlocked++; };
+		Application.logMessageReceived += count;
 
 		Application.LoadLevel("RunnerLevelsMenu");
 		Engine.Step(30);
+		RunnerMenu.Instance.Restart();
+		Engine.Step(30);
+		Application.logMessageReceived -= count;
 
-		Assert.True(RunnerMenu.HasInstance());
+		Assert.Equal(1, unlocked);
 		Assert.Equal(1, PlayerPrefs.GetInt("Achievement[Statue1]", 0));
 		Assert.Equal(0, PlayerPrefs.GetInt("Achievement[Statue2]", 0));
 	}
