@@ -14,6 +14,7 @@ namespace Host
 			camera.orthographic = true;
 			camera.depth = 1;
 			camera.transform.localPosition = new Vector3(0, 0, -10);
+			gui.CharacterSelectView.CurrentCharacter.AddComponent<Gui2View>();
 			Scenes.Child(gui.TapTutorialView.TapButton.gameObject, "Label", typeof(TMPro.TextMeshPro), typeof(MeshRenderer));
 			Layout(root, 0);
 			Scenes.Activate(root);

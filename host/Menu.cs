@@ -99,8 +99,7 @@ namespace Host
 
 		static Collider Bounds(GameObject camera, string name, Vector3 center, Vector3 size)
 		{
-			var go = new GameObject(name, typeof(BoxCollider));
-			go.transform.SetParent(camera.transform.parent, false);
+			var go = Scenes.Child(camera.transform.parent.gameObject, name, typeof(BoxCollider));
 			go.layer = LayerMask.NameToLayer("Ignore Raycast");
 			go.transform.position = center;
 			go.GetComponent<BoxCollider>().size = size;

@@ -73,7 +73,7 @@ namespace Host
 		public static bool Press(string name)
 		{
 			Gui2Button button = Object.FindObjectsOfType<Gui2Button>()
-				.Where(b => b.name == name || Path(b).EndsWith("/" + name))
+				.Where(b => Path(b) == name || Path(b).EndsWith("/" + name))
 				.OrderByDescending(b => Touchable(b)).ThenByDescending(b => OnScreen(b)).FirstOrDefault();
 			if (button == null)
 			{
@@ -165,11 +165,8 @@ namespace Host
 			{
 				Vector3 position = RunnerMenuCamera.Instance.transform.position;
 				still = position == lastCamera ? still + 1 : 0;
-				if (still == 5)
-				{
-					Camera spot = Object.FindObjectsOfType<Camera>().FirstOrDefault(c => !c.enabled && (c.transform.position - position).magnitude < 0.01f);
-					State(RunnerMenuCamera.Instance, "camera", spot != null ? Path(spot) : position.ToString());
-				}
+				Camera spot = Object.FindObjectsOfType<Camera>().FirstOrDefault(c => !c.enabled && (c.transform.position - position).magnitude < 0.01f);
+				State(RunnerMenuCamera.Instance, "camera", still < 5 ? null : spot != null ? Path(spot) : position.ToString());
 				lastCamera = position;
 			}
 		}
@@ -178,6 +175,7 @@ namespace Host
 		static void State(Object thing, string what, string value)
 		{
 			bool known = states.TryGetValue(thing, out string before);
+			if (known && value == null) return;
 			states[thing] = known ? value : null;
 			if (known && before != value) Out.WriteLine(what + ": " + value);
 		}

@@ -35,7 +35,7 @@ namespace Host
 		static void BuildFirst()
 		{
 			GameObject[] roots = Base();
-			var persistent = Root("Persistent", typeof(SaveGameBehaviour), typeof(KongregateWebAPI), typeof(Achievements.AchievementManager), typeof(SupersonicManager));
+			var persistent = Root("Persistent", typeof(SaveGameBehaviour), typeof(KongregateWebAPI), typeof(Achievements.AchievementManager), typeof(SupersonicManager), typeof(SocialBB.Face));
 			Child(persistent, "Global", typeof(StoreManager), typeof(KongregateIntegration));
 			var splash = Root("RunnerSplash", typeof(RunnerSplash));
 			splash.GetComponent<RunnerSplash>().Music = Child(splash, "Music", typeof(AudioSource)).GetComponent<AudioSource>();
