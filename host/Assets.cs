@@ -78,7 +78,7 @@ namespace Host
 			}
 			meshes.Statues = RunnerLevels.Statues.Select((levels, s) => new StatueMeshes.Statue {
 				Resource = StatueResource(s),
-				PartNames = levels.Select((level, p) => "Part" + (p + 1)).ToArray(),
+				PartNames = levels.Select((level, p) => I2.Loc.LocalizationManager.GetTermTranslation("Statue" + (s + 1) + "Part" + (p + 1))).ToArray(),
 			}).ToArray();
 			return meshes;
 		}

@@ -10,6 +10,7 @@ namespace Host
 			GameObject root = Scenes.Root("Gui2", typeof(Gui2));
 			Gui2 gui = root.GetComponent<Gui2>();
 			Scenes.Fill(gui);
+			Scenes.Fill(Scenes.Child(root, "DebugView", typeof(DebugView)).GetComponent<DebugView>());
 			Camera camera = gui.GuiCamera;
 			camera.orthographic = true;
 			camera.depth = 1;

@@ -69,6 +69,7 @@ namespace Host
 			menuCamera.BoundingBoxAdventure = Bounds(camera, "BoundingBoxAdventure", new Vector3(width / 2, 0, 50), new Vector3(width + 30, 20, 1));
 			menuCamera.BoundingBoxEvents = Bounds(camera, "BoundingBoxEvents", new Vector3(EventX, 0, 50), new Vector3(30, 20, 1));
 
+			Scenes.Child(root, "ResetTrigger", typeof(ResetTrigger), typeof(BoxCollider)).transform.position = new Vector3(0, 6, 10);
 			var elder = Scenes.Child(root, "Elder", typeof(ElderTapTrigger), typeof(BoxCollider));
 			elder.transform.position = new Vector3(-6, -1, 5);
 			var intro = Scenes.Child(root, "ElderIntro", typeof(ElderIntro)).GetComponent<ElderIntro>();

@@ -8,18 +8,30 @@ namespace Host
 	{
 		static int Main(string[] args)
 		{
+			string platform = null, language = null;
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				if (args[i] == "--data") Environment.SetEnvironmentVariable("GAME_DATA_DIR", args[i + 1]);
 				else if (args[i] == "--url-map") Environment.SetEnvironmentVariable("GAME_URL_MAP", args[i + 1]);
+				else if (args[i] == "--platform") platform = args[i + 1];
+				else if (args[i] == "--language") language = args[i + 1];
 				else
 				{
-					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=TARGET,...]  (or GAME_DATA_DIR, GAME_URL_MAP)");
+					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=TARGET,...] [--platform NAME] [--language NAME]  (or GAME_DATA_DIR, GAME_URL_MAP)");
 					return 2;
 				}
 			}
 			KongregatePage.Install();
 			Scenes.RegisterAll();
+			// The device: its platform (Application.platform) and its language, chosen as I2's language buttons choose it.
+			if (platform != null) Engine.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform);
+			if (language != null)
+			{
+				var choice = new GameObject("Language").AddComponent<I2.Loc.SetLanguage>();
+				choice._Language = language;
+				choice.SendMessage("OnClick");
+				UnityEngine.Object.Destroy(choice.gameObject);
+			}
 			Console.WriteLine("== save and data folder: " + Engine.DataFolder);
 			Scenes.Start();
 			Player.Poll();
