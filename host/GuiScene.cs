@@ -17,8 +17,19 @@ namespace Host
 			camera.transform.localPosition = new Vector3(0, 0, -10);
 			gui.CharacterSelectView.CurrentCharacter.AddComponent<Gui2View>();
 			Scenes.Child(gui.TapTutorialView.TapButton.gameObject, "Label", typeof(TMPro.TextMeshPro), typeof(MeshRenderer));
+			// The views whose code plays their outro without hiding them: the outro hides them.
+			Sequence<FGuiHideEvent>(gui.BackButtonView, "Outro");
+			Sequence<FGuiHideEvent>(gui.ReviveView, "Outro");
 			Layout(root, 0);
 			Scenes.Activate(root);
+		}
+
+		/// A view's named sequence (scene content) with one event of type T at its first frame, acting on the view.
+		public static T Sequence<T>(Gui2View view, string name) where T : Flux.FEvent
+		{
+			GameObject track = Scenes.Child(Scenes.Child(view.gameObject, name, typeof(Flux.FSequence)), "Track", typeof(Flux.FTrack));
+			track.GetComponent<Flux.FTrack>().Owner = view.transform;
+			return track.AddComponent<T>();
 		}
 
 		/// Gives every button and scroll view under root a 2D collider on the "Gui" layer at its own cell of a grid in front
