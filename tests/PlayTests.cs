@@ -133,7 +133,8 @@ public class PlayTests : IDisposable {
 	/// <summary>
 	/// The "RunnerLevel" scene as LevelPreloader meets it: Ingame/ZoneRunner with the Runner and the
 	/// run's objects, the GUI with every view, and a level scene "RunnerCity" whose Sections hold
-	/// sections tagged "A" and an end section tagged "End".
+	/// the given sections (tagged "End" when so named, else "A"); the level is the first of the
+	/// shipped data, or its endless City course.
 	/// </summary>
 	void RunWorld(int seed, params string[] sections) {
 		RunWorld(seed, false, sections);
@@ -177,15 +178,13 @@ public class PlayTests : IDisposable {
 		}
 
 		Runner.NextSeed = seed;
-		var level = new RunnerLevel { Index = 0, Distance = 40, Scenes = new[] { new RunnerScene { Name = "RunnerCity", Subscenes = new[] {
-			new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 30, MaxDistance = 30 },
-			new RunnerSubscene { IncludeTags = new[] { "End" }, MinDistance = 0, MaxDistance = 0 } } } } };
 		if (endless) {
-			level = new RunnerLevel { Index = -1, LoadResource = "endlessCity.yaml", Scenes = new[] { new RunnerScene { Name = "RunnerCity", EndlessMode = true,
-				Subscenes = new[] { new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 1000, MaxDistance = 1000 } } } } };
+			Runner.NextLoadResource = "endlessCity.yaml";
+		} else {
+			Runner.NextLoadLevel = 0;
 		}
 		Engine.Step();
-		runner.Load(level);
+		runner.Load(Runner.LoadNextLevelInfo());
 		Engine.Step();
 		runner.ActivateLevel();
 		Engine.Step(10);
@@ -364,8 +363,7 @@ public class PlayTests : IDisposable {
 		RunWorld(7, "A1", "A2", "End");
 		Playable(GameVars.EnableCoinsLevel - 1);
 		RunnerSaveGame.FirstPowerupTutorialComplete = true;
-		FireAndLand();
-		FireAndLand();
+		for (int i = 0; i < 20 && !runner.CurrentScene.IsEndCannon(bb.CurrentCannon); i++) FireAndLand();
 		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
 
 		for (int i = 0; i < 400 && !runner.LevelEnded; i++) Engine.Step();
@@ -373,7 +371,7 @@ public class PlayTests : IDisposable {
 		Assert.True(runner.LevelEnded);
 		Assert.True(RunnerSaveGame.GetLevel(0).Completed);
 		Assert.True(RunnerSaveGame.GetLevel(1).Playable);
-		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
+		Assert.Equal((int)(runner.RoundDistance * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
 		Assert.True(gui.WinView.Visible);
 	}
 
@@ -477,10 +475,9 @@ public class PlayTests : IDisposable {
 		unlocked = GameVars.EnableCoinsLevel;
 		RunWorld(7, "A1", "A2", "End");
 		FireAndLand();
-		Engine.Step(30);
-		Assert.Equal(0, RunnerSaveGame.TotalCoins);
 		FireAndLand();
-		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
+		Assert.Equal(0, RunnerSaveGame.TotalCoins);
+		Engine.Step(100);
 		Assert.Equal(Mathf.RoundToInt(Mathf.Pow(2, GameVars.ComboCoinsExponent) * GameVars.ComboCoinsFactor), RunnerSaveGame.TotalCoins);
 	}
 

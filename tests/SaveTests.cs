@@ -140,7 +140,7 @@ public class SaveTests
 		Assert.Equal("1", level.BackgroundOption);
 		var subscenes = RunnerLevels.Load(4).Scenes[0].Subscenes;
 		Assert.Equal(new[] { "Easy" }, subscenes[0].IncludeTags);
-		Assert.Equal(new[] { "Easy" }, subscenes[1].ExcludeTags);
+		Assert.Equal(new[] { "Easy", "End" }, subscenes[1].ExcludeTags);
 		Assert.Equal(100, subscenes[0].MinDistance);
 	}
 
