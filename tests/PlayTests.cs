@@ -408,7 +408,7 @@ public class PlayTests : IDisposable {
 	}
 
 	[Fact]
-	public void PauseStopsGameTimeAndTheFlight() {
+	public void PauseStopsGameTimeAndTheFlightAndRetryStartsANewLayout() {
 		RunWorld(7, "A1", "A2", "End");
 		BBInput.Instance.Fire();
 		Engine.Step(20);
@@ -424,6 +424,14 @@ public class PlayTests : IDisposable {
 		Engine.Step(5);
 		Assert.True(GameTime.FixedTime > time);
 		Assert.NotEqual(position, bb.transform.position);
+
+		gui.PauseView.PauseButton.Click();
+		gui.PauseView.RetryButton.Click();
+		Engine.Step(30);
+		Assert.False(GameTime.Paused);
+		Assert.NotEqual(7, runner.Seed);
+		Assert.Equal(runner.CurrentScene.StartCannon, bb.CurrentCannon);
+		Assert.Equal(CannoneerState.Controlled, bb.State);
 	}
 
 	[Fact]
