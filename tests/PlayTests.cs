@@ -432,6 +432,7 @@ public class PlayTests : IDisposable {
 		Assert.NotEqual(7, runner.Seed);
 		Assert.Equal(runner.CurrentScene.StartCannon, bb.CurrentCannon);
 		Assert.Equal(CannoneerState.Controlled, bb.State);
+		Assert.Equal(bb.CurrentCannon.ActualTransform.position, bb.transform.position);
 	}
 
 	[Fact]
