@@ -438,15 +438,17 @@ public class PlayTests : IDisposable {
 	[Fact]
 	public void AnEndlessLossKeepsTheDistanceAsTheRecordAndPaysItsCoins() {
 		RunWorld(3, true, "A1", "A2");
-		FireAndLand();
-		FireAndLand();
-		Assert.Equal(40f, bb.transform.position.x, 2);
+		for (int i = 0; i < 4; i++) FireAndLand();
+		Assert.Equal(80f, bb.transform.position.x, 2);
+		// Each shot keeps at least 70 units of sections ahead of the cannon fired from (x 60 last).
+		var sequence = runner.CurrentScene.SectionSequence;
+		Assert.True(sequence[sequence.Count - 1].Position.x + 20 >= 60 + 70);
+
 		bb.HitSomething(bb.CurrentCannon.ActualTransform.GetComponent<Collider>());
 		Engine.Step(150);
 		Assert.True(gui.EndlessLoseView.Visible);
-		Assert.Equal(40, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
-		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
-		Assert.True(runner.CurrentScene.SectionSequence.Count > 0);
+		Assert.Equal(80, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
+		Assert.Equal((int)(80 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
 	}
 
 	/// <summary>
