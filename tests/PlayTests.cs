@@ -169,6 +169,9 @@ public class PlayTests : IDisposable {
 		runner = Make("ZoneRunner", ingame.transform).AddComponent<Runner>();
 		runner.Wall = Make("MovingWall", ingame.transform).AddComponent<MovingWall>();
 		runner.Wall.transform.position = new Vector3(-30, 0, 0);
+		var wallCollider = runner.Wall.gameObject.AddComponent<BoxCollider>();
+		wallCollider.isTrigger = true;
+		wallCollider.size = new Vector3(2, 40, 4);
 
 		var root = new GameObject("RunnerCity");
 		var holder = Make("Sections", root.transform);
@@ -516,5 +519,16 @@ public class PlayTests : IDisposable {
 		for (int i = 0; i < 200 && GameTime.FixedTime < 2.05f; i++) Engine.Step();
 		Assert.True(BBInput.Instance.Fired);
 		Assert.Equal(2.0f, BBInput.Instance.TouchStartTime, 1);
+	}
+
+	[Fact]
+	public void TheWallStartsWithTheFirstShotAndKillsWhoWaits() {
+		RunWorld(7, "A1", "A2", "End");
+		Engine.Step(120);
+		Assert.Equal(CannoneerState.Controlled, bb.State);
+		FireAndLand();
+		for (int i = 0; i < 1200 && bb.State == CannoneerState.Controlled; i++) Engine.Step();
+		Assert.Equal(CannoneerState.Dying, bb.State);
+		Assert.True(runner.Wall.transform.position.x > 10);
 	}
 }
