@@ -174,6 +174,9 @@ public class Cannon : BaseMonoBehaviour {
 			if (CannonManager.HasInstance()) {
 				CannonManager.Instance.CannonEntered(this);
 			}
+			if (Recorder.HasInstance()) {
+				Recorder.Instance.EnterCannon(this);
+			}
 			if (IsCheckpoint && SaveCheckpoint) {
 				((BulletBoy)cannoneer).TemporaryCheckpoint = this;
 			}
