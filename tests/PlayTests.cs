@@ -160,6 +160,8 @@ public class PlayTests : IDisposable {
 		gui.GuiCamera = Make("GuiCamera", gui.transform).AddComponent<Camera>();
 		Fill(gui, 2);
 		gui.ReviveView.Timer.AddComponent<MeshRenderer>();
+		// The character screen belongs to the menu; its Start would cache a blank Characters asset.
+		gui.CharacterSelectView.enabled = false;
 		var camera = GameObject.Find("Main Camera");
 		camera.transform.parent = ingame.transform;
 		camera.tag = "MainCamera";
