@@ -16,6 +16,7 @@ public class ServicesTests
 		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
 		KongregatePage.Install();
 		RunnerSaveGame.ClearWithoutSave();
+		RunnerSaveGame.EnableSave = true;
 		var ticker = new GameObject("GlobalTicker");
 		ticker.AddComponent<GlobalTicker>();
 		ticker.AddComponent<Ticker>();
@@ -28,6 +29,7 @@ public class ServicesTests
 		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
 		KongregatePage.Install();
 		RunnerSaveGame.ClearWithoutSave();
+		RunnerSaveGame.EnableSave = true;
 		Host.Scenes.RegisterAll();
 		Host.Scenes.Start();
 		// Gui2 loads "GuiScene" once per process; a test after the first builds it itself.
