@@ -17,19 +17,12 @@ public class ServicesTests
 		KongregatePage.Install();
 		RunnerSaveGame.ClearWithoutSave();
 		RunnerSaveGame.EnableSave = true;
-		var ticker = new GameObject("GlobalTicker");
-		ticker.AddComponent<GlobalTicker>();
-		ticker.AddComponent<Ticker>();
 	}
 
 	/// <summary>The player's first scene and the GUI, built by the host; the page has answered and the store has settled.</summary>
 	static void Boot()
 	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
-		KongregatePage.Install();
-		RunnerSaveGame.ClearWithoutSave();
-		RunnerSaveGame.EnableSave = true;
+		Start();
 		Host.Scenes.RegisterAll();
 		Host.Scenes.Start();
 		// Gui2 loads "GuiScene" once per process; a test after the first builds it itself.
