@@ -1,0 +1,474 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Audio;
+using Xunit;
+
+/// <summary>
+/// The run: cannons seating and firing the character, flights, landings and deaths.
+/// </summary>
+public class PlayTests {
+	GameObject ingame;
+	BulletBoy bb;
+
+	static GameObject Make(string name, Transform parent) {
+		var g = new GameObject(name);
+		if (parent != null) g.transform.parent = parent;
+		return g;
+	}
+
+	/// <summary>
+	/// The objects a run needs around the character, built as the level's prefabs would be.
+	/// </summary>
+	void World() {
+		Engine.Reset();
+		GameTime.Resume();
+		GameTime.NormalSpeedAll();
+		GameTime.SetFixedTime(0);
+		RunnerSaveGame.ClearWithoutSave();
+		Cannon.SaveCheckpoint = true;
+		Engine.RegisterAsset("HelmetSparks", () => { var s = new GameObject("HelmetSparks"); s.AddComponent<ParticleEmitter>(); return s; });
+		var global = new GameObject("Global");
+		global.AddComponent<GlobalTicker>();
+		global.AddComponent<Ticker>();
+		ingame = new GameObject("Ingame");
+		ingame.AddComponent<Ticker>();
+		Make("Main Camera", null).AddComponent<Camera>();
+		var powerUps = Make("PowerUpManager", ingame.transform);
+		Make("Bouncy", powerUps.transform).AddComponent<BounceAbility>();
+		Make("DrillHead", powerUps.transform).AddComponent<DrillHeadAbility>().HotheadDebrisPrefab = Particles("Debris");
+		Make("SlowMo", powerUps.transform).AddComponent<SlowMoAbility>();
+		Make("Dive", powerUps.transform).AddComponent<DiveAbility>().ParticlesPrefab = Particles("DiveParticles");
+		powerUps.AddComponent<PowerUpManager>();
+		Make("BBInput", ingame.transform).AddComponent<BBInput>();
+		var bbObject = Make("BulletBoy", ingame.transform);
+		var collider = Make("Collider", bbObject.transform);
+		var capsule = collider.AddComponent<CapsuleCollider>();
+		capsule.isTrigger = true;
+		capsule.radius = 0.3f;
+		capsule.height = 1;
+		collider.AddComponent<Rigidbody>().isKinematic = true;
+		collider.AddComponent<CannoneerCollider>();
+		Make("Trail", bbObject.transform).AddComponent<TrailRenderer>();
+		bb = bbObject.AddComponent<BulletBoy>();
+		bb.Character = MakeCharacter(bbObject.transform);
+	}
+
+	static Character MakeCharacter(Transform parent) {
+		var g = Make("Character", parent);
+		var character = g.AddComponent<Character>();
+		character.Id = "BulletBoy";
+		character.Mesh = Make("Mesh", g.transform);
+		character.RagdollPrefab = new GameObject("Ragdoll");
+		character.RagdollPrefab.SetActive(false);
+		character.EndLevelCamera = Make("EndLevelCamera", g.transform).AddComponent<Camera>();
+		var gear = Make("Gear", g.transform).AddComponent<BulletBoyGear>();
+		gear.DrillHelmet = new[] { Make("DrillHelmet", gear.transform) };
+		gear.BounceHelmet = new[] { Make("BounceHelmet", gear.transform) };
+		gear.Helmet = Make("Helmet", gear.transform);
+		gear.BallisticsLaser = Make("Laser", gear.transform);
+		character.Gear = gear;
+		character.CheerClip = character.FallClip = character.AuchClip = character.LongCheerClip = Clips(g.transform);
+		return character;
+	}
+
+	static GameObject Particles(string name) {
+		var prefab = new GameObject(name);
+		prefab.AddComponent<ParticleSystem>();
+		prefab.SetActive(false);
+		return prefab;
+	}
+
+	static MainAudioClips Clips(Transform parent) {
+		var clips = Make("Clips", parent).AddComponent<MainAudioClips>();
+		clips.Clips = new MainAudioClips.ClipVariation[0];
+		return clips;
+	}
+
+	/// <summary>
+	/// A cannon aiming at the given angle (degrees clockwise from up), its barrel a trigger sphere.
+	/// </summary>
+	Cannon MakeCannon(string name, Vector3 position, float angle) {
+		var g = Make(name, ingame.transform);
+		g.transform.position = position;
+		var barrel = Make("Barrel", g.transform);
+		var sphere = barrel.AddComponent<SphereCollider>();
+		sphere.isTrigger = true;
+		sphere.radius = 1;
+		barrel.AddComponent<CannonCollider>();
+		var cannon = g.AddComponent<Cannon>();
+		cannon.Rotation.Directions = new Direction[0];
+		cannon.Rotation.ArbitraryDirections = new[] { angle };
+		return cannon;
+	}
+
+	/// <summary>
+	/// What Runner.ActivateLevel does to the scene ticker, then the character enters the start cannon.
+	/// </summary>
+	void Start(Cannon start) {
+		var ticker = ingame.GetComponent<Ticker>();
+		ticker.InitBehaviours();
+		ticker.DoCheckpointReset();
+		start.Enter(bb);
+		Engine.Step(10);
+	}
+
+	Runner runner;
+	Gui2 gui;
+	List<string> errors = new List<string>();
+
+	/// <summary>
+	/// The "RunnerLevel" scene as LevelPreloader meets it: Ingame/ZoneRunner with the Runner and the
+	/// run's objects, the GUI with every view, and a level scene "RunnerCity" whose Sections hold
+	/// sections tagged "A" and an end section tagged "End".
+	/// </summary>
+	void RunWorld(int seed, params string[] sections) {
+		RunWorld(seed, false, sections);
+	}
+
+	/// <summary>
+	/// Levels made playable (and the first power-up tutorial done) before the level starts.
+	/// </summary>
+	int unlocked;
+
+	void RunWorld(int seed, bool endless, params string[] sections) {
+		World();
+		for (int i = 0; i < unlocked; i++) Playable(i);
+		RunnerSaveGame.FirstPowerupTutorialComplete = unlocked > 0;
+		Application.logMessageReceived += (text, stack, type) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(text); };
+		RunnerLevels.Reload();
+		GameVars.Reload();
+		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
+		audio.Mixer = new AudioMixer();
+		new GameObject("SupersonicManager").AddComponent<SupersonicManager>();
+		GameObject.Find("Global").AddComponent<StoreManager>();
+		gui = new GameObject("Gui2").AddComponent<Gui2>();
+		gui.GuiCamera = Make("GuiCamera", gui.transform).AddComponent<Camera>();
+		Fill(gui, 2);
+		gui.ReviveView.Timer.AddComponent<MeshRenderer>();
+		var camera = GameObject.Find("Main Camera");
+		camera.transform.parent = ingame.transform;
+		camera.tag = "MainCamera";
+		camera.AddComponent<FocusCamera>();
+		Make("CannonManager", ingame.transform).AddComponent<CannonManager>();
+		Make("ComboManager", ingame.transform).AddComponent<ComboManager>();
+		runner = Make("ZoneRunner", ingame.transform).AddComponent<Runner>();
+		runner.Wall = Make("MovingWall", ingame.transform).AddComponent<MovingWall>();
+		runner.Wall.transform.position = new Vector3(-30, 0, 0);
+
+		var root = new GameObject("RunnerCity");
+		var holder = Make("Sections", root.transform);
+		holder.SetActive(false);
+		foreach (var name in sections) {
+			Section(holder.transform, name, name.StartsWith("End") ? "End" : "A");
+		}
+
+		Runner.NextSeed = seed;
+		var level = new RunnerLevel { Index = 0, Distance = 40, Scenes = new[] { new RunnerScene { Name = "RunnerCity", Subscenes = new[] {
+			new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 30, MaxDistance = 30 },
+			new RunnerSubscene { IncludeTags = new[] { "End" }, MinDistance = 0, MaxDistance = 0 } } } } };
+		if (endless) {
+			level = new RunnerLevel { Index = -1, LoadResource = "endlessCity.yaml", Scenes = new[] { new RunnerScene { Name = "RunnerCity", EndlessMode = true,
+				Subscenes = new[] { new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 1000, MaxDistance = 1000 } } } } };
+		}
+		Engine.Step();
+		runner.Load(level);
+		Engine.Step();
+		runner.ActivateLevel();
+		Engine.Step(10);
+	}
+
+	/// <summary>
+	/// A section 20 wide: its start cannon at 0 aiming 45 degrees right, its End at 20; an end
+	/// section carries a RunnerEndCannon at 0 instead.
+	/// </summary>
+	void Section(Transform holder, string name, string tag) {
+		var section = Make(name, holder);
+		var start = MakeCannon("Start", Vector3.zero, 45);
+		start.transform.parent = section.transform;
+		start.IsSafeStart = true;
+		var end = Make("End", section.transform);
+		end.transform.localPosition = new Vector3(20, 0, 0);
+		var floor = Make("Floor", section.transform);
+		floor.transform.localPosition = new Vector3(10, -5, 0);
+		floor.AddComponent<BoxCollider>().size = new Vector3(20, 1, 4);
+		if (tag == "End") {
+			start.AutoFire = true;
+			start.gameObject.AddComponent<RunnerEndCannon>();
+		}
+		section.AddComponent<MeshRenderer>();
+		var runnerSection = section.AddComponent<RunnerSection>();
+		runnerSection.Start = start.transform;
+		runnerSection.End = end.transform;
+		runnerSection.Tags = new[] { tag };
+		runnerSection.PossibleEnds = new Transform[0];
+	}
+
+	/// <summary>
+	/// Gives each public field that holds a component or object a new child carrying it, so every
+	/// view and the views' own parts exist.
+	/// </summary>
+	static void Fill(Component c, int depth) {
+		foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+			var t = f.FieldType;
+			if (t.IsArray && (typeof(Component).IsAssignableFrom(t.GetElementType()) || t.GetElementType() == typeof(GameObject))) {
+				var items = Array.CreateInstance(t.GetElementType(), 3);
+				for (int i = 0; i < 3; i++) items.SetValue(Create(t.GetElementType(), c.transform, f.Name + i, depth), i);
+				f.SetValue(c, items);
+			} else if (f.GetValue(c) == null || f.GetValue(c).Equals(null)) {
+				var v = Create(t, c.transform, f.Name, depth);
+				if (v != null) f.SetValue(c, v);
+			}
+		}
+	}
+
+	static object Create(Type t, Transform parent, string name, int depth) {
+		if (t == typeof(GameObject)) return Make(name, parent);
+		if (t == typeof(Transform)) return Make(name, parent).transform;
+		if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Camera)) return null;
+		var component = Make(name, parent).AddComponent(t);
+		if (component is Animation) ((Animation)component).clip = new AnimationClip();
+		if (depth > 0 && component is MonoBehaviour) Fill(component, depth - 1);
+		return component;
+	}
+
+	[Fact]
+	public void FiredCharacterLandsInTheNextCannon() {
+		World();
+		var first = MakeCannon("First", Vector3.zero, 45);
+		var next = MakeCannon("Next", new Vector3(20, 0, 0), 45);
+		Start(first);
+		Assert.Equal(first, bb.CurrentCannon);
+
+		BBInput.Instance.Fire();
+		Engine.Step(2);
+		Assert.Equal(CannoneerState.Flying, bb.State);
+		Assert.Equal(first, bb.LastCannon);
+		Assert.Null(first.Cannoneer);
+
+		for (int i = 0; i < 150 && bb.CurrentCannon == null; i++) Engine.Step();
+		Assert.Equal(next, bb.CurrentCannon);
+		Assert.Equal(CannoneerState.Controlled, bb.State);
+		Engine.Step(10);
+		Assert.True(Vector3.Distance(next.ActualTransform.position, bb.transform.position) < 0.01f);
+	}
+
+	[Fact]
+	public void AnObstacleInTheFlightKills() {
+		World();
+		var first = MakeCannon("First", Vector3.zero, 45);
+		var wall = Make("Wall", ingame.transform);
+		wall.transform.position = new Vector3(6, 6, 0);
+		wall.AddComponent<BoxCollider>().size = new Vector3(1, 4, 4);
+		wall.AddComponent<Obstacle>();
+		Start(first);
+
+		BBInput.Instance.Fire();
+		Engine.Step(2);
+		for (int i = 0; i < 100 && bb.State == CannoneerState.Flying; i++) Engine.Step();
+		Assert.Equal(CannoneerState.Dying, bb.State);
+		Assert.Null(bb.CurrentCannon);
+		Assert.True(bb.transform.position.x < 7);
+	}
+
+	[Fact]
+	public void AnAutoFireCannonFiresAfterItsDelayWithoutInput() {
+		World();
+		var first = MakeCannon("First", Vector3.zero, 90);
+		first.AutoFire = true;
+		first.AutoFireDelay = 0.5f;
+		Start(first);
+		Engine.Step(15);
+		Assert.Equal(first, bb.CurrentCannon);
+		Engine.Step(30);
+		Assert.Equal(CannoneerState.Flying, bb.State);
+		Assert.True(bb.trajectory.startSpeed.x > 19.9f);
+	}
+
+	[Fact]
+	public void AControlCannonTurnsWhileHeldAndFiresOnRelease() {
+		World();
+		var first = MakeCannon("First", Vector3.zero, 0);
+		first.Rotation.ArbitraryDirections = new float[] { 0, 90 };
+		first.Rotation.OverrideTimePerDirection = 0.5f;
+		first.gameObject.AddComponent<CannonControl>();
+		Start(first);
+		var still = first.LogicRotation;
+		Engine.Step(60);
+		Assert.Equal(still, first.LogicRotation);
+
+		BBInput.Instance.StartFiring(Vector3.zero);
+		Engine.Step(40);
+		Assert.Equal(first, bb.CurrentCannon);
+		BBInput.Instance.StopFiring(Vector3.zero);
+		Engine.Step(2);
+		Assert.Equal(CannoneerState.Flying, bb.State);
+		Assert.Equal(first, bb.LastCannon);
+	}
+
+	[Fact]
+	public void ALevelLoadsWithTheSameSectionOrderForTheSameSeed() {
+		RunWorld(42, "A1", "A2", "A3", "End");
+		var order = string.Join(",", runner.CurrentScene.SectionSequence.ConvertAll(i => i.Section.name));
+		Assert.Equal(42, runner.Seed);
+		Assert.Equal(runner.CurrentScene.StartCannon, bb.CurrentCannon);
+		Assert.EndsWith("End", order);
+		Assert.True(gui.CounterView.Visible);
+
+		RunWorld(42, "A1", "A2", "A3", "End");
+		Assert.Equal(order, string.Join(",", runner.CurrentScene.SectionSequence.ConvertAll(i => i.Section.name)));
+	}
+
+	static void Playable(int index) {
+		var save = RunnerSaveGame.GetLevel(index);
+		save.Playable = true;
+		RunnerSaveGame.SaveLevel(save);
+	}
+
+	/// <summary>
+	/// Taps once seated and steps until the character sits in another cannon (or the time runs out).
+	/// </summary>
+	void FireAndLand() {
+		var from = bb.CurrentCannon;
+		BBInput.Instance.Fire();
+		for (int i = 0; i < 200 && (bb.CurrentCannon == null || bb.CurrentCannon == from); i++) Engine.Step();
+		Engine.Step(10);
+	}
+
+	/// <summary>
+	/// An obstacle over the first section, in the way of the first shot.
+	/// </summary>
+	void ObstacleInFirstFlight() {
+		var wall = Make("Wall", runner.CurrentScene.SectionSequence[0].Section.transform);
+		wall.transform.localPosition = new Vector3(6, 6, 0);
+		wall.AddComponent<BoxCollider>().size = new Vector3(1, 4, 4);
+		wall.AddComponent<Obstacle>();
+		Engine.Step();
+	}
+
+	[Fact]
+	public void ReachingTheEndCannonSavesTheLevelCompleteTheNextPlayableAndTheCoins() {
+		RunWorld(7, "A1", "A2", "End");
+		Playable(GameVars.EnableCoinsLevel - 1);
+		RunnerSaveGame.FirstPowerupTutorialComplete = true;
+		FireAndLand();
+		FireAndLand();
+		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
+
+		for (int i = 0; i < 400 && !runner.LevelEnded; i++) Engine.Step();
+		Engine.Step(5);
+		Assert.True(runner.LevelEnded);
+		Assert.True(RunnerSaveGame.GetLevel(0).Completed);
+		Assert.True(RunnerSaveGame.GetLevel(1).Playable);
+		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
+		Assert.True(gui.WinView.Visible);
+	}
+
+	[Fact]
+	public void DeathWithoutRevivesShowsTheLoseView() {
+		RunWorld(7, "A1", "A2", "End");
+		ObstacleInFirstFlight();
+		BBInput.Instance.Fire();
+		Engine.Step(200);
+		Assert.Equal(CannoneerState.Dying, bb.State);
+		Assert.True(gui.LoseView.Visible);
+		Assert.False(BBInput.Instance.enabled);
+		Assert.False(RunnerSaveGame.GetLevel(0).Completed);
+	}
+
+	[Fact]
+	public void ARevivePaysRevivesAndSeatsTheCharacterInTheLastSafeCannon() {
+		RunWorld(7, "A1", "A2", "End");
+		Playable(GameVars.EnableRevivesLevel - 1);
+		RunnerSaveGame.AddRevives(5 - RunnerSaveGame.Revives);
+		FireAndLand();
+		var safe = bb.CurrentCannon;
+		Assert.Equal(runner.CurrentScene.SectionSequence[1].Section.Start, safe.transform);
+		bb.HitSomething(safe.ActualTransform.GetComponent<Collider>());
+		Engine.Step(120);
+		Assert.True(gui.ReviveView.Visible);
+
+		gui.ReviveView.ReviveButton.Click();
+		Engine.Step(60);
+		Assert.Equal(4, RunnerSaveGame.Revives);
+		Assert.Equal(1, runner.ReviveCount);
+		Assert.Equal(safe, bb.CurrentCannon);
+		Assert.False(gui.LoseView.Visible);
+	}
+
+	[Fact]
+	public void PauseStopsGameTimeAndTheFlight() {
+		RunWorld(7, "A1", "A2", "End");
+		BBInput.Instance.Fire();
+		Engine.Step(20);
+		gui.PauseView.PauseButton.Click();
+		float time = GameTime.FixedTime;
+		var position = bb.transform.position;
+		Engine.Step(30);
+		Assert.True(GameTime.Paused);
+		Assert.Equal(time, GameTime.FixedTime);
+		Assert.Equal(position, bb.transform.position);
+
+		gui.PauseView.ContinueButton.Click();
+		Engine.Step(5);
+		Assert.True(GameTime.FixedTime > time);
+		Assert.NotEqual(position, bb.transform.position);
+	}
+
+	[Fact]
+	public void AnEndlessLossKeepsTheDistanceAsTheRecordAndPaysItsCoins() {
+		RunWorld(3, true, "A1", "A2");
+		FireAndLand();
+		FireAndLand();
+		Assert.Equal(40f, bb.transform.position.x, 2);
+		bb.HitSomething(bb.CurrentCannon.ActualTransform.GetComponent<Collider>());
+		Engine.Step(150);
+		Assert.True(gui.EndlessLoseView.Visible);
+		Assert.Equal(40, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
+		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
+		Assert.True(runner.CurrentScene.SectionSequence.Count > 0);
+	}
+
+	/// <summary>
+	/// The run's power-up offer as the drill head level shows it, with the given coins.
+	/// </summary>
+	void OfferPowerUps(int coins) {
+		RunWorld(7, "A1", "A2", "End");
+		for (int i = 0; i < GameVars.EnableDrillHeadLevel; i++) Playable(i);
+		RunnerSaveGame.FirstPowerupTutorialComplete = true;
+		RunnerSaveGame.AddCoinsGame(coins);
+		gui.PowerUpsView.ShowAnimated();
+		gui.PowerUpsView.DrillHeadButton.Click();
+		Engine.Step(3);
+	}
+
+	[Fact]
+	public void BuyingTheDrillHeadWithEnoughCoinsStartsIt() {
+		OfferPowerUps(GameVars.DrillHeadPrice + 50);
+		Assert.Equal(50, RunnerSaveGame.TotalCoins);
+		Assert.True(PowerUpManager.Instance.DrillHead.Enabled);
+		Assert.True(bb.PowerupInvincible);
+		Assert.False(gui.CoinStoreView.Visible);
+	}
+
+	[Fact]
+	public void BuyingTheDrillHeadWithTooFewCoinsOpensTheCoinStoreInstead() {
+		OfferPowerUps(GameVars.DrillHeadPrice - 1);
+		Assert.Equal(GameVars.DrillHeadPrice - 1, RunnerSaveGame.TotalCoins);
+		Assert.False(PowerUpManager.Instance.DrillHead.Enabled);
+		Assert.True(gui.CoinStoreView.Visible);
+	}
+
+	[Fact]
+	public void AComboOfLandingsPaysTheComboCoins() {
+		unlocked = GameVars.EnableCoinsLevel;
+		RunWorld(7, "A1", "A2", "End");
+		FireAndLand();
+		Engine.Step(30);
+		Assert.Equal(0, RunnerSaveGame.TotalCoins);
+		FireAndLand();
+		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
+		Assert.Equal(Mathf.RoundToInt(Mathf.Pow(2, GameVars.ComboCoinsExponent) * GameVars.ComboCoinsFactor), RunnerSaveGame.TotalCoins);
+	}
+}
