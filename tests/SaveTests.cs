@@ -7,8 +7,7 @@ public class SaveTests
 {
 	static string NewGame(string folder = null)
 	{
-		Engine.Reset(folder);
-		RunnerSaveGame.ClearWithoutSave();
+		World.Reset(folder);
 		new GameObject("SaveGame").AddComponent<SaveGameBehaviour>();
 		return Engine.DataFolder;
 	}
