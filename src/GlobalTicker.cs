@@ -4,23 +4,9 @@ public class GlobalTicker : AutoDestroySingleton<GlobalTicker>
 {
     /// <summary>
     /// Counts fixed steps since load; it is static, so it is not reset by replacing the ticker
-    /// object. It moves on at the first read in each fixed step, so every Ticker sees the new step
-    /// whatever order the FixedUpdates run in.
+    /// object.
     /// </summary>
-    public static int FixedFrameCount
-    {
-        get
-        {
-            if (Time.fixedTime != countedFixedTime)
-            {
-                countedFixedTime = Time.fixedTime;
-                fixedFrameCount++;
-            }
-            return fixedFrameCount;
-        }
-    }
-    static int fixedFrameCount;
-    static float countedFixedTime;
+    public static int FixedFrameCount = 0;
 
     public static TickerBase Ticker
     {
@@ -38,5 +24,10 @@ public class GlobalTicker : AutoDestroySingleton<GlobalTicker>
     protected override void OnDestroy()
     {
         base.OnDestroy();
+    }
+
+    void FixedUpdate()
+    {
+        FixedFrameCount++;
     }
 }

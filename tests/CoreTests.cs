@@ -24,7 +24,7 @@ public class CoreTests
 	/// <summary>A new world with the object that carries the global ticker.</summary>
 	static void NewWorld()
 	{
-		Engine.Reset();
+		World.Reset();
 		GameTime.NormalSpeedAll();
 		GameTime.Resume();
 		var global = new GameObject("GlobalTicker");

@@ -87,7 +87,7 @@ public class GuiTests
 	[Fact]
 	public void ViewSequencesPlayToTheirEndAndCallBackWhileGameTimeIsPaused()
 	{
-		Engine.Reset();
+		World.Reset();
 		var view = View<Gui2View>(null, "View");
 		Sequence(view, "Intro", 30);
 		Sequence(view, "Outro", 30);
@@ -134,7 +134,7 @@ public class GuiTests
 	[Fact]
 	public void WinViewCountsTheScoreAtItsMessagesThenWaitsUntilHidden()
 	{
-		Engine.Reset();
+		World.Reset();
 		GlobalTicker();
 		Audio();
 		var runner = new GameObject("Runner").AddComponent<Runner>();
@@ -176,7 +176,7 @@ public class GuiTests
 	[Fact]
 	public void BackButtonPopsPushedViewsInOrder()
 	{
-		Engine.Reset();
+		World.Reset();
 		var gui = GuiRoot();
 		var back = gui.BackButtonView = View<BackButtonView>(gui.transform, "BackButtonView");
 		back.BackButton = Button(back, "Back", 0);
@@ -205,7 +205,7 @@ public class GuiTests
 	[Fact]
 	public void ClickOnAButtonRunsItsHandlerOnlyWhenItsViewTakesTouches()
 	{
-		Engine.Reset();
+		World.Reset();
 		var gui = GuiRoot();
 		var panel = View<Gui2View>(gui.transform, "Panel");
 		var play = Button(panel, "Play", -2);
@@ -232,7 +232,7 @@ public class GuiTests
 	[Fact]
 	public void DraggingAListScrollsItsContentWithinTheWindow()
 	{
-		Engine.Reset();
+		World.Reset();
 		var gui = GuiRoot();
 		var list = View<ScrollView>(gui.transform, "List");
 		list.gameObject.layer = LayerMask.NameToLayer("Gui");
@@ -265,7 +265,7 @@ public class GuiTests
 	[Fact]
 	public void SetLanguageChangesTheTextsViewsShow()
 	{
-		Engine.Reset();
+		World.Reset();
 		var view = View<TutorialTextView>(null, "DiveTutorialView");
 		view.Text = Text(view);
 		view.Text.gameObject.AddComponent<Localize>().Term = "DiveTutorial";

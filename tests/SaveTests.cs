@@ -81,7 +81,7 @@ public class SaveTests
 	[Fact]
 	public void UnreadableSaveGivesANewGame()
 	{
-		Engine.Reset();
+		World.Reset();
 		PlayerPrefs.SetString("Savegame[Guest]", "CoinsIncomeGame: [{\"");
 		NewGame(Engine.DataFolder);
 		Assert.Equal(0, RunnerSaveGame.TotalCoins);

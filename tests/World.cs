@@ -9,6 +9,7 @@ public static class World
 	{
 		RunnerSaveGame.EnableSave = true;
 		Engine.Reset(folder);
+		Host.ProjectSettings.Apply();
 		GameTime.Resume();
 		GameTime.NormalSpeedAll();
 		RunnerSaveGame.ClearWithoutSave();

@@ -21,6 +21,9 @@ namespace UnityEngine
 		/// Application.isPlaying (false for editor tools).
 		public static bool IsPlaying = true;
 
+		/// The project's Script Execution Order: type name to order (default 0, lower runs first).
+		public static readonly Dictionary<string, int> ExecutionOrder = new Dictionary<string, int>();
+
 		/// Application.platform.
 		public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
 
@@ -111,13 +114,13 @@ namespace UnityEngine
 					finally { inFixed = false; }
 				}
 				RunStarts();
-				foreach (MonoBehaviour mb in behaviours.ToArray())
+				foreach (MonoBehaviour mb in Ordered())
 					if (mb.started) Run(LoopOf(mb.GetType()).Update, mb);
 				Coroutines.Resume(Coroutines.Phase.Update);
 				float dt = FrameTime * timeScale;
 				foreach (Component c in components.ToArray())
 					if (LoopOf(c.GetType()).Hooks && HookLive(c)) Guard(() => c.OnEngineUpdate(dt));
-				foreach (MonoBehaviour mb in behaviours.ToArray())
+				foreach (MonoBehaviour mb in Ordered())
 					if (mb.started) Run(LoopOf(mb.GetType()).LateUpdate, mb);
 				Coroutines.Resume(Coroutines.Phase.EndOfFrame);
 				ProcessDestroys();
@@ -133,9 +136,12 @@ namespace UnityEngine
 				if (!mb.destroyed && mb.go.activeInHierarchy) Call(mb, "OnApplicationPause", paused, true);
 		}
 
+		static MonoBehaviour[] Ordered() => ExecutionOrder.Count == 0 ? behaviours.ToArray()
+			: behaviours.OrderBy(mb => ExecutionOrder.TryGetValue(mb.GetType().Name, out int order) ? order : 0).ToArray();
+
 		static void FixedStep()
 		{
-			foreach (MonoBehaviour mb in behaviours.ToArray())
+			foreach (MonoBehaviour mb in Ordered())
 			{
 				Action<MonoBehaviour> fixedUpdate = LoopOf(mb.GetType()).FixedUpdate;
 				if (fixedUpdate != null && Live(mb))
