@@ -7,8 +7,7 @@ public class SaveTests
 {
 	static string NewGame(string folder = null)
 	{
-		Engine.Reset(folder);
-		RunnerSaveGame.ClearWithoutSave();
+		World.Reset(folder);
 		new GameObject("SaveGame").AddComponent<SaveGameBehaviour>();
 		return Engine.DataFolder;
 	}
@@ -82,7 +81,7 @@ public class SaveTests
 	[Fact]
 	public void UnreadableSaveGivesANewGame()
 	{
-		Engine.Reset();
+		World.Reset();
 		PlayerPrefs.SetString("Savegame[Guest]", "CoinsIncomeGame: [{\"");
 		NewGame(Engine.DataFolder);
 		Assert.Equal(0, RunnerSaveGame.TotalCoins);
