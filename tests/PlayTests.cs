@@ -8,9 +8,21 @@ using Xunit;
 /// <summary>
 /// The run: cannons seating and firing the character, flights, landings and deaths.
 /// </summary>
-public class PlayTests {
+public class PlayTests : IDisposable {
 	GameObject ingame;
 	BulletBoy bb;
+
+	/// <summary>
+	/// Gives back the static state a run changes (saving off, time scale, queued level and seed).
+	/// </summary>
+	public void Dispose() {
+		RunnerSaveGame.EnableSave = true;
+		GameTime.Resume();
+		GameTime.NormalSpeedAll();
+		Runner.NextLoadLevel = Runner.NextSeed = -1;
+		Runner.NextLoadResource = null;
+		Cannon.SaveCheckpoint = true;
+	}
 
 	static GameObject Make(string name, Transform parent) {
 		var g = new GameObject(name);
@@ -121,7 +133,8 @@ public class PlayTests {
 	/// <summary>
 	/// The "RunnerLevel" scene as LevelPreloader meets it: Ingame/ZoneRunner with the Runner and the
 	/// run's objects, the GUI with every view, and a level scene "RunnerCity" whose Sections hold
-	/// sections tagged "A" and an end section tagged "End".
+	/// the given sections (tagged "End" when so named, else "A"); the level is the first of the
+	/// shipped data, or its endless City course.
 	/// </summary>
 	void RunWorld(int seed, params string[] sections) {
 		RunWorld(seed, false, sections);
@@ -165,15 +178,13 @@ public class PlayTests {
 		}
 
 		Runner.NextSeed = seed;
-		var level = new RunnerLevel { Index = 0, Distance = 40, Scenes = new[] { new RunnerScene { Name = "RunnerCity", Subscenes = new[] {
-			new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 30, MaxDistance = 30 },
-			new RunnerSubscene { IncludeTags = new[] { "End" }, MinDistance = 0, MaxDistance = 0 } } } } };
 		if (endless) {
-			level = new RunnerLevel { Index = -1, LoadResource = "endlessCity.yaml", Scenes = new[] { new RunnerScene { Name = "RunnerCity", EndlessMode = true,
-				Subscenes = new[] { new RunnerSubscene { IncludeTags = new[] { "A" }, MinDistance = 1000, MaxDistance = 1000 } } } } };
+			Runner.NextLoadResource = "endlessCity.yaml";
+		} else {
+			Runner.NextLoadLevel = 0;
 		}
 		Engine.Step();
-		runner.Load(level);
+		runner.Load(Runner.LoadNextLevelInfo());
 		Engine.Step();
 		runner.ActivateLevel();
 		Engine.Step(10);
@@ -352,8 +363,7 @@ public class PlayTests {
 		RunWorld(7, "A1", "A2", "End");
 		Playable(GameVars.EnableCoinsLevel - 1);
 		RunnerSaveGame.FirstPowerupTutorialComplete = true;
-		FireAndLand();
-		FireAndLand();
+		for (int i = 0; i < 20 && !runner.CurrentScene.IsEndCannon(bb.CurrentCannon); i++) FireAndLand();
 		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
 
 		for (int i = 0; i < 400 && !runner.LevelEnded; i++) Engine.Step();
@@ -361,7 +371,7 @@ public class PlayTests {
 		Assert.True(runner.LevelEnded);
 		Assert.True(RunnerSaveGame.GetLevel(0).Completed);
 		Assert.True(RunnerSaveGame.GetLevel(1).Playable);
-		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
+		Assert.Equal((int)(runner.RoundDistance * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
 		Assert.True(gui.WinView.Visible);
 	}
 
@@ -398,7 +408,7 @@ public class PlayTests {
 	}
 
 	[Fact]
-	public void PauseStopsGameTimeAndTheFlight() {
+	public void PauseStopsGameTimeAndTheFlightAndRetryStartsANewLayout() {
 		RunWorld(7, "A1", "A2", "End");
 		BBInput.Instance.Fire();
 		Engine.Step(20);
@@ -414,6 +424,15 @@ public class PlayTests {
 		Engine.Step(5);
 		Assert.True(GameTime.FixedTime > time);
 		Assert.NotEqual(position, bb.transform.position);
+
+		gui.PauseView.PauseButton.Click();
+		gui.PauseView.RetryButton.Click();
+		Engine.Step(30);
+		Assert.False(GameTime.Paused);
+		Assert.NotEqual(7, runner.Seed);
+		Assert.Equal(runner.CurrentScene.StartCannon, bb.CurrentCannon);
+		Assert.Equal(CannoneerState.Controlled, bb.State);
+		Assert.Equal(bb.CurrentCannon.ActualTransform.position, bb.transform.position);
 	}
 
 	[Fact]
@@ -465,10 +484,9 @@ public class PlayTests {
 		unlocked = GameVars.EnableCoinsLevel;
 		RunWorld(7, "A1", "A2", "End");
 		FireAndLand();
-		Engine.Step(30);
-		Assert.Equal(0, RunnerSaveGame.TotalCoins);
 		FireAndLand();
-		Assert.True(runner.CurrentScene.IsEndCannon(bb.CurrentCannon));
+		Assert.Equal(0, RunnerSaveGame.TotalCoins);
+		Engine.Step(100);
 		Assert.Equal(Mathf.RoundToInt(Mathf.Pow(2, GameVars.ComboCoinsExponent) * GameVars.ComboCoinsFactor), RunnerSaveGame.TotalCoins);
 	}
 
@@ -496,6 +514,5 @@ public class PlayTests {
 		for (int i = 0; i < 200 && GameTime.FixedTime < 2.05f; i++) Engine.Step();
 		Assert.True(BBInput.Instance.Fired);
 		Assert.Equal(2.0f, BBInput.Instance.TouchStartTime, 1);
-		Runner.NextLoadLevel = Runner.NextSeed = -1;
 	}
 }
