@@ -35,6 +35,8 @@ namespace Host
 			Console.WriteLine("== save and data folder: " + Engine.DataFolder);
 			Scenes.Start();
 			Player.Poll();
+			// Half a second for the game to come up before the player's first input.
+			Player.Step(30);
 			Player.Run(Console.In);
 			return 0;
 		}
