@@ -87,7 +87,7 @@ public class GuiTests
 	[Fact]
 	public void ViewSequencesPlayToTheirEndAndCallBackWhileGameTimeIsPaused()
 	{
-		Engine.Reset();
+		World.Reset();
 		var view = View<Gui2View>(null, "View");
 		Sequence(view, "Intro", 30);
 		Sequence(view, "Outro", 30);
@@ -111,6 +111,7 @@ public class GuiTests
 		view.Play("Blank", () => finished = true);
 		Engine.Step();
 		Assert.True(finished);
+		GameTime.Resume();
 	}
 
 	static FGuiMessageEvent Message(FSequence sequence, Gui2View owner, int frame, string message)
@@ -133,7 +134,7 @@ public class GuiTests
 	[Fact]
 	public void WinViewCountsTheScoreAtItsMessagesThenWaitsUntilHidden()
 	{
-		Engine.Reset();
+		World.Reset();
 		GlobalTicker();
 		Audio();
 		var runner = new GameObject("Runner").AddComponent<Runner>();
@@ -175,7 +176,7 @@ public class GuiTests
 	[Fact]
 	public void BackButtonPopsPushedViewsInOrder()
 	{
-		Engine.Reset();
+		World.Reset();
 		var gui = GuiRoot();
 		var back = gui.BackButtonView = View<BackButtonView>(gui.transform, "BackButtonView");
 		back.BackButton = Button(back, "Back", 0);
@@ -204,7 +205,7 @@ public class GuiTests
 	[Fact]
 	public void ClickOnAButtonRunsItsHandlerOnlyWhenItsViewTakesTouches()
 	{
-		Engine.Reset();
+		World.Reset();
 		var gui = GuiRoot();
 		var panel = View<Gui2View>(gui.transform, "Panel");
 		var play = Button(panel, "Play", -2);
@@ -229,9 +230,42 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void DraggingAListScrollsItsContentWithinTheWindow()
+	{
+		World.Reset();
+		var gui = GuiRoot();
+		var list = View<ScrollView>(gui.transform, "List");
+		list.gameObject.layer = LayerMask.NameToLayer("Gui");
+		list.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
+		list.Content = new GameObject("Content").transform;
+		list.Content.parent = list.transform;
+		list.Content.localPosition = Vector3.zero;
+		list.ContentSize = new Vector3(0, 10, 0);
+		list.Window = new Bounds(Vector3.zero, new Vector3(4, 4, 0));
+		Engine.Step();
+		list.Show();
+
+		foreach (var (y, phase) in new[] { (0f, TouchPhase.Began), (3f, TouchPhase.Moved), (3f, TouchPhase.Moved) })
+		{
+			Vector3 p = gui.GuiCamera.WorldToScreenPoint(list.transform.position + new Vector3(0, y, 0));
+			InputDevice.SetTouches(new Touch { fingerId = 0, position = p, phase = phase });
+			Engine.Step();
+		}
+		Assert.Equal(3f, list.Content.localPosition.y, 3);
+
+		Vector3 far = gui.GuiCamera.WorldToScreenPoint(list.transform.position + new Vector3(0, 9, 0));
+		InputDevice.SetTouches(new Touch { fingerId = 0, position = far, phase = TouchPhase.Moved });
+		Engine.Step(2);
+		InputDevice.SetTouches(new Touch { fingerId = 0, position = far, phase = TouchPhase.Ended });
+		Engine.Step();
+		Assert.Equal(6f, list.Content.localPosition.y, 3);
+		Assert.False(gui.IsGrabbingAny);
+	}
+
+	[Fact]
 	public void SetLanguageChangesTheTextsViewsShow()
 	{
-		Engine.Reset();
+		World.Reset();
 		var view = View<TutorialTextView>(null, "DiveTutorialView");
 		view.Text = Text(view);
 		view.Text.gameObject.AddComponent<Localize>().Term = "DiveTutorial";
