@@ -17,10 +17,11 @@ namespace Host
 				else if (args[i] == "--language") language = args[i + 1];
 				else
 				{
-					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=TARGET,...] [--platform NAME] [--language NAME]  (or GAME_DATA_DIR, GAME_URL_MAP)");
+					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=FOLDER-OR-LOOPBACK-URL;...] [--platform NAME] [--language NAME]  (or GAME_DATA_DIR, GAME_URL_MAP)");
 					return 2;
 				}
 			}
+			ProjectSettings.Apply();
 			KongregatePage.Install();
 			Scenes.RegisterAll();
 			// The device: its platform (Application.platform) and its language, chosen as I2's language buttons choose it.

@@ -9,14 +9,9 @@ public class MenuTests
 	/// A new game process on folder (null: a new one), its save seeded by seed, booted to the splash.
 	static string Boot(Action seed = null, string folder = null)
 	{
-		// What other tests of this process may have left in the game's statics (saving back on writes the old save).
-		RunnerSaveGame.EnableSave = true;
-		Engine.Reset(folder);
+		World.Reset(folder);
 		KongregatePage.Install();
 		Scenes.RegisterAll();
-		RunnerSaveGame.ClearWithoutSave();
-		GameTime.Resume();
-		GameTime.NormalSpeedAll();
 		UnityEngine.Object.DestroyImmediate(Characters.Instance);
 		UnityEngine.Object.DestroyImmediate(StatueMeshes.Instance);
 		Player.Out = TextWriter.Null;
