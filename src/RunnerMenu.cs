@@ -100,9 +100,10 @@ public class RunnerMenu : SingletonMonoBehaviour<RunnerMenu>
             List<RunnerLevel> levels = RunnerLevels.GetLevelsForStatue(i);
             for (int j=0; j<levels.Count; j++) {
                 RunnerLevelSave levelSave = RunnerSaveGame.GetLevel(levels[j].Index);
-                // Requires PieceChecked as well, so a statue whose last piece is about to animate
-                // is not snapped to its end pose before the reward plays.
-                allGrabbed = allGrabbed && levelSave.PieceGrabbed && levelSave.PieceChecked;
+                // Requires PieceChecked as well and leaves out the piece picked above (already
+                // marked checked), so a statue whose last piece is about to animate is not snapped
+                // to its end pose before the reward plays.
+                allGrabbed = allGrabbed && levelSave.PieceGrabbed && levelSave.PieceChecked && levels[j] != selectedPartLevel;
             }
             if (allGrabbed) {
                 SingletonMonoBehaviour<Achievements.AchievementManager>.Instance.CompleteStatue(i+1);
