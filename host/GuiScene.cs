@@ -15,7 +15,8 @@ namespace Host
 			camera.orthographic = true;
 			camera.depth = 1;
 			camera.transform.localPosition = new Vector3(0, 0, -10);
-			gui.CharacterSelectView.CurrentCharacter.AddComponent<Gui2View>();
+			foreach (GameObject slot in new[] { gui.CharacterSelectView.PreviousCharacter, gui.CharacterSelectView.CurrentCharacter, gui.CharacterSelectView.NextCharacter })
+				slot.AddComponent<Gui2View>();
 			Scenes.Child(gui.TapTutorialView.TapButton.gameObject, "Label", typeof(TMPro.TextMeshPro), typeof(MeshRenderer));
 			// The views whose code plays their outro without hiding them: the outro hides them.
 			Sequence<FGuiHideEvent>(gui.BackButtonView, "Outro");

@@ -127,7 +127,8 @@ namespace Host
 		{
 			if (Application.loadedLevelName != scene)
 				Out.WriteLine("== scene " + (scene = Application.loadedLevelName));
-			var views = Object.FindObjectsOfType<Gui2View>().Where(v => !(v is Gui2Button)).ToList();
+			// Views inside views are written when they hold something to read or press.
+			var views = Object.FindObjectsOfType<Gui2View>().Where(v => !(v is Gui2Button) && (v.Parent == null || v.GetComponentInChildren<Gui2Button>() != null || v.GetComponentInChildren<TextMeshPro>() != null)).ToList();
 			foreach (Gui2View gone in shown.Keys.Where(v => v == null || !views.Contains(v)).ToList())
 			{
 				if (shown[gone]) Out.WriteLine("hide " + (gone == null ? "(destroyed view)" : Path(gone)));
