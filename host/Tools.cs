@@ -179,29 +179,56 @@ namespace Host
 			Console.WriteLine(copy.name + ": " + string.Join(", ", copy.GetComponents<Collider>().Select(c => c.GetType().Name)));
 		}
 
-		/// The editor's preview of an [ExecuteInEditMode] component on a blank object: its Awake, Start and Updates and
-		/// its gizmos, with a cannon and a target where the component needs them.
+		/// The editor's preview of an [ExecuteInEditMode] component on a blank object: its Awake, Start and Updates, its
+		/// gizmos; with the cannon, target, path or obstacle its fields name.
 		static void Preview(Type type)
 		{
 			var go = new GameObject(type.Name);
 			go.SetActive(false);
-			go.transform.position = new Vector3(0, 0, 0);
-			if (typeof(Cannon).IsAssignableFrom(type) || type == typeof(AimAt) || type == typeof(VariableFireSpeed)) go.AddComponent<Cannon>();
+			if (typeof(CannonContainer).IsAssignableFrom(type) || type == typeof(AimAt) || type == typeof(VariableFireSpeed)) go.AddComponent<Cannon>();
 			if (type == typeof(CameraHorizontalFov)) go.AddComponent<Camera>();
 			var component = go.AddComponent(type);
-			if (component is AimAt aim)
+			var target = new GameObject("Target").transform;
+			target.position = new Vector3(20, 5, 0);
+			if (component is AimAt aim) aim.who = target;
+			if (component is CircleBasedTranslation circle)
 			{
-				aim.who = new GameObject("Target").transform;
-				aim.who.position = new Vector3(20, 5, 0);
+				circle.Target = target;
+				circle.Radius = 5;
+			}
+			if (component is CannonWaterPath water)
+			{
+				water.Path = New("Path", typeof(CameraPathBezierAnimator)).GetComponent<CameraPathBezierAnimator>();
+				water.Path.bezier = Path(water.Path.gameObject);
+			}
+			if (component is PathTranslation translation)
+			{
+				translation.Path = Path(new GameObject("Path"));
+				translation.Obstacle = Scenes.Child(go, "Obstacle", typeof(Rigidbody));
+				translation.StartTimes = new float[0];
 			}
 			go.SetActive(true);
 			Engine.Step(2);
-			MethodInfo gizmos = type.GetMethod("OnDrawGizmos", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			gizmos?.Invoke(component, null);
-			Show(go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToArray());
+			// PathTranslation ticks in edit mode (it rebuilds its obstacles lazily for that).
+			(component as PathTranslation)?.Tick();
+			type.GetMethod("OnDrawGizmos", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(component, null);
+			Show(go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Concat(new[] { target.gameObject }).ToArray());
 			Console.WriteLine(type.Name + " rotation " + go.transform.rotation.eulerAngles);
+			if (go.GetComponent<Cannon>() != null) Console.WriteLine("fire speed " + go.GetComponent<Cannon>().FireSpeed);
+			if (go.GetComponent<Camera>() != null) Console.WriteLine("field of view " + go.GetComponent<Camera>().fieldOfView);
 			if (go.GetComponent<MeshFilter>() != null)
 				Console.WriteLine("mesh of " + go.GetComponent<MeshFilter>().mesh.vertices.Length + " vertices in " + go.GetComponent<MeshFilter>().mesh.subMeshCount + " submeshes");
+		}
+
+		static CameraPathBezier Path(GameObject go)
+		{
+			var path = go.AddComponent<CameraPathBezier>();
+			path.controlPoints = new[] { new Vector3(0, 0, 0), new Vector3(30, 10, 0) }.Select((p, i) => {
+				var point = Scenes.Child(go, "Point" + i, typeof(CameraPathBezierControlPoint));
+				point.transform.position = p;
+				return point.GetComponent<CameraPathBezierControlPoint>();
+			}).ToArray();
+			return path;
 		}
 	}
 }

@@ -43,7 +43,7 @@ public class BezierGenerator:MonoBehaviour {
 				// diff shifts the rest of it by the same amount. That first point is kept only for
 				// the very first curve, because for later curves it would duplicate the previous
 				// last point.
-				if (diff == Vector3.zero) {
+				if (i == 0) {
 					if (first) {
 						allControlPoints.Add (controlPoint);
 					}

@@ -33,7 +33,7 @@ namespace UnityEngine
 		internal static void Log(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 
 		public static bool isPlaying => Engine.IsPlaying;
-		public static bool isEditor => false;
+		public static bool isEditor => !Engine.IsPlaying;
 		public static RuntimePlatform platform => Engine.Platform;
 		public static string absoluteURL => Engine.AbsoluteURL;
 		public static int targetFrameRate { get; set; } = -1;
