@@ -53,13 +53,6 @@ namespace Host
 			return errors == 0 ? 0 : 1;
 		}
 
-		static GameObject New(string name, params Type[] components)
-		{
-			var go = new GameObject(name);
-			foreach (Type t in components) go.AddComponent(t);
-			return go;
-		}
-
 		static void Show(IEnumerable<Component> items) => Show(items.Select(c => c.gameObject).ToArray());
 
 		static void Show(params GameObject[] items)
@@ -89,7 +82,7 @@ namespace Host
 		{
 			var pads = new GameObject("LevelPads").AddComponent<LevelButtonPadGenerator>();
 			pads.LevelButtonsParent = Buttons().transform;
-			pads.LevelPadPrefab = New("LevelPad", typeof(MeshFilter), typeof(MeshRenderer));
+			pads.LevelPadPrefab = new GameObject("LevelPad", typeof(MeshFilter), typeof(MeshRenderer));
 			pads.Regenerate();
 			Show(pads.transform.Cast<Transform>().Select(t => t.gameObject).ToArray());
 		}
@@ -116,7 +109,7 @@ namespace Host
 			}
 			foreach (bool random in new[] { false, true })
 			{
-				var path = New(random ? "GeneratedPath" : "PathThroughPoints", typeof(MeshRenderer), typeof(CameraPathBezier), typeof(BezierMesh));
+				var path = new GameObject(random ? "GeneratedPath" : "PathThroughPoints", typeof(MeshRenderer), typeof(CameraPathBezier), typeof(BezierMesh));
 				var generator = path.AddComponent<BezierGenerator>();
 				generator.Curves = curves;
 				if (random) generator.Generate();
@@ -146,7 +139,7 @@ namespace Host
 
 		static void RemoveCurves()
 		{
-			var animated = New("Animated", typeof(Animation));
+			var animated = new GameObject("Animated", typeof(Animation));
 			var clip = new AnimationClip { name = "Idle" };
 			animated.GetComponent<Animation>().AddClip(clip, clip.name);
 			var arm = Scenes.Child(animated, "Arm");
@@ -167,7 +160,7 @@ namespace Host
 
 		static void Colliders()
 		{
-			var original = New("Original", typeof(BoxCollider), typeof(SphereCollider), typeof(CapsuleCollider), typeof(MeshCollider));
+			var original = new GameObject("Original", typeof(BoxCollider), typeof(SphereCollider), typeof(CapsuleCollider), typeof(MeshCollider));
 			var copy = new GameObject("Restored");
 			var backups = new ColliderBackup[] { new BoxColliderBackup(), new SphereColliderBackup(), new CapsuleColliderBackup(), new MeshColliderBackup() };
 			foreach (Collider c in original.GetComponents<Collider>())
@@ -198,7 +191,7 @@ namespace Host
 			}
 			if (component is CannonWaterPath water)
 			{
-				water.Path = New("Path", typeof(CameraPathBezierAnimator)).GetComponent<CameraPathBezierAnimator>();
+				water.Path = new GameObject("Path", typeof(CameraPathBezierAnimator)).GetComponent<CameraPathBezierAnimator>();
 				water.Path.bezier = Path(water.Path.gameObject);
 			}
 			if (component is PathTranslation translation)

@@ -55,10 +55,7 @@ public class ToolsTests
 		Engine.Reset();
 		var curves = new GameObject("Curves");
 		Child(curves.transform, "Point").AddComponent<CameraPathBezierControlPoint>();
-		var path = new GameObject("Path");
-		path.AddComponent<MeshRenderer>();
-		path.AddComponent<CameraPathBezier>();
-		path.AddComponent<BezierMesh>();
+		var path = new GameObject("Path", typeof(MeshRenderer), typeof(CameraPathBezier), typeof(BezierMesh));
 		var generator = path.AddComponent<BezierGenerator>();
 		generator.Curves = curves;
 		var points = new List<Vector3> { new Vector3(-5, 0, 0), new Vector3(20, 4, 0), new Vector3(45, 0, 0) };
