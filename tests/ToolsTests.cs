@@ -72,6 +72,8 @@ public class ToolsTests
 	public void MainAudioPlaysNamedSoundAndFadesMixerOverGameTime()
 	{
 		Engine.Reset();
+		GameTime.Resume();
+		GameTime.NormalSpeedAll();
 		Host.Assets.Register();
 		var ticker = new GameObject("GlobalTicker");
 		ticker.AddComponent<GlobalTicker>();
