@@ -10,10 +10,12 @@ namespace Host
 			GameObject root = Scenes.Root("Gui2", typeof(Gui2));
 			Gui2 gui = root.GetComponent<Gui2>();
 			Scenes.Fill(gui);
+			Scenes.Fill(Scenes.Child(root, "DebugView", typeof(DebugView)).GetComponent<DebugView>());
 			Camera camera = gui.GuiCamera;
 			camera.orthographic = true;
 			camera.depth = 1;
 			camera.transform.localPosition = new Vector3(0, 0, -10);
+			gui.CharacterSelectView.CurrentCharacter.AddComponent<Gui2View>();
 			Scenes.Child(gui.TapTutorialView.TapButton.gameObject, "Label", typeof(TMPro.TextMeshPro), typeof(MeshRenderer));
 			Layout(root, 0);
 			Scenes.Activate(root);

@@ -41,6 +41,15 @@ public class GuiTests
 		return go.AddComponent<TextMeshPro>();
 	}
 
+	/// <summary>The global ticker that runs the views' coroutines.</summary>
+	static void GlobalTicker()
+	{
+		var ticker = new GameObject("GlobalTicker");
+		ticker.AddComponent<TickerBase>();
+		ticker.AddComponent<Ticker>();
+		ticker.AddComponent<global::GlobalTicker>();
+	}
+
 	/// <summary>A Gui2 root with its GUI camera (orthographic, looking at the root), a loading view and the input singleton.</summary>
 	static Gui2 GuiRoot()
 	{
@@ -51,6 +60,7 @@ public class GuiTests
 		camera.transform.localPosition = new Vector3(0, 0, -10);
 		gui.GuiCamera = camera;
 		gui.LoadingView = View<Gui2View>(gui.transform, "LoadingView");
+		GlobalTicker();
 		// No gameplay here: presses that no view takes do not fire.
 		new GameObject("BBInput").AddComponent<BBInput>().CanFire = false;
 		return gui;
@@ -75,30 +85,32 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void ShownAnimatedViewPlaysItsIntroToTheEndWhileGameTimeIsPaused()
+	public void ViewSequencesPlayToTheirEndAndCallBackWhileGameTimeIsPaused()
 	{
 		Engine.Reset();
 		var view = View<Gui2View>(null, "View");
 		Sequence(view, "Intro", 30);
-		Sequence(view, "Outro", 0);
+		Sequence(view, "Outro", 30);
+		Sequence(view, "Blank", 0);
 		Engine.Step();
 		view.Hide();
-		bool finished = false;
+		GameTime.Pause();
 
 		view.ShowAnimated();
-		GameTime.Pause();
-		view.Play("Intro", () => finished = true);
 		Assert.True(view.Visible && view.IsPlaying);
-		Engine.Step(20);
-		Assert.False(finished);
-		Engine.Step(15);
-		Assert.True(finished);
+		Engine.Step(35);
 		Assert.False(view.IsPlaying);
 
-		// A blank outro still ends, with its callback: the view hides.
 		view.HideAnimated();
-		Engine.Step();
+		Engine.Step(20);
+		Assert.True(view.Visible && view.Hiding);
+		Engine.Step(15);
 		Assert.False(view.Visible);
+
+		bool finished = false;
+		view.Play("Blank", () => finished = true);
+		Engine.Step();
+		Assert.True(finished);
 	}
 
 	static FGuiMessageEvent Message(FSequence sequence, Gui2View owner, int frame, string message)
@@ -108,13 +120,9 @@ public class GuiTests
 		return e;
 	}
 
-	/// <summary>The global ticker (coroutines of views) and MainAudio with the score count's sound.</summary>
-	static void TickerAndAudio()
+	/// <summary>MainAudio with the score count's sound.</summary>
+	static void Audio()
 	{
-		var ticker = new GameObject("GlobalTicker");
-		ticker.AddComponent<TickerBase>();
-		ticker.AddComponent<Ticker>();
-		ticker.AddComponent<GlobalTicker>();
 		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
 		audio.Mixer = new UnityEngine.Audio.AudioMixer();
 		var combo = new GameObject("SFX Combo");
@@ -126,7 +134,8 @@ public class GuiTests
 	public void WinViewCountsTheScoreAtItsMessagesThenWaitsUntilHidden()
 	{
 		Engine.Reset();
-		TickerAndAudio();
+		GlobalTicker();
+		Audio();
 		var runner = new GameObject("Runner").AddComponent<Runner>();
 		var win = View<WinView>(null, "WinView");
 		win.NextLevelButton = View<Gui2Button>(win.transform, "Next");
