@@ -200,12 +200,18 @@ namespace Host
 				translation.Obstacle = Scenes.Child(go, "Obstacle", typeof(Rigidbody));
 				translation.StartTimes = new float[0];
 			}
+			if (component is DoubleDoor)
+				foreach (string part in new[] { "Top", "Bottom", "PressTop", "PressBottom" })
+				{
+					var animation = Scenes.Child(go, part, typeof(Animation)).GetComponent<Animation>();
+					foreach (string clip in new[] { "Close", "Open" }) animation.AddClip(new AnimationClip { name = clip, length = 1 }, clip);
+				}
 			go.SetActive(true);
 			Engine.Step(2);
 			// PathTranslation ticks in edit mode (it rebuilds its obstacles lazily for that).
 			(component as PathTranslation)?.Tick();
 			type.GetMethod("OnDrawGizmos", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(component, null);
-			Show(go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Concat(new[] { target.gameObject }).ToArray());
+			Show(go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToArray());
 			Console.WriteLine(type.Name + " rotation " + go.transform.rotation.eulerAngles);
 			if (go.GetComponent<Cannon>() != null) Console.WriteLine("fire speed " + go.GetComponent<Cannon>().FireSpeed);
 			if (go.GetComponent<Camera>() != null) Console.WriteLine("field of view " + go.GetComponent<Camera>().fieldOfView);
