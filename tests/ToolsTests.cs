@@ -18,7 +18,6 @@ public class ToolsTests
 	public void LevelButtonsCollectsLevelChildrenInOrder()
 	{
 		Engine.Reset();
-		Engine.IsPlaying = false;
 		var buttons = new GameObject("LevelButtons").AddComponent<LevelButtons>();
 		foreach (int i in new[] { 2, 0, 3, 1 })
 			Child(buttons, "Level" + i).AddComponent<Gui2LevelButton>();
@@ -33,9 +32,9 @@ public class ToolsTests
 	public void StatuePiecesBuildsEachStatuesPartsFromStatueMeshes()
 	{
 		Engine.Reset();
-		Engine.IsPlaying = false;
 		RunnerLevels.Reload();
 		Host.Assets.Register();
+		Object.DestroyImmediate(StatueMeshes.Instance);
 		var pieces = new GameObject("StatuePieces").AddComponent<StatuePieces>();
 
 		pieces.Regenerate();

@@ -241,6 +241,8 @@ namespace UnityEngine
 
 		static void Enable(MonoBehaviour mb)
 		{
+			// In edit mode (IsPlaying false) only [ExecuteInEditMode] behaviours run, as in the editor.
+			if (!IsPlaying && !mb.GetType().IsDefined(typeof(ExecuteInEditMode), false)) return;
 			if (!mb.awoken)
 			{
 				mb.awoken = true;
