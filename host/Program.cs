@@ -8,6 +8,7 @@ namespace Host
 	{
 		static int Main(string[] args)
 		{
+			if (args.Length == 2 && args[0] == "--tool") return Tools.Run(args[1]);
 			string platform = null, language = null;
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
