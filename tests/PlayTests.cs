@@ -34,7 +34,7 @@ public class PlayTests : IDisposable {
 	/// The objects a run needs around the character, built as the level's prefabs would be.
 	/// </summary>
 	void World() {
-		Engine.Reset();
+		global::World.Reset();
 		GameTime.Resume();
 		GameTime.NormalSpeedAll();
 		GameTime.SetFixedTime(0);

@@ -12,7 +12,7 @@ public class ServicesTests
 {
 	static void Start()
 	{
-		Engine.Reset();
+		World.Reset();
 		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
 		KongregatePage.Install();
 		RunnerSaveGame.ClearWithoutSave();

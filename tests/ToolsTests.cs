@@ -17,7 +17,7 @@ public class ToolsTests
 	[Fact]
 	public void LevelButtonsCollectsLevelChildrenInOrder()
 	{
-		Engine.Reset();
+		World.Reset();
 		var buttons = new GameObject("LevelButtons").AddComponent<LevelButtons>();
 		foreach (int i in new[] { 2, 0, 3, 1 })
 			Child(buttons, "Level" + i).AddComponent<Gui2LevelButton>();
@@ -31,7 +31,7 @@ public class ToolsTests
 	[Fact]
 	public void StatuePiecesBuildsEachStatuesPartsFromStatueMeshes()
 	{
-		Engine.Reset();
+		World.Reset();
 		RunnerLevels.Reload();
 		Host.Assets.Register();
 		Object.DestroyImmediate(StatueMeshes.Instance);
@@ -51,7 +51,7 @@ public class ToolsTests
 	[Fact]
 	public void BezierGeneratorBuildsThePathThroughItsPoints()
 	{
-		Engine.Reset();
+		World.Reset();
 		var curves = new GameObject("Curves");
 		Child(curves.transform, "Point").AddComponent<CameraPathBezierControlPoint>();
 		var path = new GameObject("Path", typeof(MeshRenderer), typeof(CameraPathBezier), typeof(BezierMesh));
@@ -70,7 +70,7 @@ public class ToolsTests
 	[Fact]
 	public void MainAudioPlaysNamedSoundAndFadesMixerOverGameTime()
 	{
-		Engine.Reset();
+		World.Reset();
 		GameTime.Resume();
 		GameTime.NormalSpeedAll();
 		Host.Assets.Register();
