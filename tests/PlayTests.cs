@@ -169,6 +169,9 @@ public class PlayTests : IDisposable {
 		runner = Make("ZoneRunner", ingame.transform).AddComponent<Runner>();
 		runner.Wall = Make("MovingWall", ingame.transform).AddComponent<MovingWall>();
 		runner.Wall.transform.position = new Vector3(-30, 0, 0);
+		var wallCollider = runner.Wall.gameObject.AddComponent<BoxCollider>();
+		wallCollider.isTrigger = true;
+		wallCollider.size = new Vector3(2, 40, 4);
 
 		var root = new GameObject("RunnerCity");
 		var holder = Make("Sections", root.transform);
@@ -438,15 +441,17 @@ public class PlayTests : IDisposable {
 	[Fact]
 	public void AnEndlessLossKeepsTheDistanceAsTheRecordAndPaysItsCoins() {
 		RunWorld(3, true, "A1", "A2");
-		FireAndLand();
-		FireAndLand();
-		Assert.Equal(40f, bb.transform.position.x, 2);
+		for (int i = 0; i < 4; i++) FireAndLand();
+		Assert.Equal(80f, bb.transform.position.x, 2);
+		// Each shot keeps at least 70 units of sections ahead of the cannon fired from (x 60 last).
+		var sequence = runner.CurrentScene.SectionSequence;
+		Assert.True(sequence[sequence.Count - 1].Position.x + 20 >= 60 + 70);
+
 		bb.HitSomething(bb.CurrentCannon.ActualTransform.GetComponent<Collider>());
 		Engine.Step(150);
 		Assert.True(gui.EndlessLoseView.Visible);
-		Assert.Equal(40, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
-		Assert.Equal((int)(40 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
-		Assert.True(runner.CurrentScene.SectionSequence.Count > 0);
+		Assert.Equal(80, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
+		Assert.Equal((int)(80 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
 	}
 
 	/// <summary>
@@ -514,5 +519,16 @@ public class PlayTests : IDisposable {
 		for (int i = 0; i < 200 && GameTime.FixedTime < 2.05f; i++) Engine.Step();
 		Assert.True(BBInput.Instance.Fired);
 		Assert.Equal(2.0f, BBInput.Instance.TouchStartTime, 1);
+	}
+
+	[Fact]
+	public void TheWallStartsWithTheFirstShotAndKillsWhoWaits() {
+		RunWorld(7, "A1", "A2", "End");
+		Engine.Step(120);
+		Assert.Equal(CannoneerState.Controlled, bb.State);
+		FireAndLand();
+		for (int i = 0; i < 1200 && bb.State == CannoneerState.Controlled; i++) Engine.Step();
+		Assert.Equal(CannoneerState.Dying, bb.State);
+		Assert.True(runner.Wall.transform.position.x > 10);
 	}
 }
