@@ -8,6 +8,7 @@ namespace Host
 	{
 		static int Main(string[] args)
 		{
+			if (args.Length == 2 && args[0] == "--tool") return Tools.Run(args[1]);
 			string platform = null, language = null;
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
@@ -17,10 +18,11 @@ namespace Host
 				else if (args[i] == "--language") language = args[i + 1];
 				else
 				{
-					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=TARGET,...] [--platform NAME] [--language NAME]  (or GAME_DATA_DIR, GAME_URL_MAP)");
+					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=FOLDER-OR-LOOPBACK-URL;...] [--platform NAME] [--language NAME]  (or GAME_DATA_DIR, GAME_URL_MAP)");
 					return 2;
 				}
 			}
+			ProjectSettings.Apply();
 			KongregatePage.Install();
 			Scenes.RegisterAll();
 			// The device: its platform (Application.platform) and its language, chosen as I2's language buttons choose it.
@@ -35,6 +37,8 @@ namespace Host
 			Console.WriteLine("== save and data folder: " + Engine.DataFolder);
 			Scenes.Start();
 			Player.Poll();
+			// Half a second for the game to come up before the player's first input.
+			Player.Step(30);
 			Player.Run(Console.In);
 			return 0;
 		}

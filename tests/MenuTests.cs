@@ -9,12 +9,13 @@ public class MenuTests
 	/// A new game process on folder (null: a new one), its save seeded by seed, booted to the splash.
 	static string Boot(Action seed = null, string folder = null)
 	{
-		Engine.Reset(folder);
+		World.Reset(folder);
 		KongregatePage.Install();
 		Scenes.RegisterAll();
+		UnityEngine.Object.DestroyImmediate(Characters.Instance);
+		UnityEngine.Object.DestroyImmediate(StatueMeshes.Instance);
 		Player.Out = TextWriter.Null;
 		Player.Clear();
-		RunnerSaveGame.ClearWithoutSave();
 		if (seed != null) seed();
 		RunnerSaveGame.ClearWithoutSave();
 		InterScene.NextLevel = null;
