@@ -155,6 +155,8 @@ namespace Host
 				if (value != before && !string.IsNullOrEmpty(value))
 					Out.WriteLine("  " + (owner == null ? text.name : Path(owner) + "/" + text.name) + ": \"" + value + "\"");
 			}
+			if (Runner.HasInstance() && BulletBoy.Instance != null)
+				State(BulletBoy.Instance, "character", Scenes.RunState());
 			foreach (LevelButtons levels in Object.FindObjectsOfType<LevelButtons>())
 				State(levels, levels.name, string.Join(" ", levels.Buttons.Select(b => b.name + ":" + (b.Completed.activeSelf ? "done" : b.Current.activeSelf ? "open" : "locked") + (b.PieceGrabbed.activeSelf ? "+piece" : ""))));
 			foreach (RunnerStatue statue in Object.FindObjectsOfType<RunnerStatue>())

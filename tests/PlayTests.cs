@@ -533,4 +533,37 @@ public class PlayTests : IDisposable {
 		Assert.Equal(CannoneerState.Dying, bb.State);
 		Assert.True(runner.Wall.transform.position.x > 10);
 	}
+
+	/// <summary>
+	/// The player's path through the host: a new save boots to the splash, Continue loads the first level.
+	/// </summary>
+	[Fact]
+	public void ContinueOnANewSavePlaysTheFirstLevelFromItsDataAndSeed() {
+		global::World.Reset();
+		KongregatePage.Install();
+		Host.Scenes.RegisterAll();
+		Host.Player.Out = System.IO.TextWriter.Null;
+		Host.Player.Clear();
+		Runner.NextSeed = 5;
+		Host.Scenes.Start();
+		Application.LoadLevelAdditive("GuiScene");
+		Host.Player.Step(20);
+		Host.Player.Press("ContinueButton");
+		Host.Player.Step(90);
+
+		var runner = Runner.Instance;
+		Assert.Equal(5, runner.Seed);
+		Assert.Equal(0, runner.LoadLevel);
+		Assert.Equal("End", runner.CurrentScene.SectionSequence[runner.CurrentScene.SectionSequence.Count - 1].Section.name);
+		var bulletBoy = BulletBoy.Instance;
+		Assert.Equal(runner.CurrentScene.StartCannon, bulletBoy.CurrentCannon);
+		Assert.True(Gui2.Instance.CounterView.Visible);
+
+		InputDevice.PressKey(KeyCode.Space);
+		Host.Player.Step(5);
+		Assert.Equal(CannoneerState.Flying, bulletBoy.State);
+		for (int i = 0; i < 200 && bulletBoy.State == CannoneerState.Flying; i++) Host.Player.Step(1);
+		Assert.NotNull(bulletBoy.CurrentCannon);
+		Assert.NotEqual(runner.CurrentScene.StartCannon, bulletBoy.CurrentCannon);
+	}
 }

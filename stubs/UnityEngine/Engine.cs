@@ -359,8 +359,10 @@ namespace UnityEngine
 		{
 			var levels = pendingLevels.ToList();
 			pendingLevels.Clear();
-			foreach (var level in levels)
+			// A level asked for while these load (from an Awake) loads at this same frame's end.
+			for (int i = 0; i < levels.Count; i++, levels.AddRange(pendingLevels), pendingLevels.Clear())
 			{
+				var level = levels[i];
 				if (!scenes.TryGetValue(level.Key, out Action build))
 				{
 					Debug.LogError("Level '" + level.Key + "' (-1) couldn't be loaded because it has not been added to the build settings.");

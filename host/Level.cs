@@ -1,0 +1,167 @@
+// The start's run builders: "RunnerLevel" (the runner, the character and the run's prefabs), the level content scenes
+// the level data names (sections of cannons), and the run's prefabs loaded by name (HelmetSparks, HitEffect, RagdollBB).
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		/// The level content scenes the level data names; each holds the same blank sections.
+		public static readonly string[] LevelScenes = { "RunnerCity", "RunnerIndustrial", "RunnerRuins", "RunnerMines" };
+
+		/// Every section is this wide; its start cannon aims 45 degrees up-right and, fired, lands in the next one.
+		public const float SectionWidth = 20;
+
+		static partial void RegisterLevelScenes()
+		{
+			Engine.RegisterScene("RunnerLevel", BuildRunnerLevel);
+			foreach (string name in LevelScenes)
+			{
+				string scene = name;
+				Engine.RegisterScene(scene, () => BuildLevelScene(scene));
+			}
+			Engine.RegisterAsset("HelmetSparks", () => Prefab("HelmetSparks", typeof(ParticleEmitter)));
+			Engine.RegisterAsset("HitEffect", () => Prefab("HitEffect", typeof(ParticleSystem), typeof(CFX_AutoDestructShuriken)));
+			Engine.RegisterAsset("RagdollBB", () => Prefab("RagdollBB", typeof(Rigidbody), typeof(SphereCollider)));
+			foreach (string name in new[] { "BulletBoy", "Main Camera", "MovingWall", "PowerUpManager", "CannonManager", "ComboManager" })
+			{
+				string prefab = name;
+				Engine.RegisterAsset("Run/" + prefab, () => RunPrefab(prefab));
+			}
+		}
+
+		/// The run as the player sees it: the character's state and the section and cannon it sits in (null outside a run).
+		public static string RunState()
+		{
+			BulletBoy bulletBoy = Runner.HasInstance() ? BulletBoy.Instance : null;
+			if (bulletBoy == null) return null;
+			Cannon cannon = bulletBoy.CurrentCannon;
+			return bulletBoy.State + (cannon != null ? " in " + cannon.transform.parent.name + "/" + cannon.name : string.Empty);
+		}
+
+		/// An asset: a prefab that Instantiate copies into the scene.
+		static GameObject Prefab(string name, params System.Type[] components)
+		{
+			var go = new GameObject(name);
+			foreach (System.Type t in components) go.AddComponent(t);
+			return go;
+		}
+
+		/// LevelPreloader loads the level scenes and starts the runner; Runner.Load instantiates its prefabs under
+		/// Ingame/BulletBoyAndStuff.
+		static void BuildRunnerLevel()
+		{
+			var roots = new List<GameObject>(Base());
+			roots.Add(Root("LevelPreloader", typeof(LevelPreloader)));
+			GameObject ingame = Root("Ingame", typeof(Ticker));
+			roots.Add(ingame);
+			Child(ingame, "Recorder", typeof(Recorder));
+			var runner = Child(ingame, "ZoneRunner", typeof(Runner)).GetComponent<Runner>();
+			var prefabs = new List<GameObject>();
+			foreach (string name in new[] { "BulletBoy", "Main Camera", "MovingWall", "PowerUpManager", "CannonManager", "ComboManager" })
+				prefabs.Add((GameObject)Resources.Load("Run/" + name));
+			runner.Prefabs = prefabs.ToArray();
+			// As the scene was saved for playing it from the editor; Load replaces it with the level's scenes.
+			runner.Scenes = new[] { new RunnerScene { Name = LevelScenes[0] } };
+			Activate(roots.ToArray());
+		}
+
+		static GameObject RunPrefab(string name)
+		{
+			var go = new GameObject(name);
+			switch (name)
+			{
+				case "BulletBoy":
+					GameObject collider = Child(go, "Collider", typeof(CapsuleCollider), typeof(Rigidbody), typeof(CannoneerCollider));
+					var capsule = collider.GetComponent<CapsuleCollider>();
+					capsule.isTrigger = true;
+					capsule.radius = 0.3f;
+					capsule.height = 1;
+					collider.GetComponent<Rigidbody>().isKinematic = true;
+					Child(go, "BB");
+					Child(go, "Trail", typeof(TrailRenderer));
+					go.AddComponent<BulletBoy>().HitEffect = (GameObject)Resources.Load("HitEffect");
+					break;
+				case "Main Camera":
+					go.tag = "MainCamera";
+					go.AddComponent<Camera>();
+					go.AddComponent<CameraHorizontalFov>();
+					go.AddComponent<FocusCamera>();
+					go.AddComponent<RunnerCamera>();
+					break;
+				case "MovingWall":
+					go.transform.position = new Vector3(-25, 0, 0);
+					var wall = go.AddComponent<BoxCollider>();
+					wall.isTrigger = true;
+					wall.size = new Vector3(2, 40, 4);
+					go.AddComponent<AudioSource>();
+					go.AddComponent<MovingWall>();
+					break;
+				case "PowerUpManager":
+					Child(go, "DrillHead", typeof(DrillHeadAbility)).GetComponent<DrillHeadAbility>().HotheadDebrisPrefab = Prefab("HotheadDebris", typeof(ParticleSystem));
+					Child(go, "Bouncy", typeof(BounceAbility));
+					Child(go, "SlowMo", typeof(SlowMoAbility));
+					Child(go, "Dive", typeof(DiveAbility)).GetComponent<DiveAbility>().ParticlesPrefab = Prefab("DiveParticles", typeof(ParticleSystem));
+					Child(go, "Ballistics", typeof(BallisticsAbility));
+					go.AddComponent<PowerUpManager>();
+					break;
+				case "CannonManager":
+					go.AddComponent<CannonManager>();
+					break;
+				case "ComboManager":
+					go.AddComponent<ComboManager>();
+					break;
+			}
+			return go;
+		}
+
+		/// A level content scene: its root named as the scene, "Sections" inactive until the runner takes them. Sections
+		/// "Hop" and "Hop #2" (any level), "Turn" (its cannon turns between up and up-right: fire on the right beat),
+		/// "Bird" (a bird flying up and down across the flight: it kills), "Easy Hop" (tag Easy) and "End" (tag End,
+		/// the end cannon).
+		static void BuildLevelScene(string scene)
+		{
+			GameObject root = Root(scene);
+			GameObject sections = Child(root, "Sections");
+			sections.SetActive(false);
+			Section(sections, "Hop", "Hop");
+			Section(sections, "Hop #2", "Hop");
+			Section(sections, "Turn", "Turn").Rotation.ArbitraryDirections = new float[] { 45, 0 };
+			var bird = Child(Section(sections, "Bird", "Bird").transform.parent.gameObject, "Bird", typeof(BoxCollider), typeof(Obstacle), typeof(LinearTranslation));
+			bird.GetComponent<Obstacle>().Type = ObstacleType.Bird;
+			bird.GetComponent<LinearTranslation>().translation = new GameObjectTranslation { From = new Vector3(SectionWidth / 2, 2, 0), To = new Vector3(SectionWidth / 2, 12, 0), Period = 2 };
+			Section(sections, "Easy Hop", "Easy");
+			Section(sections, "End", "End");
+			Activate(root);
+		}
+
+		/// A section: its start cannon (a safe start: the revive point), its End one section width right, a floor under
+		/// it (its playable bounds) and a boundary further down that kills who falls.
+		static Cannon Section(GameObject sections, string name, string tag)
+		{
+			GameObject section = Child(sections, name, typeof(MeshRenderer));
+			var cannon = Child(section, tag == "End" ? "EndCannon" : "Cannon", typeof(Cannon)).GetComponent<Cannon>();
+			GameObject barrel = Child(cannon.gameObject, "Barrel", typeof(SphereCollider), typeof(CannonCollider), typeof(MeshRenderer));
+			barrel.GetComponent<SphereCollider>().isTrigger = true;
+			cannon.Rotation.Directions = new Direction[0];
+			cannon.Rotation.ArbitraryDirections = new float[] { 45 };
+			cannon.IsSafeStart = true;
+			if (tag == "End") cannon.gameObject.AddComponent<RunnerEndCannon>();
+			Transform end = Child(section, "End").transform;
+			end.localPosition = new Vector3(SectionWidth, 0, 0);
+			GameObject floor = Child(section, "Floor", typeof(BoxCollider));
+			floor.transform.localPosition = new Vector3(SectionWidth / 2, -5, 0);
+			floor.GetComponent<BoxCollider>().size = new Vector3(SectionWidth, 1, 4);
+			GameObject boundary = Child(section, "Boundary", typeof(BoxCollider), typeof(Boundary));
+			boundary.transform.localPosition = new Vector3(SectionWidth / 2, -30, 0);
+			boundary.GetComponent<BoxCollider>().size = new Vector3(SectionWidth, 1, 4);
+			var runnerSection = section.AddComponent<RunnerSection>();
+			runnerSection.Start = cannon.transform;
+			runnerSection.End = end;
+			runnerSection.Tags = new[] { tag };
+			runnerSection.PossibleEnds = new Transform[0];
+			return cannon;
+		}
+	}
+}
