@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -128,7 +127,6 @@ public class PlayTests : IDisposable {
 
 	Runner runner;
 	Gui2 gui;
-	List<string> errors = new List<string>();
 
 	/// <summary>
 	/// The "RunnerLevel" scene as LevelPreloader meets it: Ingame/ZoneRunner with the Runner and the
@@ -149,7 +147,6 @@ public class PlayTests : IDisposable {
 		World();
 		for (int i = 0; i < unlocked; i++) Playable(i);
 		RunnerSaveGame.FirstPowerupTutorialComplete = unlocked > 0;
-		Application.logMessageReceived += (text, stack, type) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(text); };
 		RunnerLevels.Reload();
 		GameVars.Reload();
 		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
