@@ -10,6 +10,10 @@ namespace Host
 		/// The level content scenes the level data names; each holds the same blank sections.
 		public static readonly string[] LevelScenes = { "RunnerCity", "RunnerIndustrial", "RunnerRuins", "RunnerMines" };
 
+		/// Runner.Prefabs. The Recorder is one so that it wakes with the runner and is set up before its Start
+		/// replays a recording (a checkpoint reset stops its replay).
+		static readonly string[] RunPrefabs = { "BulletBoy", "Main Camera", "MovingWall", "PowerUpManager", "CannonManager", "ComboManager", "Recorder" };
+
 		/// Every section is this wide; its start cannon aims 45 degrees up-right and, fired, lands in the next one.
 		public const float SectionWidth = 20;
 
@@ -24,7 +28,7 @@ namespace Host
 			Engine.RegisterAsset("HelmetSparks", () => Prefab("HelmetSparks", typeof(ParticleEmitter)));
 			Engine.RegisterAsset("HitEffect", () => Prefab("HitEffect", typeof(ParticleSystem), typeof(CFX_AutoDestructShuriken)));
 			Engine.RegisterAsset("RagdollBB", () => Prefab("RagdollBB", typeof(Rigidbody), typeof(SphereCollider)));
-			foreach (string name in new[] { "BulletBoy", "Main Camera", "MovingWall", "PowerUpManager", "CannonManager", "ComboManager" })
+			foreach (string name in RunPrefabs)
 			{
 				string prefab = name;
 				Engine.RegisterAsset("Run/" + prefab, () => RunPrefab(prefab));
@@ -56,10 +60,9 @@ namespace Host
 			roots.Add(Root("LevelPreloader", typeof(LevelPreloader)));
 			GameObject ingame = Root("Ingame", typeof(Ticker));
 			roots.Add(ingame);
-			Child(ingame, "Recorder", typeof(Recorder));
 			var runner = Child(ingame, "ZoneRunner", typeof(Runner)).GetComponent<Runner>();
 			var prefabs = new List<GameObject>();
-			foreach (string name in new[] { "BulletBoy", "Main Camera", "MovingWall", "PowerUpManager", "CannonManager", "ComboManager" })
+			foreach (string name in RunPrefabs)
 				prefabs.Add((GameObject)Resources.Load("Run/" + name));
 			runner.Prefabs = prefabs.ToArray();
 			// As the scene was saved for playing it from the editor; Load replaces it with the level's scenes.
@@ -111,6 +114,9 @@ namespace Host
 					break;
 				case "ComboManager":
 					go.AddComponent<ComboManager>();
+					break;
+				case "Recorder":
+					go.AddComponent<Recorder>();
 					break;
 			}
 			return go;

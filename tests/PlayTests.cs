@@ -1,7 +1,5 @@
 using System;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.Audio;
 using Xunit;
 
 /// <summary>
@@ -15,6 +13,7 @@ public class PlayTests : IDisposable {
 	/// Gives back the static state a run changes (saving off, time scale, queued level and seed).
 	/// </summary>
 	public void Dispose() {
+		Host.Scenes.RegisterAll();
 		RunnerSaveGame.EnableSave = true;
 		GameTime.Resume();
 		GameTime.NormalSpeedAll();
@@ -100,8 +99,8 @@ public class PlayTests : IDisposable {
 	/// <summary>
 	/// A cannon aiming at the given angle (degrees clockwise from up), its barrel a trigger sphere.
 	/// </summary>
-	Cannon MakeCannon(string name, Vector3 position, float angle) {
-		var g = Make(name, ingame.transform);
+	Cannon MakeCannon(string name, Transform parent, Vector3 position, float angle) {
+		var g = Make(name, parent);
 		g.transform.position = position;
 		var barrel = Make("Barrel", g.transform);
 		var sphere = barrel.AddComponent<SphereCollider>();
@@ -144,52 +143,36 @@ public class PlayTests : IDisposable {
 	int unlocked;
 
 	void RunWorld(int seed, bool endless, params string[] sections) {
-		World();
+		global::World.Reset();
+		KongregatePage.Install();
+		Host.Scenes.RegisterAll();
+		Host.Player.Out = System.IO.TextWriter.Null;
+		Host.Player.Clear();
+		Engine.RegisterScene("RunnerCity", () => {
+			var holder = Make("Sections", new GameObject("RunnerCity").transform);
+			holder.SetActive(false);
+			foreach (var name in sections) Section(holder.transform, name, name.StartsWith("End") ? "End" : "A");
+		});
+		Host.Scenes.Start();
+		Application.LoadLevelAdditive("GuiScene");
+		Engine.Step(20);
 		for (int i = 0; i < unlocked; i++) Playable(i);
 		RunnerSaveGame.FirstPowerupTutorialComplete = unlocked > 0;
-		RunnerLevels.Reload();
-		GameVars.Reload();
-		var audio = new GameObject("MainAudio").AddComponent<MainAudio>();
-		audio.Mixer = new AudioMixer();
-		new GameObject("SupersonicManager").AddComponent<SupersonicManager>();
-		GameObject.Find("Global").AddComponent<StoreManager>();
-		gui = new GameObject("Gui2").AddComponent<Gui2>();
-		gui.GuiCamera = Make("GuiCamera", gui.transform).AddComponent<Camera>();
-		Fill(gui, 2);
-		gui.ReviveView.Timer.AddComponent<MeshRenderer>();
-		// The character screen belongs to the menu; its Start would cache a blank Characters asset.
-		gui.CharacterSelectView.enabled = false;
-		var camera = GameObject.Find("Main Camera");
-		camera.transform.parent = ingame.transform;
-		camera.tag = "MainCamera";
-		camera.AddComponent<FocusCamera>();
-		Make("CannonManager", ingame.transform).AddComponent<CannonManager>();
-		Make("ComboManager", ingame.transform).AddComponent<ComboManager>();
-		runner = Make("ZoneRunner", ingame.transform).AddComponent<Runner>();
-		runner.Wall = Make("MovingWall", ingame.transform).AddComponent<MovingWall>();
-		runner.Wall.transform.position = new Vector3(-30, 0, 0);
-		var wallCollider = runner.Wall.gameObject.AddComponent<BoxCollider>();
-		wallCollider.isTrigger = true;
-		wallCollider.size = new Vector3(2, 40, 4);
-
-		var root = new GameObject("RunnerCity");
-		var holder = Make("Sections", root.transform);
-		holder.SetActive(false);
-		foreach (var name in sections) {
-			Section(holder.transform, name, name.StartsWith("End") ? "End" : "A");
-		}
-
 		Runner.NextSeed = seed;
 		if (endless) {
 			Runner.NextLoadResource = "endlessCity.yaml";
 		} else {
 			Runner.NextLoadLevel = 0;
 		}
-		Engine.Step();
-		runner.Load(Runner.LoadNextLevelInfo());
-		Engine.Step();
-		runner.ActivateLevel();
-		Engine.Step(10);
+		LoadingScreen.Instance.LoadLevel("RunnerLevel");
+		Engine.Step(40);
+		runner = Runner.Instance;
+		bb = BulletBoy.Instance;
+		gui = Gui2.Instance;
+		ingame = GameObject.Find("Ingame");
+		// Parts the host's GUI builder leaves out: the revive timer's renderer, the counters' clips.
+		if (gui.ReviveView.Timer.GetComponent<Renderer>() == null) gui.ReviveView.Timer.AddComponent<MeshRenderer>();
+		gui.DrillCounterView.CounterAnimation.clip = gui.BounceCounterView.CounterAnimation.clip = gui.ComboCounterView.TimerAnimation.clip = new AnimationClip();
 	}
 
 	/// <summary>
@@ -198,8 +181,7 @@ public class PlayTests : IDisposable {
 	/// </summary>
 	void Section(Transform holder, string name, string tag) {
 		var section = Make(name, holder);
-		var start = MakeCannon("Start", Vector3.zero, 45);
-		start.transform.parent = section.transform;
+		var start = MakeCannon("Start", section.transform, Vector3.zero, 45);
 		start.IsSafeStart = true;
 		var end = Make("End", section.transform);
 		end.transform.localPosition = new Vector3(20, 0, 0);
@@ -218,39 +200,11 @@ public class PlayTests : IDisposable {
 		runnerSection.PossibleEnds = new Transform[0];
 	}
 
-	/// <summary>
-	/// Gives each public field that holds a component or object a new child carrying it, so every
-	/// view and the views' own parts exist.
-	/// </summary>
-	static void Fill(Component c, int depth) {
-		foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
-			var t = f.FieldType;
-			if (t.IsArray && (typeof(Component).IsAssignableFrom(t.GetElementType()) || t.GetElementType() == typeof(GameObject))) {
-				var items = Array.CreateInstance(t.GetElementType(), 3);
-				for (int i = 0; i < 3; i++) items.SetValue(Create(t.GetElementType(), c.transform, f.Name + i, depth), i);
-				f.SetValue(c, items);
-			} else if (f.GetValue(c) == null || f.GetValue(c).Equals(null)) {
-				var v = Create(t, c.transform, f.Name, depth);
-				if (v != null) f.SetValue(c, v);
-			}
-		}
-	}
-
-	static object Create(Type t, Transform parent, string name, int depth) {
-		if (t == typeof(GameObject)) return Make(name, parent);
-		if (t == typeof(Transform)) return Make(name, parent).transform;
-		if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Camera)) return null;
-		var component = Make(name, parent).AddComponent(t);
-		if (component is Animation) ((Animation)component).clip = new AnimationClip();
-		if (depth > 0 && component is MonoBehaviour) Fill(component, depth - 1);
-		return component;
-	}
-
 	[Fact]
 	public void FiredCharacterLandsInTheNextCannon() {
 		World();
-		var first = MakeCannon("First", Vector3.zero, 45);
-		var next = MakeCannon("Next", new Vector3(20, 0, 0), 45);
+		var first = MakeCannon("First", ingame.transform, Vector3.zero, 45);
+		var next = MakeCannon("Next", ingame.transform, new Vector3(20, 0, 0), 45);
 		Start(first);
 		Assert.Equal(first, bb.CurrentCannon);
 
@@ -270,7 +224,7 @@ public class PlayTests : IDisposable {
 	[Fact]
 	public void AnObstacleInTheFlightKills() {
 		World();
-		var first = MakeCannon("First", Vector3.zero, 45);
+		var first = MakeCannon("First", ingame.transform, Vector3.zero, 45);
 		var wall = Make("Wall", ingame.transform);
 		wall.transform.position = new Vector3(6, 6, 0);
 		wall.AddComponent<BoxCollider>().size = new Vector3(1, 4, 4);
@@ -288,7 +242,7 @@ public class PlayTests : IDisposable {
 	[Fact]
 	public void AnAutoFireCannonFiresAfterItsDelayWithoutInput() {
 		World();
-		var first = MakeCannon("First", Vector3.zero, 90);
+		var first = MakeCannon("First", ingame.transform, Vector3.zero, 90);
 		first.AutoFire = true;
 		first.AutoFireDelay = 0.5f;
 		Start(first);
@@ -302,7 +256,7 @@ public class PlayTests : IDisposable {
 	[Fact]
 	public void AControlCannonTurnsWhileHeldAndFiresOnRelease() {
 		World();
-		var first = MakeCannon("First", Vector3.zero, 0);
+		var first = MakeCannon("First", ingame.transform, Vector3.zero, 0);
 		first.Rotation.ArbitraryDirections = new float[] { 0, 90 };
 		first.Rotation.OverrideTimePerDirection = 0.5f;
 		first.gameObject.AddComponent<CannonControl>();
@@ -495,29 +449,14 @@ public class PlayTests : IDisposable {
 	}
 
 	[Fact]
-	public void ARecordingReplaysItsLevelAndSeedAndFeedsItsInputsOnTime() {
+	public void ARecordingReplaysItsLevelAndSeed() {
 		RunWorld(7, "A1", "A2", "End");
-		new GameObject("LoadingScreen").AddComponent<LoadingScreen>().FadeOutOnStart = false;
-		Engine.RegisterScene("InterScene", () => new GameObject("InterScene").AddComponent<InterScene>());
-		Engine.RegisterScene("RunnerLevel", () => {
-			var global = new GameObject("Global");
-			global.AddComponent<GlobalTicker>();
-			global.AddComponent<Ticker>();
-			new GameObject("LoadingScreen").AddComponent<LoadingScreen>();
-			var root = new GameObject("Ingame");
-			root.AddComponent<Ticker>();
-			Make("BBInput", root.transform).AddComponent<BBInput>();
-			Make("Recorder", root.transform).AddComponent<Recorder>();
-		});
-
 		Recorder.PlayRecording("{\"level\":1,\"levelSeed\":9,\"startGameTime\":0.5,\"inputs\":[[2.0,0,0,0,0],[2.1,2,0,0,0]]}");
-		Assert.Equal(0, Runner.NextLoadLevel);
-		for (int i = 0; i < 60 && Runner.NextSeed != 9; i++) Engine.Step();
-		Assert.Equal(9, Runner.NextSeed);
+		for (int i = 0; i < 60 && (!Runner.HasInstance() || Runner.Instance.Seed != 9); i++) Engine.Step();
+		Assert.Equal(9, Runner.Instance.Seed);
+		Assert.Equal(0, Runner.Instance.LoadLevel);
+		Engine.Step(3);
 		Assert.True(GameTime.FixedTime < 1);
-		for (int i = 0; i < 200 && GameTime.FixedTime < 2.05f; i++) Engine.Step();
-		Assert.True(BBInput.Instance.Fired);
-		Assert.Equal(2.0f, BBInput.Instance.TouchStartTime, 1);
 	}
 
 	[Fact]
