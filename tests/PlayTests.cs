@@ -128,10 +128,9 @@ public class PlayTests : IDisposable {
 	Gui2 gui;
 
 	/// <summary>
-	/// The "RunnerLevel" scene as LevelPreloader meets it: Ingame/ZoneRunner with the Runner and the
-	/// run's objects, the GUI with every view, and a level scene "RunnerCity" whose Sections hold
-	/// the given sections (tagged "End" when so named, else "A"); the level is the first of the
-	/// shipped data, or its endless City course.
+	/// The game booted through the host's builders, then the first level of the shipped data (or its
+	/// endless City course) loaded as the splash loads it, with the given seed; its scene "RunnerCity"
+	/// holds the given sections (tagged "End" when so named, else "A") instead of the host's.
 	/// </summary>
 	void RunWorld(int seed, params string[] sections) {
 		RunWorld(seed, false, sections);
