@@ -314,7 +314,7 @@ public class PlayTests : IDisposable {
 	}
 
 	[Fact]
-	public void ReachingTheEndCannonSavesTheLevelCompleteTheNextPlayableAndTheCoins() {
+	public void ReachingTheEndCannonSavesTheLevelCompleteTheNextPlayableAndTheCoinsThenNextGoesToTheMap() {
 		RunWorld(7, "A1", "A2", "End");
 		Playable(GameVars.EnableCoinsLevel - 1);
 		RunnerSaveGame.FirstPowerupTutorialComplete = true;
@@ -328,6 +328,13 @@ public class PlayTests : IDisposable {
 		Assert.True(RunnerSaveGame.GetLevel(1).Playable);
 		Assert.Equal((int)(runner.RoundDistance * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
 		Assert.True(gui.WinView.Visible);
+
+		// Next: back to the level map, the level kept in memory but hidden.
+		gui.WinView.NextLevelButton.Click();
+		Engine.Step(60);
+		Assert.False(ingame.activeSelf);
+		Assert.True(RunnerMenu.HasInstance());
+		Assert.Equal(2, RunnerSaveGame.SelectedLevelNumber);
 	}
 
 	[Fact]
