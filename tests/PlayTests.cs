@@ -508,4 +508,18 @@ public class PlayTests : IDisposable {
 		Assert.NotNull(bulletBoy.CurrentCannon);
 		Assert.NotEqual(runner.CurrentScene.StartCannon, bulletBoy.CurrentCannon);
 	}
+
+	[Fact]
+	public void BuyingBallisticsInTheStoreOwnsAndEquipsItForItsCoins() {
+		RunWorld(7, "A1", "A2", "End");
+		RunnerSaveGame.AddCoinsGame(GameVars.BallisticsPrice + 10);
+		gui.PowerUpStoreView.ShowAnimated();
+		Engine.Step(5);
+		var item = Array.Find(gui.PowerUpStoreView.GetComponentsInChildren<PowerUpStoreItemView>(true), i => i.PowerUp.Id == "Ballistics");
+		item.BuyButton.Click();
+		Engine.Step(5);
+		Assert.True(RunnerSaveGame.PowerUpOwned("Ballistics"));
+		Assert.Equal("Ballistics", RunnerSaveGame.PowerUpEquip);
+		Assert.Equal(10, RunnerSaveGame.TotalCoins);
+	}
 }
