@@ -64,6 +64,9 @@ namespace Host
 			character.StartAnimationPrefab = new GameObject(id + "StartAnimation");
 			character.RagdollPrefab = new GameObject(id + "Ragdoll");
 			Scenes.Fill(character);
+			// The ballistics laser's beam and its end, which BallisticsAbility looks up by name.
+			Scenes.Child(character.Gear.BallisticsLaser, "LaserBeam", typeof(MeshRenderer));
+			Scenes.Child(character.Gear.BallisticsLaser, "BoneBallistics2");
 			foreach (MainAudioClips clips in go.GetComponentsInChildren<MainAudioClips>(true)) clips.Clips = Blank(clips.name);
 			return go;
 		}

@@ -169,9 +169,6 @@ public class PlayTests : IDisposable {
 		bb = BulletBoy.Instance;
 		gui = Gui2.Instance;
 		ingame = GameObject.Find("Ingame");
-		// Parts the host's GUI builder leaves out: the revive timer's renderer, the counters' clips.
-		if (gui.ReviveView.Timer.GetComponent<Renderer>() == null) gui.ReviveView.Timer.AddComponent<MeshRenderer>();
-		gui.DrillCounterView.CounterAnimation.clip = gui.BounceCounterView.CounterAnimation.clip = gui.ComboCounterView.TimerAnimation.clip = new AnimationClip();
 	}
 
 	/// <summary>
