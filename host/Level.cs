@@ -35,13 +35,17 @@ namespace Host
 			}
 		}
 
-		/// The run as the player sees it: the character's state and the section and cannon it sits in (null outside a run).
+		/// The run as the player sees it: the character's state, and the section and cannon it sits in with the distance
+		/// left (null outside a run).
 		public static string RunState()
 		{
 			BulletBoy bulletBoy = Runner.HasInstance() ? BulletBoy.Instance : null;
 			if (bulletBoy == null) return null;
 			Cannon cannon = bulletBoy.CurrentCannon;
-			return bulletBoy.State + (cannon != null ? " in " + cannon.transform.parent.name + "/" + cannon.name : string.Empty);
+			if (cannon == null) return bulletBoy.State.ToString();
+			RunnerScene scene = Runner.Instance.CurrentScene;
+			string distance = scene.EndlessMode ? (int)Runner.Instance.CurrentDistance + " m run" : (int)(scene.EndCannonPosition.x - cannon.transform.position.x) + " m to go";
+			return bulletBoy.State + " in " + cannon.transform.parent.name + "/" + cannon.name + ", " + distance;
 		}
 
 		/// An asset: a prefab that Instantiate copies into the scene.
@@ -136,6 +140,7 @@ namespace Host
 			Section(sections, "Turn", "Turn").Rotation.ArbitraryDirections = new float[] { 45, 0 };
 			var bird = Child(Section(sections, "Bird", "Bird").transform.parent.gameObject, "Bird", typeof(BoxCollider), typeof(Obstacle), typeof(LinearTranslation));
 			bird.GetComponent<Obstacle>().Type = ObstacleType.Bird;
+			bird.transform.localPosition = new Vector3(SectionWidth / 2, 2, 0);
 			bird.GetComponent<LinearTranslation>().translation = new GameObjectTranslation { From = new Vector3(SectionWidth / 2, 2, 0), To = new Vector3(SectionWidth / 2, 12, 0), Period = 2 };
 			Section(sections, "Easy Hop", "Easy");
 			Section(sections, "End", "End");
