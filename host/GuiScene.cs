@@ -26,6 +26,15 @@ namespace Host
 			// The views whose code plays their outro without hiding them: the outro hides them.
 			Sequence<FGuiHideEvent>(gui.BackButtonView, "Outro");
 			Sequence<FGuiHideEvent>(gui.ReviveView, "Outro");
+			// The views whose intro sends them messages (Flux's message events), in the order their code reads them.
+			Messages(gui.WinView, "Intro", "ScoreCount", "Coins", "Wait");
+			Messages(gui.WinView, "IntroNoCoins", "Wait");
+			Messages(gui.EndlessLoseView, "Intro", "ScoreCount", "ShowLeaderboard");
+			Sequence<FGuiUpdateText>(gui.CoinCounterView, "Increment");
+			// The score rows' clips, and the lose view's menu button inside the container the runner shows or hides.
+			gui.WinView.ScoreCount.AddComponent<Animation>();
+			gui.EndlessLoseView.ScoreCount.AddComponent<Animation>();
+			gui.LoseView.MenuButton.transform.SetParent(gui.LoseView.MenuButtonContainer.transform, false);
 			Layout(root, 0);
 			Scenes.Activate(root);
 		}
@@ -36,6 +45,16 @@ namespace Host
 			GameObject track = Scenes.Child(Scenes.Child(view.gameObject, name, typeof(Flux.FSequence)), "Track", typeof(Flux.FTrack));
 			track.GetComponent<Flux.FTrack>().Owner = view.transform;
 			return track.AddComponent<T>();
+		}
+
+		static void Messages(Gui2View view, string name, params string[] messages)
+		{
+			for (int i = 0; i < messages.Length; i++)
+			{
+				FGuiMessageEvent e = i == 0 ? Sequence<FGuiMessageEvent>(view, name) : view.transform.Find(name + "/Track").gameObject.AddComponent<FGuiMessageEvent>();
+				e.StartFrame = i;
+				e.Message = messages[i];
+			}
 		}
 
 		/// Gives every button and scroll view under root a 2D collider on the "Gui" layer at its own cell of a grid in front

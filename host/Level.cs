@@ -148,10 +148,11 @@ namespace Host
 		}
 
 		/// A section: its start cannon (a safe start: the revive point), its End one section width right, a floor under
-		/// it (its playable bounds) and a boundary further down that kills who falls.
+		/// it (its playable bounds) and a boundary further down that kills who falls. It carries its Zone, as RunnerSection
+		/// finds it when it wakes (the runner's check for a fall reads it).
 		static Cannon Section(GameObject sections, string name, string tag)
 		{
-			GameObject section = Child(sections, name, typeof(MeshRenderer));
+			GameObject section = Child(sections, name, typeof(MeshRenderer), typeof(Zone));
 			var cannon = Child(section, tag == "End" ? "EndCannon" : "Cannon", typeof(Cannon)).GetComponent<Cannon>();
 			GameObject barrel = Child(cannon.gameObject, "Barrel", typeof(SphereCollider), typeof(CannonCollider), typeof(MeshRenderer));
 			barrel.GetComponent<SphereCollider>().isTrigger = true;

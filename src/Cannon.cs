@@ -146,10 +146,14 @@ public class Cannon : BaseMonoBehaviour {
 		if (Cannoneer == null) {
 			return;
 		}
-		Vector3 seat = ActualTransform.position + ActualTransform.rotation * (Vector3.up * CannoneerOffset);
+		Vector3 seat = Seat;
 		float entered = (GameTime.FixedTime - EnterTime) / EnterDuration;
 		Cannoneer.transform.position = entered < 1 ? Vector3.Lerp(enterFrom, seat, entered) : seat;
 		Cannoneer.transform.rotation = ActualTransform.rotation;
+	}
+
+	Vector3 Seat {
+		get { return ActualTransform.position + ActualTransform.rotation * (Vector3.up * CannoneerOffset); }
 	}
 
 	public void Enter(Cannoneer cannoneer) {
@@ -160,7 +164,8 @@ public class Cannon : BaseMonoBehaviour {
 		Cannoneer = cannoneer;
 		cannoneer.CurrentCannon = this;
 		EnterTime = GameTime.FixedTime;
-		enterFrom = cannoneer.transform.position;
+		// Only a landing slides into the seat: a reset or revive seats at once (the section's ticker runs only near the character).
+		enterFrom = cannoneer.State == CannoneerState.Flying ? cannoneer.transform.position : Seat;
 		cannoneer.CedeControl();
 		cannoneer.ClearFired();
 		cannoneer.EnteredCannon(this);

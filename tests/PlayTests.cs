@@ -395,6 +395,22 @@ public class PlayTests : IDisposable {
 	}
 
 	[Fact]
+	public void RetryAfterAFallSeatsTheCharacterInTheStartCannonAndItFiresAgain() {
+		RunWorld(7, "A1", "A2", "End");
+		BBInput.Instance.Fire();
+		Engine.Step(20);
+		bb.DieFalling("test");
+		for (int i = 0; i < 600 && bb.transform.position.y > -100; i++) Engine.Step();
+		Assert.True(gui.LoseView.Visible);
+
+		gui.LoseView.RetryButton.Click();
+		Engine.Step(60);
+		Assert.Equal(runner.CurrentScene.StartCannon.ActualTransform.position, bb.transform.position);
+		FireAndLand();
+		Assert.Equal(runner.CurrentScene.SectionSequence[1].Section.Start, bb.CurrentCannon.transform);
+	}
+
+	[Fact]
 	public void AnEndlessLossKeepsTheDistanceAsTheRecordAndPaysItsCoins() {
 		RunWorld(3, true, "A1", "A2");
 		for (int i = 0; i < 4; i++) FireAndLand();
