@@ -64,6 +64,8 @@ namespace Host
 			character.StartAnimationPrefab = new GameObject(id + "StartAnimation");
 			character.RagdollPrefab = new GameObject(id + "Ragdoll");
 			Scenes.Fill(character);
+			// The model's clips (Idle, Fly, Fall, Dive...), which the character plays and waits for.
+			character.Mesh.AddComponent<Animation>();
 			// The ballistics laser's beam and its end, which BallisticsAbility looks up by name.
 			Scenes.Child(character.Gear.BallisticsLaser, "LaserBeam", typeof(MeshRenderer));
 			Scenes.Child(character.Gear.BallisticsLaser, "BoneBallistics2");

@@ -26,6 +26,8 @@ namespace Host
 			// The views whose code plays their outro without hiding them: the outro hides them.
 			Sequence<FGuiHideEvent>(gui.BackButtonView, "Outro");
 			Sequence<FGuiHideEvent>(gui.ReviveView, "Outro");
+			Sequence<FGuiHideEvent>(gui.PowerUpsView, "Outro1");
+			Sequence<FGuiHideEvent>(gui.PowerUpsView, "Outro2");
 			// The views whose intro sends them messages (Flux's message events), in the order their code reads them.
 			Messages(gui.WinView, "Intro", "ScoreCount", "Coins", "Wait");
 			Messages(gui.WinView, "IntroNoCoins", "Wait");
