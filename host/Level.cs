@@ -44,7 +44,7 @@ namespace Host
 			Cannon cannon = bulletBoy.CurrentCannon;
 			if (cannon == null) return bulletBoy.State.ToString();
 			RunnerScene scene = Runner.Instance.CurrentScene;
-			string distance = scene.EndlessMode ? (int)Runner.Instance.CurrentDistance + " m run" : (int)(scene.EndCannonPosition.x - cannon.transform.position.x) + " m to go";
+			string distance = scene.EndlessMode ? Mathf.RoundToInt(Runner.Instance.CurrentDistance + cannon.transform.position.x - bulletBoy.transform.position.x) + " m run" : (int)(scene.EndCannonPosition.x - cannon.transform.position.x) + " m to go";
 			return bulletBoy.State + " in " + cannon.transform.parent.name + "/" + cannon.name + ", " + distance;
 		}
 
