@@ -27,6 +27,8 @@ namespace Host
 			Scenes.RegisterAll();
 			// The device: its platform (Application.platform) and its language, chosen as I2's language buttons choose it.
 			if (platform != null) Engine.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform);
+			// The web page the web build runs in (its bundles lie beside it: map this prefix with --url-map).
+			if (Engine.InPage) Engine.AbsoluteURL = "https://game.example/Web.unity3d";
 			if (language != null)
 			{
 				var choice = new GameObject("Language").AddComponent<I2.Loc.SetLanguage>();

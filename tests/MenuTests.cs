@@ -110,5 +110,6 @@ public class MenuTests
 
 		Boot(null, Engine.DataFolder);
 		Assert.False(RunnerSaveGame.EnableMusic);
+		Assert.False(Gui2.Instance.SettingsView.Music.Active);
 	}
 }

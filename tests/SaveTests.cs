@@ -55,6 +55,7 @@ public class SaveTests
 		RunnerSaveGame.PowerUpEquip = "Bouncy";
 
 		// The portal page answers as the signed-in user 42.
+		Engine.Platform = RuntimePlatform.WindowsWebPlayer;
 		GameObject persistent = null;
 		var page = Engine.ExternalEval;
 		Engine.ExternalEval = script =>

@@ -13,6 +13,7 @@ public class ServicesTests
 	static void Start()
 	{
 		World.Reset();
+		Engine.Platform = RuntimePlatform.WindowsWebPlayer;
 		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
 		KongregatePage.Install();
 		RunnerSaveGame.ClearWithoutSave();
@@ -123,7 +124,6 @@ public class ServicesTests
 	static string SelectLevelWithBundle(bool served)
 	{
 		Boot();
-		Engine.Platform = RuntimePlatform.WindowsWebPlayer;
 		Engine.AbsoluteURL = "https://game.example/Web.unity3d";
 		string scene = RunnerLevels.GetLevel(5).Scenes[0].Name;
 		if (served)
@@ -134,7 +134,6 @@ public class ServicesTests
 			File.WriteAllText(Path.Combine(folder, "Build", "AssetBundles", file), "bundle");
 			Environment.SetEnvironmentVariable("GAME_URL_MAP", "https://game.example/=" + folder);
 		}
-		new GameObject("AssetBundlesDownloader").AddComponent<AssetBundlesDownloader>();
 		Application.LoadLevel("RunnerLevelsMenu");
 		Engine.Step(30);
 		if (Gui2.Instance.DownloadingView.ProgressAnimation.clip == null)

@@ -51,7 +51,7 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) => Engine.LoadLevel(name, false);
 		public static void LoadLevelAdditive(string name) => Engine.LoadLevel(name, true);
-		public static void ExternalEval(string script) => Engine.ExternalEval?.Invoke(script);
+		public static void ExternalEval(string script) { if (Engine.InPage) Engine.ExternalEval?.Invoke(script); }
 		public static void CaptureScreenshot(string filename, int superSize) { }
 	}
 

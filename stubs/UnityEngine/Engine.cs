@@ -30,6 +30,9 @@ namespace UnityEngine
 		/// Application.absoluteURL (the web page's address).
 		public static string AbsoluteURL = "";
 
+		/// The content runs inside a web page (web player or WebGL): only there does Application.ExternalEval reach the page.
+		public static bool InPage => Platform == RuntimePlatform.WindowsWebPlayer || Platform == RuntimePlatform.OSXWebPlayer || Platform == RuntimePlatform.WebGLPlayer;
+
 		internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
 		internal static readonly List<Component> components = new List<Component>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
