@@ -18,11 +18,13 @@ namespace Host
 			foreach (GameObject slot in new[] { gui.CharacterSelectView.PreviousCharacter, gui.CharacterSelectView.CurrentCharacter, gui.CharacterSelectView.NextCharacter })
 				slot.AddComponent<Gui2View>();
 			Scenes.Child(gui.TapTutorialView.TapButton.gameObject, "Label", typeof(TMPro.TextMeshPro), typeof(MeshRenderer));
+			gui.PowerUpStoreView.RestoreButton.transform.SetParent(gui.PowerUpStoreView.RestoreButtonPad.transform, false);
 			// The run's views that draw through a renderer or sample a clip.
 			gui.ReviveView.Timer.AddComponent<MeshRenderer>();
 			gui.DrillCounterView.CounterAnimation.clip = new AnimationClip();
 			gui.BounceCounterView.CounterAnimation.clip = new AnimationClip();
 			gui.ComboCounterView.TimerAnimation.clip = new AnimationClip();
+			gui.DownloadingView.ProgressAnimation.clip = new AnimationClip { name = "Progress" };
 			// The views whose code plays their outro without hiding them: the outro hides them.
 			Sequence<FGuiHideEvent>(gui.BackButtonView, "Outro");
 			Sequence<FGuiHideEvent>(gui.ReviveView, "Outro");

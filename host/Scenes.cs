@@ -35,7 +35,7 @@ namespace Host
 		static void BuildFirst()
 		{
 			GameObject[] roots = Base();
-			var persistent = Root("Persistent", typeof(SaveGameBehaviour), typeof(Achievements.AchievementManager), typeof(SupersonicManager), typeof(SocialBB.Face));
+			var persistent = Root("Persistent", typeof(SaveGameBehaviour), typeof(Achievements.AchievementManager), typeof(SupersonicManager), typeof(SocialBB.Face), typeof(CodeBehavior));
 			// The web build's parts: the page's portal bridge (elsewhere no page answers it, and the save would wait for it) and the level bundles' downloader.
 			if (Engine.InPage) { persistent.AddComponent<KongregateWebAPI>(); persistent.AddComponent<AssetBundlesDownloader>(); }
 			Child(persistent, "Global", typeof(StoreManager), typeof(KongregateIntegration));

@@ -136,8 +136,6 @@ public class ServicesTests
 		}
 		Application.LoadLevel("RunnerLevelsMenu");
 		Engine.Step(30);
-		if (Gui2.Instance.DownloadingView.ProgressAnimation.clip == null)
-			Gui2.Instance.DownloadingView.ProgressAnimation.clip = new AnimationClip { name = "Progress" };
 
 		RunnerMenu.Instance.SelectLevel(string.Empty, 5);
 		Engine.Step(10);
