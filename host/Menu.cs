@@ -55,6 +55,7 @@ namespace Host
 				pads[i].Level = endless[i];
 				pads[i].transform.localPosition = new Vector3(-4.5f + i * 3, 0, 0);
 				pads[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 0.2f);
+				pads[i].BeatToUnlockText.transform.SetParent(pads[i].Locked[0].transform, false);
 			}
 			menu.EndlessButtons.transform.position = new Vector3(0, EndlessY, 0);
 
