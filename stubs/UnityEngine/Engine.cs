@@ -117,13 +117,13 @@ namespace UnityEngine
 					finally { inFixed = false; }
 				}
 				RunStarts();
-				foreach (MonoBehaviour mb in Ordered())
+				foreach (MonoBehaviour mb in behaviours.ToArray())
 					if (mb.started) Run(LoopOf(mb.GetType()).Update, mb);
 				Coroutines.Resume(Coroutines.Phase.Update);
 				float dt = FrameTime * timeScale;
 				foreach (Component c in components.ToArray())
 					if (LoopOf(c.GetType()).Hooks && HookLive(c)) Guard(() => c.OnEngineUpdate(dt));
-				foreach (MonoBehaviour mb in Ordered())
+				foreach (MonoBehaviour mb in behaviours.ToArray())
 					if (mb.started) Run(LoopOf(mb.GetType()).LateUpdate, mb);
 				Coroutines.Resume(Coroutines.Phase.EndOfFrame);
 				ProcessDestroys();
@@ -139,12 +139,19 @@ namespace UnityEngine
 				if (!mb.destroyed && mb.go.activeInHierarchy) Call(mb, "OnApplicationPause", paused, true);
 		}
 
-		static MonoBehaviour[] Ordered() => ExecutionOrder.Count == 0 ? behaviours.ToArray()
-			: behaviours.OrderBy(mb => ExecutionOrder.TryGetValue(mb.GetType().Name, out int order) ? order : 0).ToArray();
+		static int OrderOf(MonoBehaviour mb) => ExecutionOrder.TryGetValue(mb.GetType().Name, out int order) ? order : 0;
+
+		/// Keeps the behaviours in execution order: after every one whose order is not higher.
+		static void AddBehaviour(MonoBehaviour mb)
+		{
+			int order = OrderOf(mb), i = behaviours.Count;
+			while (i > 0 && OrderOf(behaviours[i - 1]) > order) i--;
+			behaviours.Insert(i, mb);
+		}
 
 		static void FixedStep()
 		{
-			foreach (MonoBehaviour mb in Ordered())
+			foreach (MonoBehaviour mb in behaviours.ToArray())
 			{
 				Action<MonoBehaviour> fixedUpdate = LoopOf(mb.GetType()).FixedUpdate;
 				if (fixedUpdate != null && Live(mb))
@@ -226,7 +233,7 @@ namespace UnityEngine
 			if (go.isAsset) return;
 			sceneObjects.Add(go);
 			components.AddRange(go.components);
-			behaviours.AddRange(go.components.OfType<MonoBehaviour>());
+			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>()) AddBehaviour(mb);
 		}
 
 		internal static void Added(Component c)
@@ -234,7 +241,7 @@ namespace UnityEngine
 			if (c.go.isAsset) return;
 			components.Add(c);
 			if (!(c is MonoBehaviour mb)) return;
-			behaviours.Add(mb);
+			AddBehaviour(mb);
 			if (c.go.activeInHierarchy) Enable(mb);
 		}
 
