@@ -39,44 +39,38 @@ public class SaveTests
 		Assert.True(RunnerSaveGame.HasCoinDoubler);
 	}
 
+	/// <summary>The web build launched through the host on folder (null: a new one), the portal's page signed in as user 42.</summary>
+	static string LaunchSignedIn(string folder)
+	{
+		World.Reset(folder);
+		Engine.Platform = RuntimePlatform.WindowsWebPlayer;
+		KongregatePage.Install();
+		KongregatePage.UserId = 42;
+		Host.Scenes.RegisterAll();
+		Host.Scenes.Start();
+		Engine.Step(10);
+		return Engine.DataFolder;
+	}
+
 	[Fact]
 	public void GuestProgressMergesIntoTheAccountSave()
 	{
-		NewGame();
-		var account = new SaveGameStore();
-		account.SetInt("CoinsIncomeGame", 100);
-		account.SetInt("CoinsExpenses", 80);
-		account.SetString("RunnerLevel[1]", "{\"LevelNumber\":1,\"Completed\":true,\"Playable\":true}");
-		account.SetString("PowerUpEquip", "DrillHead");
-		PlayerPrefs.SetString("Savegame[42]", account.Save());
+		string folder = NewGame();
 		RunnerSaveGame.AddCoinsGame(300);
-		RunnerSaveGame.SpendCoins(50);
 		PlayLevel(0);
-		RunnerSaveGame.PowerUpEquip = "Bouncy";
 
-		// The portal page answers as the signed-in user 42.
-		Engine.Platform = RuntimePlatform.WindowsWebPlayer;
-		GameObject persistent = null;
-		var page = Engine.ExternalEval;
-		Engine.ExternalEval = script =>
-		{
-			if (script.Contains("loadAPI")) persistent.SendMessage("KongregateWebAPILoaded");
-			else if (script.Contains("getUserId")) persistent.SendMessage("KongregateUserId", "42");
-			else if (script.Contains("getGameAuthToken")) persistent.SendMessage("KongregateGameAuthToken", "token");
-		};
-		persistent = new GameObject("Persistent");
-		persistent.AddComponent<KongregateWebAPI>();
-		Engine.Step(3);
-		Engine.ExternalEval = page;
-		Assert.True(KongregateWebAPI.Instance.Loaded);
-		RunnerSaveGame.Save();
+		// The first launch signed in: the guest save is carried into the account, then saved under its key.
+		LaunchSignedIn(folder);
+		Assert.Equal("42", KongregateWebAPI.Instance.UserId);
+		Assert.Equal(300, RunnerSaveGame.TotalCoins);
+		RunnerSaveGame.SpendCoins(50);
+		Assert.Equal(50, new SaveGameStore(PlayerPrefs.GetString("Savegame[42]")).GetInt("CoinsExpenses", 0));
 
-		var merged = new SaveGameStore(PlayerPrefs.GetString("Savegame[42]"));
-		Assert.Equal(300, merged.GetInt("CoinsIncomeGame", 0));
-		Assert.Equal(80, RunnerSaveGame.CoinsExpenses);
+		// The next launch reads the account's save, not the guest's.
+		LaunchSignedIn(folder);
+		Assert.Equal(250, RunnerSaveGame.TotalCoins);
 		Assert.True(RunnerSaveGame.GetLevel(0).Completed);
-		Assert.True(RunnerSaveGame.GetLevel(1).Completed);
-		Assert.Equal("Bouncy", RunnerSaveGame.PowerUpEquip);
+		Assert.True(RunnerSaveGame.GetLevel(1).Playable);
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the portal's mobile SDK (KongregateAPI): a guest; analytics events and stats recorded and printed.
+// Stand-in for the portal's mobile SDK (KongregateAPI): the page's signed-in user (or a guest); analytics events and stats recorded and printed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -31,7 +31,7 @@ public class KongregateAPI
 	public static KongregateAPI Initialize(long gameId, string apiKey)
 	{
 		api = new KongregateAPI();
-		UnityEngine.Debug.Log("KongregateAPI: initialised for game " + gameId + " (stand-in: a guest, nothing sent)");
+		UnityEngine.Debug.Log("KongregateAPI: initialised for game " + gameId + " (stand-in: nothing sent)");
 		return api;
 	}
 
@@ -111,9 +111,9 @@ public class KongregateAPI
 
 	public class ServicesAPI
 	{
-		public long GetUserId() { return 0; }
-		public string GetGameAuthToken() { return string.Empty; }
-		public bool IsGuest() { return true; }
+		public long GetUserId() { return KongregatePage.UserId; }
+		public string GetGameAuthToken() { return KongregatePage.AuthToken; }
+		public bool IsGuest() { return KongregatePage.UserId == 0; }
 	}
 
 	public class MtxAPI
@@ -130,7 +130,7 @@ public class KongregateAPI
 		public void ButtonSetNativeRendering(bool native) {}
 		public void ButtonHide() {}
 
-		/// <summary>The window opens and closes at once: a guest signs in to nothing.</summary>
+		/// <summary>The window opens and closes at once: the user stays as signed in.</summary>
 		public void OpenKongregateWindow()
 		{
 			owner.SendEvent("KONG_API_EVENT_OPENING_KONGREGATE");

@@ -1,4 +1,4 @@
-// Stand-in for the portal's web page that Application.ExternalEval reaches: a guest, stats recorded, billing unpaid.
+// Stand-in for the portal's web page that Application.ExternalEval reaches: the signed-in user (or a guest), stats recorded, billing unpaid.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -7,6 +7,12 @@ public static class KongregatePage
 {
 	/// <summary>Only a test's own call sets this: purchases then succeed and land in the user's item list.</summary>
 	public static bool PurchasesPaid;
+
+	/// <summary>The user signed in on the portal (the host's --portal-user); 0: a guest.</summary>
+	public static long UserId;
+
+	/// <summary>The game's auth token for the signed-in user; empty for a guest.</summary>
+	public static string AuthToken { get { return UserId == 0 ? string.Empty : "token-" + UserId; } }
 
 	/// <summary>Stats submitted through the page: "name value".</summary>
 	public static readonly List<string> Stats = new List<string>();
@@ -24,6 +30,7 @@ public static class KongregatePage
 	static void Clear()
 	{
 		PurchasesPaid = false;
+		UserId = 0;
 		Stats.Clear();
 		items.Clear();
 	}
@@ -40,9 +47,9 @@ public static class KongregatePage
 		else if (script.Contains("kongregateAPI.loadAPI"))
 			Reply(replies[0], string.Empty);
 		else if (script.Contains("services.getUserId()"))
-			Reply(replies[0], "0");
+			Reply(replies[0], UserId.ToString());
 		else if (script.Contains("services.getGameAuthToken()"))
-			Reply(replies[0], string.Empty);
+			Reply(replies[0], AuthToken);
 		else if (script.Contains("mtx.purchaseItems"))
 		{
 			string id = Regex.Unescape(Regex.Match(script, @"purchaseItems\(\['((?:[^'\\]|\\.)*)'\]").Groups[1].Value);
