@@ -39,6 +39,12 @@ namespace Host
 			gui.WinView.ScoreCount.AddComponent<Animation>();
 			gui.EndlessLoseView.ScoreCount.AddComponent<Animation>();
 			gui.LoseView.MenuButton.transform.SetParent(gui.LoseView.MenuButtonContainer.transform, false);
+			// The leaderboard lists' rows scroll with their content, in a window ten rows high.
+			foreach (LeaderboardViewList list in new[] { gui.EndlessLoseView.LeaderboardView.FriendsList, gui.EndlessLoseView.LeaderboardView.GlobalList })
+			{
+				list.ItemTemplate.transform.SetParent(list.Content, false);
+				list.Window = new Bounds(new Vector3(0, -4, 0), new Vector3(4, 8.5f, 1));
+			}
 			Layout(root, 0);
 			Scenes.Activate(root);
 		}

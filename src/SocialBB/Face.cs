@@ -1,4 +1,4 @@
-// Stand-in for the project's Facebook wrapper: the SDK is absent, so nobody is ever signed in.
+// Stand-in for the project's Facebook wrapper: the SDK is absent; Login signs the local player in, with no network.
 using System.Collections;
 using UnityEngine;
 
@@ -24,7 +24,9 @@ namespace SocialBB
 
 		public IEnumerator Login()
 		{
-			Debug.Log("Facebook: sign-in is not available here");
+			State = ApiState.LoggedIn;
+			Name = "You";
+			Debug.Log("Facebook: signed in as " + Name);
 			yield return TickerWait.ForUpdate();
 		}
 
