@@ -39,6 +39,8 @@ namespace Host
 			gui.WinView.ScoreCount.AddComponent<Animation>();
 			gui.EndlessLoseView.ScoreCount.AddComponent<Animation>();
 			gui.LoseView.MenuButton.transform.SetParent(gui.LoseView.MenuButtonContainer.transform, false);
+			// The distance counters' texts as saved in the scene: InGameCounterView makes its format of "83m".
+			gui.CounterView.Counter.text = gui.CounterView.EndlessCounter.text = "83m";
 			Layout(root, 0);
 			Scenes.Activate(root);
 		}

@@ -35,17 +35,15 @@ namespace Host
 			}
 		}
 
-		/// The run as the player sees it: the character's state, and the section and cannon it sits in with the distance
-		/// left (null outside a run).
+		/// The run as the player sees it: the character's state, and the section and cannon it sits in (null outside a
+		/// run); the distance is the game's counter (CounterView).
 		public static string RunState()
 		{
 			BulletBoy bulletBoy = Runner.HasInstance() ? BulletBoy.Instance : null;
 			if (bulletBoy == null) return null;
 			Cannon cannon = bulletBoy.CurrentCannon;
 			if (cannon == null) return bulletBoy.State.ToString();
-			RunnerScene scene = Runner.Instance.CurrentScene;
-			string distance = scene.EndlessMode ? Mathf.RoundToInt(Runner.Instance.CurrentDistance + cannon.transform.position.x - bulletBoy.transform.position.x) + " m run" : (int)(scene.EndCannonPosition.x - cannon.transform.position.x) + " m to go";
-			return bulletBoy.State + " in " + cannon.transform.parent.name + "/" + cannon.name + ", " + distance;
+			return bulletBoy.State + " in " + cannon.transform.parent.name + "/" + cannon.name;
 		}
 
 		/// An asset: a prefab that Instantiate copies into the scene.
