@@ -35,10 +35,30 @@ namespace Host
 			Messages(gui.WinView, "IntroNoCoins", "Wait");
 			Messages(gui.EndlessLoseView, "Intro", "ScoreCount", "ShowLeaderboard");
 			Sequence<FGuiUpdateText>(gui.CoinCounterView, "Increment");
-			// The score rows' clips, and the lose view's menu button inside the container the runner shows or hides.
+			// The score rows' clips.
 			gui.WinView.ScoreCount.AddComponent<Animation>();
 			gui.EndlessLoseView.ScoreCount.AddComponent<Animation>();
-			gui.LoseView.MenuButton.transform.SetParent(gui.LoseView.MenuButtonContainer.transform, false);
+			// The runner shows LoseView when no video is available and LoseWithVRView when one is: LoseView holds no ad
+			// offers, and EndlessLoseView's are the ad replay view's (its Start takes them).
+			foreach (LoseView lose in new[] { gui.LoseView, gui.EndlessLoseView })
+				foreach (Component offer in new Component[] { lose.RetryBouncyButton, lose.RetryDrillButton, lose.RetryBouncyContainer.transform, lose.RetryDrillContainer.transform })
+					Object.DestroyImmediate(offer.gameObject);
+			// Buttons inside the containers their views' code shows or hides: the lose views' menu button (the runner) and
+			// ad offers, the ad replay's offers, the revive's ad, the pause menu, the store process's way back, the endless
+			// leaderboard's login.
+			LoseView vr = gui.LoseWithVRView;
+			EndlessAdReplayView replay = gui.EndlessAdReplayView;
+			var nested = new (Component, GameObject)[] {
+				(gui.LoseView.MenuButton, gui.LoseView.MenuButtonContainer), (gui.EndlessLoseView.MenuButton, gui.EndlessLoseView.MenuButtonContainer),
+				(vr.MenuButton, vr.MenuButtonContainer), (vr.RetryBouncyButton, vr.RetryBouncyContainer), (vr.RetryDrillButton, vr.RetryDrillContainer),
+				(replay.BounceButton, replay.BounceContainer), (replay.DrillButton, replay.DrillContainer),
+				(gui.ReviveView.ReviveWithAdButton, gui.ReviveView.ReviveWithAddContainer), (gui.StoreProcessView.BackButton, gui.StoreProcessView.BackButtonRoot),
+				(gui.PauseView.MenuButton, gui.PauseView.PauseMenu), (gui.PauseView.RetryButton, gui.PauseView.PauseMenu), (gui.PauseView.ContinueButton, gui.PauseView.PauseMenu),
+				(gui.EndlessLoseView.FacebookLoginButton, gui.EndlessLoseView.LoginView.gameObject) };
+			foreach ((Component part, GameObject container) in nested)
+				part.transform.SetParent(container.transform, false);
+			// Nobody is signed in at launch: the settings offer the login alone (the view's code shows them by the sign-in).
+			gui.SettingsView.FacebookLogout.gameObject.SetActive(false);
 			// The distance counters' texts as saved in the scene: InGameCounterView makes its format of "83m".
 			gui.CounterView.Counter.text = gui.CounterView.EndlessCounter.text = "83m";
 			Layout(root, 0);

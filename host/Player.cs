@@ -185,7 +185,7 @@ namespace Host
 
 		static string Buttons(Gui2View view)
 		{
-			var names = view.GetComponentsInChildren<Gui2Button>().Where(b => b != view && b.Parent == view && b.gameObject.activeInHierarchy).Select(b => b.name).ToArray();
+			var names = view.GetComponentsInChildren<Gui2Button>().Where(b => b != view && b.Parent == view && Touchable(b)).Select(b => b.name).ToArray();
 			return names.Length == 0 ? string.Empty : "  [" + string.Join(", ", names) + "]";
 		}
 
