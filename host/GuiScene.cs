@@ -62,6 +62,12 @@ namespace Host
 			// The distance counters' texts as saved in the scene: InGameCounterView makes its format of "83m".
 			gui.CounterView.Counter.text = gui.CounterView.EndlessCounter.text = "83m";
 			Layout(root, 0);
+			// The power-up store's ItemBase low on the screen, with its buttons: its Start stacks the other three items
+			// above it (ItemDelta apart), and they stay on screen too.
+			PowerUpStoreItemView item = gui.PowerUpStoreView.ItemBase;
+			item.transform.position = root.transform.position + new Vector3(6, -4.5f, 0);
+			item.BuyButton.transform.position = item.transform.position;
+			item.EquipButton.transform.position = item.transform.position + new Vector3(0.5f, 0, 0);
 			Scenes.Activate(root);
 		}
 

@@ -115,10 +115,19 @@ namespace Host
 
 		static string Path(Component c)
 		{
-			string path = c.name;
+			string path = Name(c.transform);
 			for (Transform t = c.transform.parent; t != null && t.parent != null && t.GetComponent<Gui2>() == null; t = t.parent)
-				path = t.name + "/" + path;
+				path = Name(t) + "/" + path;
 			return path;
+		}
+
+		/// The object's name; the second and later of siblings so named (clones) get "#2", "#3"...
+		static string Name(Transform t)
+		{
+			int n = 1;
+			for (int i = 0; t.parent != null && t.parent.GetChild(i) != t; i++)
+				if (t.parent.GetChild(i).name == t.name) n++;
+			return n == 1 ? t.name : t.name + "#" + n;
 		}
 
 		/// Writes what changed on the screen since the last call: scene, views shown or hidden (with their buttons), texts,
@@ -185,7 +194,7 @@ namespace Host
 
 		static string Buttons(Gui2View view)
 		{
-			var names = view.GetComponentsInChildren<Gui2Button>().Where(b => b != view && b.Parent == view && Touchable(b)).Select(b => b.name).ToArray();
+			var names = view.GetComponentsInChildren<Gui2Button>().Where(b => b != view && b.Parent == view && Touchable(b)).Select(b => Name(b.transform)).ToArray();
 			return names.Length == 0 ? string.Empty : "  [" + string.Join(", ", names) + "]";
 		}
 
