@@ -53,9 +53,17 @@ namespace Host
 			for (int i = 0; i < pads.Length; i++)
 			{
 				pads[i].Level = endless[i];
-				pads[i].transform.localPosition = new Vector3(-4.5f + i * 3, 0, 0);
+				// The pad (a view, shown with its parts): its locked parts (the hint to unlock it) and its art beside the button,
+				// which is its unlocked part with the touch, so that a locked pad takes none.
+				GameObject pad = Scenes.Child(menu.EndlessButtons.gameObject, pads[i].name.Replace("Button", "Pad"), typeof(Gui2View));
+				pad.transform.localPosition = new Vector3(-4.5f + i * 3, 0, 0);
+				pads[i].transform.SetParent(pad.transform, false);
 				pads[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 0.2f);
 				pads[i].BeatToUnlockText.transform.SetParent(pads[i].Locked[0].transform, false);
+				foreach (GameObject locked in pads[i].Locked) locked.transform.SetParent(pad.transform, false);
+				pads[i].PadAnimation.transform.SetParent(pad.transform, false);
+				Object.DestroyImmediate(pads[i].Unlocked[0]);
+				pads[i].Unlocked[0] = pads[i].gameObject;
 			}
 			menu.EndlessButtons.transform.position = new Vector3(0, EndlessY, 0);
 
