@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Globalization;
+using System.Text;
 using UnityEngine;
 
 namespace Pomelo
@@ -7,6 +9,8 @@ namespace Pomelo
 	public static class Analytics
 	{
 		public const string Url = "http://analytics.example/";
+
+		static string gameSession;
 
 		/// <summary>
 		/// The static constructor runs once, before the first member of this class is used, so the
@@ -30,7 +34,9 @@ namespace Pomelo
 		}
 		
 		public static void NewGameSession()
-		{}
+		{
+			gameSession = Guid.NewGuid().ToString();
+		}
 		
 		
 		/// <summary>
@@ -135,8 +141,41 @@ namespace Pomelo
 			});
 		}
 		
+		/// <summary>
+		/// Fills the common fields and posts the event's JSON to Url. A failed send is logged as a plain
+		/// line, not an error, which would come back through ApplicationLog as another event.
+		/// </summary>
 		public static void LogEvent(AnalyticsEvent ev)
 		{
+			var now = DateTime.Now;
+			DateTime installDate;
+			ev.GameSession = gameSession;
+			ev.Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			ev.LocalMinutesSinceDayStart = (long)now.TimeOfDay.TotalMinutes;
+			ev.Build = Build.VersionString;
+			ev.Os = SystemInfo.operatingSystem;
+			ev.DeviceModel = SystemInfo.deviceModel;
+			ev.DeviceId = SystemInfo.deviceUniqueIdentifier;
+			ev.DeviceName = SystemInfo.deviceName;
+			if (DateTime.TryParseExact(PlayerPrefs.GetString("installDate"), "u", CultureInfo.InvariantCulture, DateTimeStyles.None, out installDate))
+				ev.DaysSinceInstall = (long)(now - installDate).TotalDays;
+			ev.CoinsIncomeGame = RunnerSaveGame.CoinsIncomeGame;
+			ev.CoinsIncomeStore = RunnerSaveGame.CoinsIncomeStore;
+			ev.CoinsExpenses = RunnerSaveGame.CoinsExpenses;
+
+			var json = new StringBuilder();
+			ev.ToJson(json);
+			var www = new WWW(Url, Encoding.UTF8.GetBytes(json.ToString()));
+			if (GlobalTicker.HasInstance())
+				GlobalTicker.Ticker.Run(Send(www, ev.Type));
+		}
+
+		static IEnumerator Send(WWW www, string type)
+		{
+			while (!www.isDone)
+				yield return TickerWait.ForUpdate();
+			if (!string.IsNullOrEmpty(www.error))
+				Debug.Log("Analytics event " + type + " not sent: " + www.error);
 		}
 	}
 }

@@ -72,6 +72,11 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20);
+		public static string operatingSystem => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+		public static string deviceModel => "PC";
+		public static string deviceName => Environment.MachineName;
+		/// What Unity answers where the device has no such identifier.
+		public static string deviceUniqueIdentifier => "n/a";
 	}
 
 	public static class Debug

@@ -1,4 +1,5 @@
 // Stands in for UnityEngine.WWW, WWWForm and AssetBundle: file URLs read the file; http(s) URLs go through GAME_URL_MAP to a folder or a loopback server, or fail.
+// A folder answers a request with its file, and keeps a posted body (WWW(url, postData)) as a new numbered file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,13 +37,17 @@ namespace UnityEngine
 
 		public string url { get; }
 
-		public WWW(string url) : this(url, null) { }
+		public WWW(string url) : this(url, null, null) { }
 
-		public WWW(string url, WWWForm form)
+		public WWW(string url, WWWForm form) : this(url, form, null) { }
+
+		public WWW(string url, byte[] postData) : this(url, null, postData) { }
+
+		WWW(string url, WWWForm form, byte[] postData)
 		{
 			this.url = url;
 			startFrame = Time.frameCount;
-			request = Fetch(url, form);
+			request = Fetch(url, form, postData);
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
@@ -80,7 +85,7 @@ namespace UnityEngine
 		// Images are not decoded: the texture is left as it is.
 		public void LoadImageIntoTexture(Texture2D tex) { }
 
-		static Task<(byte[], string)> Fetch(string url, WWWForm form)
+		static Task<(byte[], string)> Fetch(string url, WWWForm form, byte[] postData)
 		{
 			if (url.StartsWith("file://")) return Task.FromResult(ReadFile(url.Substring(7)));
 			var uri = Uri.TryCreate(url, UriKind.Absolute, out var u) ? u : null;
@@ -95,20 +100,37 @@ namespace UnityEngine
 			if (!target.StartsWith("http://") && !target.StartsWith("https://"))
 			{
 				int q = rest.IndexOf('?');
-				return Task.FromResult(ReadFile(Path.Combine(target, (q >= 0 ? rest.Substring(0, q) : rest).TrimStart('/'))));
+				string path = Path.Combine(target, (q >= 0 ? rest.Substring(0, q) : rest).TrimStart('/'));
+				return Task.FromResult(postData != null ? Keep(path, postData) : ReadFile(path));
 			}
 			var to = new Uri(target + rest);
 			if (!to.IsLoopback) return Task.FromResult<(byte[], string)>((null, "Could not resolve host: " + to.Host));
-			return Task.Run(() => Http(to, form));
+			return Task.Run(() => Http(to, form, postData));
 		}
 
-		static async Task<(byte[], string)> Http(Uri to, WWWForm form)
+		static async Task<(byte[], string)> Http(Uri to, WWWForm form, byte[] postData)
 		{
 			try
 			{
-				using var response = form == null ? await http.GetAsync(to) : await http.PostAsync(to, new FormUrlEncodedContent(form.fields));
+				HttpContent content = form != null ? new FormUrlEncodedContent(form.fields) : postData != null ? new ByteArrayContent(postData) : null;
+				using var response = content == null ? await http.GetAsync(to) : await http.PostAsync(to, content);
 				var body = await response.Content.ReadAsByteArrayAsync();
 				return response.IsSuccessStatusCode ? (body, null) : (body, (int)response.StatusCode + " " + response.ReasonPhrase);
+			}
+			catch (Exception e) { return (null, e.Message); }
+		}
+
+		// The body goes to the folder as the next numbered file (000001, 000002, ...); the answer is empty.
+		static (byte[], string) Keep(string folder, byte[] body)
+		{
+			try
+			{
+				Directory.CreateDirectory(folder);
+				int n = Directory.GetFiles(folder).Length;
+				string file;
+				do file = Path.Combine(folder, (++n).ToString("D6")); while (File.Exists(file));
+				File.WriteAllBytes(file, body);
+				return (new byte[0], null);
 			}
 			catch (Exception e) { return (null, e.Message); }
 		}
