@@ -10,9 +10,8 @@ namespace Host
 		/// The level content scenes the level data names; each holds the same blank sections.
 		public static readonly string[] LevelScenes = { "RunnerCity", "RunnerIndustrial", "RunnerRuins", "RunnerMines" };
 
-		/// Runner.Prefabs. The Recorder is one so that it wakes with the runner and is set up before its Start
-		/// replays a recording (a checkpoint reset stops its replay).
-		static readonly string[] RunPrefabs = { "BulletBoy", "Main Camera", "MovingWall", "PowerUpManager", "CannonManager", "ComboManager", "Recorder" };
+		/// Runner.Prefabs.
+		static readonly string[] RunPrefabs = { "BulletBoy", "Main Camera", "MovingWall", "PowerUpManager", "CannonManager", "ComboManager" };
 
 		/// Every section is this wide; its start cannon aims 45 degrees up-right and, fired, lands in the next one.
 		public const float SectionWidth = 20;
@@ -65,6 +64,9 @@ namespace Host
 			GameObject ingame = Root("Ingame", typeof(Ticker));
 			roots.Add(ingame);
 			var runner = Child(ingame, "ZoneRunner", typeof(Runner)).GetComponent<Runner>();
+			// Under the scene's ticker: it wakes with the scene (taking a replay's seed before the runner's first reset)
+			// and is set up with the runner when the level activates.
+			Child(ingame, "Recorder", typeof(Recorder));
 			var prefabs = new List<GameObject>();
 			foreach (string name in RunPrefabs)
 				prefabs.Add((GameObject)Resources.Load("Run/" + name));
@@ -118,9 +120,6 @@ namespace Host
 					break;
 				case "ComboManager":
 					go.AddComponent<ComboManager>();
-					break;
-				case "Recorder":
-					go.AddComponent<Recorder>();
 					break;
 			}
 			return go;

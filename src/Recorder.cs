@@ -67,9 +67,12 @@ public class Recorder : SingletonMonoBehaviour<Recorder>
 		}
 	}
 
-	protected override void Start()
+	/// <summary>
+	/// The replay starts after the first checkpoint reset (Init's), which stops this behaviour's coroutines.
+	/// </summary>
+	public override void Init()
 	{
-		base.Start();
+		base.Init();
 
 		if (reproducing)
 			RunCoroutine(Reproduce());

@@ -468,17 +468,6 @@ public class PlayTests : IDisposable {
 	}
 
 	[Fact]
-	public void ARecordingReplaysItsLevelAndSeed() {
-		RunWorld(7, "A1", "A2", "End");
-		Recorder.PlayRecording("{\"level\":1,\"levelSeed\":9,\"startGameTime\":0.5,\"inputs\":[[2.0,0,0,0,0],[2.1,2,0,0,0]]}");
-		for (int i = 0; i < 60 && (!Runner.HasInstance() || Runner.Instance.Seed != 9); i++) Engine.Step();
-		Assert.Equal(9, Runner.Instance.Seed);
-		Assert.Equal(0, Runner.Instance.LoadLevel);
-		Engine.Step(3);
-		Assert.True(GameTime.FixedTime < 1);
-	}
-
-	[Fact]
 	public void TheWallStartsWithTheFirstShotAndKillsWhoWaits() {
 		RunWorld(7, "A1", "A2", "End");
 		Engine.Step(120);
@@ -490,19 +479,26 @@ public class PlayTests : IDisposable {
 	}
 
 	/// <summary>
-	/// The player's path through the host: a new save boots to the splash, Continue loads the first level.
+	/// The host's start on a new save, up to the splash.
 	/// </summary>
-	[Fact]
-	public void ContinueOnANewSavePlaysTheFirstLevelFromItsDataAndSeed() {
+	static void Boot() {
 		global::World.Reset();
 		KongregatePage.Install();
 		Host.Scenes.RegisterAll();
 		Host.Player.Out = System.IO.TextWriter.Null;
 		Host.Player.Clear();
-		Runner.NextSeed = 5;
 		Host.Scenes.Start();
 		Application.LoadLevelAdditive("GuiScene");
 		Host.Player.Step(20);
+	}
+
+	/// <summary>
+	/// The player's path through the host: a new save boots to the splash, Continue loads the first level.
+	/// </summary>
+	[Fact]
+	public void ContinueOnANewSavePlaysTheFirstLevelFromItsDataAndSeed() {
+		Runner.NextSeed = 5;
+		Boot();
 		Host.Player.Press("ContinueButton");
 		Host.Player.Step(90);
 
@@ -520,6 +516,23 @@ public class PlayTests : IDisposable {
 		for (int i = 0; i < 200 && bulletBoy.State == CannoneerState.Flying; i++) Host.Player.Step(1);
 		Assert.NotNull(bulletBoy.CurrentCannon);
 		Assert.NotEqual(runner.CurrentScene.StartCannon, bulletBoy.CurrentCannon);
+	}
+
+	/// <summary>
+	/// A replay handed to the host's game: its level and seed load and its recorded press fires the character at its time.
+	/// </summary>
+	[Fact]
+	public void ARecordingReplaysItsLevelSeedAndPresses() {
+		Boot();
+		Recorder.PlayRecording("{\"level\":1,\"levelSeed\":9,\"startGameTime\":0.5,\"inputs\":[[2.0,0,0,0,0],[2.02,2,0,0,0]]}");
+		Host.Player.Step(60);
+		Assert.Equal(9, Runner.Instance.Seed);
+		Assert.Equal(0, Runner.Instance.LoadLevel);
+		var bulletBoy = BulletBoy.Instance;
+		for (int i = 0; i < 300 && GameTime.FixedTime < 1.9f; i++) Host.Player.Step(1);
+		Assert.Equal(CannoneerState.Controlled, bulletBoy.State);
+		for (int i = 0; i < 30 && GameTime.FixedTime < 2.1f; i++) Host.Player.Step(1);
+		Assert.Equal(CannoneerState.Flying, bulletBoy.State);
 	}
 
 	[Fact]
