@@ -9,7 +9,7 @@ namespace Host
 		static int Main(string[] args)
 		{
 			if (args.Length == 2 && args[0] == "--tool") return Tools.Run(args[1]);
-			string platform = null, language = null;
+			string platform = null, language = null, replay = null;
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				if (args[i] == "--data") Environment.SetEnvironmentVariable("GAME_DATA_DIR", args[i + 1]);
@@ -17,9 +17,10 @@ namespace Host
 				else if (args[i] == "--platform") platform = args[i + 1];
 				else if (args[i] == "--language") language = args[i + 1];
 				else if (args[i] == "--deep-link") FB.DeepLink = args[i + 1];
+				else if (args[i] == "--replay") replay = System.IO.File.ReadAllText(args[i + 1]);
 				else
 				{
-					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=FOLDER-OR-LOOPBACK-URL;...] [--platform NAME] [--language NAME] [--deep-link URL]  (or GAME_DATA_DIR, GAME_URL_MAP)");
+					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=FOLDER-OR-LOOPBACK-URL;...] [--platform NAME] [--language NAME] [--deep-link URL] [--replay FILE]  (or GAME_DATA_DIR, GAME_URL_MAP)");
 					return 2;
 				}
 			}
@@ -42,6 +43,8 @@ namespace Host
 			Player.Poll();
 			// Half a second for the game to come up before the player's first input.
 			Player.Step(30);
+			// A recorded run (a level event's data) replays over the game that is up.
+			if (replay != null) Recorder.PlayRecording(replay);
 			Player.Run(Console.In);
 			return 0;
 		}
