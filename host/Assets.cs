@@ -16,7 +16,7 @@ namespace Host
 			"BatHit", "BulletBoyHit", "HelmetBrush", "TankExplosion", "Drilling", "CannonEndLevel", "End Lvl 3D Ambience Loop", "EndLevel Music Cue",
 		};
 
-		/// The mixer parameters the code sets (shared/inventory A5).
+		/// The mixer parameters the code sets.
 		static readonly string[] mixerValues = { "masterVolume", "musicVolume", "sfxVolume", "gameVolume", "musicFadeVolume", "wallVolume", "ambienceVolume", "musicLowpass", "masterPitch", "preSlowMoPitch" };
 
 		public static readonly string[] CharacterIds = { "BulletBoy", "Turkey", "Pinguino" };
