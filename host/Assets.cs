@@ -1,4 +1,5 @@
 // The start's asset builders: the prefabs and data assets the code loads by name (Resources.Load), as blank placeholders.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -18,6 +19,12 @@ namespace Host
 
 		/// The mixer parameters the code sets (shared/inventory A5).
 		static readonly string[] mixerValues = { "masterVolume", "musicVolume", "sfxVolume", "gameVolume", "musicFadeVolume", "wallVolume", "ambienceVolume", "musicLowpass", "masterPitch", "preSlowMoPitch" };
+
+		/// The exposed volumes (dB) on the way from each group of MainAudio's mixer to the speakers.
+		static readonly Dictionary<string, string[]> groupVolumes = new Dictionary<string, string[]> {
+			{ "Master/SFX", new[] { "masterVolume", "sfxVolume" } },
+			{ "Master/Music", new[] { "masterVolume", "musicVolume", "musicFadeVolume" } },
+		};
 
 		public static readonly string[] CharacterIds = { "BulletBoy", "Turkey", "Pinguino" };
 
@@ -40,6 +47,31 @@ namespace Host
 			go.AddComponent<MainAudio>().Mixer = mixer;
 			foreach (string sound in Sounds) Scenes.Child(go, sound, typeof(MainAudioClips)).GetComponent<MainAudioClips>().Clips = Blank(sound, sfx);
 			return go;
+		}
+
+		/// A blank clip of that length (music is 10 s, a queued intro 5 s).
+		public static AudioClip Clip(string name, float length = 10) => new AudioClip { name = name, length = length };
+
+		/// MainAudio's music group, whose volume is the music setting's.
+		public static AudioMixerGroup MusicGroup() => ((GameObject)Resources.Load("MainAudio")).GetComponent<MainAudio>().Mixer.FindMatchingGroups("Master/Music")[0];
+
+		/// Makes source a looping music source, through group.
+		public static AudioSource Music(AudioSource source, string clip, AudioMixerGroup group)
+		{
+			source.clip = Clip(clip);
+			source.loop = true;
+			source.outputAudioMixerGroup = group;
+			return source;
+		}
+
+		/// Whether the mixer silences what source plays: the volumes on its group's way add up to -80 dB or less.
+		public static bool Muted(AudioSource source)
+		{
+			AudioMixerGroup group = source.outputAudioMixerGroup;
+			float sum = 0;
+			if (group != null && groupVolumes.TryGetValue(group.name, out string[] volumes))
+				foreach (string volume in volumes) sum += group.audioMixer.GetFloat(volume, out float db) ? db : 0;
+			return sum <= -80;
 		}
 
 		/// A sound's variations: one blank clip.

@@ -144,6 +144,18 @@ namespace Host
 			bird.GetComponent<LinearTranslation>().translation = new GameObjectTranslation { From = new Vector3(SectionWidth / 2, 2, 0), To = new Vector3(SectionWidth / 2, 12, 0), Period = 2 };
 			Section(sections, "Easy Hop", "Easy");
 			Section(sections, "End", "End");
+			// The level's music, which the runner wakes with the sections and plays once the loading screen is gone. A web build's
+			// scenes come from bundles with their own copy of the mixer, which the runner joins to MainAudio's (AudioMixerFixer).
+			GameObject music = Child(root, "Music", typeof(AudioSource), typeof(MusicPlayAfterLoading));
+			music.SetActive(false);
+			Assets.Music(music.GetComponent<AudioSource>(), scene + " Music", Engine.InPage ? new UnityEngine.Audio.AudioMixerGroup(new UnityEngine.Audio.AudioMixer { name = "MainMixer" }, "Master/Music") : Assets.MusicGroup());
+			// Flying past the bird, the music is quieter.
+			var quieter = Child(bird.transform.parent.gameObject, "MusicChange", typeof(BoxCollider), typeof(MusicChangeTrigger));
+			quieter.transform.localPosition = new Vector3(SectionWidth / 2, 5, 0);
+			quieter.GetComponent<BoxCollider>().isTrigger = true;
+			quieter.GetComponent<BoxCollider>().size = new Vector3(4, 30, 4);
+			quieter.GetComponent<MusicChangeTrigger>().Music = music.GetComponent<AudioSource>();
+			quieter.GetComponent<MusicChangeTrigger>().Volume = 0.5f;
 			Activate(root);
 		}
 

@@ -80,6 +80,12 @@ namespace Host
 			intro.NextButton = Scenes.Child(intro.Bubble.gameObject, "NextButton", typeof(Gui2Button), typeof(BoxCollider)).GetComponent<Gui2Button>();
 			intro.NextButton.transform.position = new Vector3(0, 1.5f, 6);
 
+			// The menu's music: an intro, then two clips in turn, once the loading screen is gone.
+			var music = Scenes.Child(root, "Music", typeof(MusicPlayer)).GetComponent<MusicPlayer>();
+			music.Queue = new[] { Assets.Clip("Menu Intro", 5) };
+			music.Loop = new[] { Assets.Clip("Menu Loop 1"), Assets.Clip("Menu Loop 2") };
+			music.Output = Assets.MusicGroup();
+
 			menu.LevelButtons.Regenerate();
 			menu.EventLevelButtons.Regenerate();
 			Scenes.Activate(roots.ToArray());

@@ -189,12 +189,16 @@ namespace Host
 			return names.Length == 0 ? string.Empty : "  [" + string.Join(", ", names) + "]";
 		}
 
-		/// Lists the views on screen with their buttons.
+		/// Lists the views on screen with their buttons, and the sounds heard (a scheduled source waits at time 0).
 		static void Look()
 		{
 			foreach (var pair in shown.Where(p => p.Value && p.Key != null))
 				Out.WriteLine("  on screen: " + Path(pair.Key) + Buttons(pair.Key));
+			AudioSource[] playing = Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.time > 0).ToArray();
+			if (playing.Length > 0) Out.WriteLine("  playing: " + Sounds(playing));
 		}
+
+		static string Sounds(AudioSource[] sources) => string.Join(", ", sources.Select(s => (s.clip != null ? s.clip.name : s.name) + (Assets.Muted(s) ? " (muted)" : "")));
 
 		public static void Clear()
 		{

@@ -43,6 +43,8 @@ namespace Host
 			splash.GetComponent<RunnerSplash>().Music = Child(splash, "Music", typeof(AudioSource)).GetComponent<AudioSource>();
 			var audio = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("MainAudio"));
 			audio.name = "MainAudio";
+			// The splash's music, which RunnerSplash plays when the music setting is on.
+			Assets.Music(splash.GetComponent<RunnerSplash>().Music, "Splash Music", Assets.MusicGroup()).playOnAwake = false;
 			Activate(roots.Concat(new[] { persistent, splash }).ToArray());
 		}
 

@@ -9,6 +9,8 @@ public class MusicPlayer : SingletonMonoBehaviour<MusicPlayer> {
 
     public AudioClip[] Queue = new AudioClip[0];
     public AudioClip[] Loop = new AudioClip[0];
+    // The mixer group the music plays through, so that the mixer's music volume (the music setting) reaches it.
+    public UnityEngine.Audio.AudioMixerGroup Output;
 
     int loopIndex;
     IEnumerator playCoroutine;
@@ -21,6 +23,7 @@ public class MusicPlayer : SingletonMonoBehaviour<MusicPlayer> {
         current.playOnAwake = false;
         next = this.gameObject.AddComponent<AudioSource>();
         next.playOnAwake = false;
+        current.outputAudioMixerGroup = next.outputAudioMixerGroup = Output;
 
         if ( PlayAfterLoadingScreen ) {
             RunCoroutine( StartAfterLoad() );

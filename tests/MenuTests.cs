@@ -112,4 +112,21 @@ public class MenuTests
 		Assert.False(RunnerSaveGame.EnableMusic);
 		Assert.False(Gui2.Instance.SettingsView.Music.Active);
 	}
+
+	[Fact]
+	public void TheMenuMusicPlaysItsIntroOnceThenItsLoopClipsInTurn()
+	{
+		ToMenu();
+		var heard = new System.Collections.Generic.List<string>();
+		for (int frame = 0; frame < 30 * 60; frame += 10)
+		{
+			Player.Step(10);
+			// The clip heard now: of the sources that have started, the one started last.
+			AudioSource last = null;
+			foreach (AudioSource s in MusicPlayer.Instance.GetComponents<AudioSource>())
+				if (s.isPlaying && s.time > 0 && (last == null || s.time < last.time)) last = s;
+			if (last != null && (heard.Count == 0 || heard[heard.Count - 1] != last.clip.name)) heard.Add(last.clip.name);
+		}
+		Assert.Equal(new[] { "Menu Intro", "Menu Loop 1", "Menu Loop 2", "Menu Loop 1" }, heard);
+	}
 }
