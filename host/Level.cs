@@ -14,6 +14,9 @@ namespace Host
 		/// replays a recording (a checkpoint reset stops its replay).
 		static readonly string[] RunPrefabs = { "BulletBoy", "Main Camera", "MovingWall", "PowerUpManager", "CannonManager", "ComboManager", "Recorder" };
 
+		/// The host's --build development: the run holds the developer build's debug HUD, frame counter and playing-sources list.
+		public static bool DevelopmentBuild;
+
 		/// Every section is this wide; its start cannon aims 45 degrees up-right and, fired, lands in the next one.
 		public const float SectionWidth = 20;
 
@@ -33,6 +36,7 @@ namespace Host
 				string prefab = name;
 				Engine.RegisterAsset("Run/" + prefab, () => RunPrefab(prefab));
 			}
+			Engine.RegisterAsset("Run/Debug", () => Prefab("Debug", typeof(DebugHUD), typeof(HUDFPS), typeof(DebugPlayingSources)));
 		}
 
 		/// The run as the player sees it: the character's state, and the section and cannon it sits in with the distance
@@ -68,6 +72,7 @@ namespace Host
 			var prefabs = new List<GameObject>();
 			foreach (string name in RunPrefabs)
 				prefabs.Add((GameObject)Resources.Load("Run/" + name));
+			if (DevelopmentBuild) prefabs.Add((GameObject)Resources.Load("Run/Debug"));
 			runner.Prefabs = prefabs.ToArray();
 			// As the scene was saved for playing it from the editor; Load replaces it with the level's scenes.
 			runner.Scenes = new[] { new RunnerScene { Name = LevelScenes[0] } };

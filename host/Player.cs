@@ -17,6 +17,7 @@ namespace Host
 		static readonly Dictionary<TextMeshPro, string> texts = new Dictionary<TextMeshPro, string>();
 		static readonly Dictionary<Object, string> states = new Dictionary<Object, string>();
 		static string scene;
+		static AudioSource[] listed;
 		static Vector3 lastCamera;
 		static int still;
 
@@ -164,6 +165,9 @@ namespace Host
 				var parts = statue.GetComponentsInChildren<Renderer>().Where(r => r.enabled && r.name.StartsWith("Part")).Select(r => r.name).ToArray();
 				State(statue, statue.name + " pieces", parts.Length == 0 ? "none" : string.Join(" ", parts));
 			}
+			// The developer build's list of playing sources, as its inspector shows it (at its start and on key A).
+			foreach (DebugPlayingSources debug in Object.FindObjectsOfType<DebugPlayingSources>())
+				if (debug.Sources != null && debug.Sources != listed) Out.WriteLine("DebugPlayingSources: " + Sounds(listed = debug.Sources));
 			if (RunnerMenuCamera.HasInstance())
 			{
 				Vector3 position = RunnerMenuCamera.Instance.transform.position;
@@ -189,16 +193,19 @@ namespace Host
 			return names.Length == 0 ? string.Empty : "  [" + string.Join(", ", names) + "]";
 		}
 
-		/// Lists the views on screen with their buttons, and the sounds heard (a scheduled source waits at time 0).
+		/// Lists the views on screen with their buttons, the sounds heard (a scheduled source waits at time 0), and what OnGUI
+		/// shows: texts, and buttons with the place to tap them.
 		static void Look()
 		{
 			foreach (var pair in shown.Where(p => p.Value && p.Key != null))
 				Out.WriteLine("  on screen: " + Path(pair.Key) + Buttons(pair.Key));
 			AudioSource[] playing = Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.time > 0).ToArray();
 			if (playing.Length > 0) Out.WriteLine("  playing: " + Sounds(playing));
+			if (GUI.Shown.Count > 0)
+				Out.WriteLine("  gui: " + string.Join(", ", GUI.Shown.Select(c => c.button is Rect r ? "[" + c.text + "] at " + (int)r.center.x + " " + (int)(Screen.height - r.center.y) : "\"" + c.text + "\"")));
 		}
 
-		static string Sounds(AudioSource[] sources) => string.Join(", ", sources.Select(s => (s.clip != null ? s.clip.name : s.name) + (Assets.Muted(s) ? " (muted)" : "")));
+		static string Sounds(AudioSource[] sources) => sources.Length == 0 ? "none" : string.Join(", ", sources.Select(s => (s.clip != null ? s.clip.name : s.name) + (Assets.Muted(s) ? " (muted)" : "")));
 
 		public static void Clear()
 		{
@@ -206,6 +213,7 @@ namespace Host
 			texts.Clear();
 			states.Clear();
 			scene = null;
+			listed = null;
 		}
 	}
 }

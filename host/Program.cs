@@ -17,9 +17,10 @@ namespace Host
 				else if (args[i] == "--platform") platform = args[i + 1];
 				else if (args[i] == "--language") language = args[i + 1];
 				else if (args[i] == "--deep-link") FB.DeepLink = args[i + 1];
+				else if (args[i] == "--build" && args[i + 1] == "development") Scenes.DevelopmentBuild = true;
 				else
 				{
-					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=FOLDER-OR-LOOPBACK-URL;...] [--platform NAME] [--language NAME] [--deep-link URL]  (or GAME_DATA_DIR, GAME_URL_MAP)");
+					Console.Error.WriteLine("usage: Host [--data FOLDER] [--url-map PREFIX=FOLDER-OR-LOOPBACK-URL;...] [--platform NAME] [--language NAME] [--deep-link URL] [--build development]  (or GAME_DATA_DIR, GAME_URL_MAP)");
 					return 2;
 				}
 			}

@@ -125,6 +125,14 @@ namespace UnityEngine
 					if (LoopOf(c.GetType()).Hooks && HookLive(c)) Guard(() => c.OnEngineUpdate(dt));
 				foreach (MonoBehaviour mb in behaviours.ToArray())
 					if (mb.started) Run(LoopOf(mb.GetType()).LateUpdate, mb);
+				// OnGUI once a frame, each behaviour's layout from the top-left; GUI.Shown keeps what this frame's pass showed.
+				GUI.Shown.Clear();
+				foreach (MonoBehaviour mb in behaviours.ToArray())
+					if (mb.started && LoopOf(mb.GetType()).OnGUI != null)
+					{
+						GUILayout.Begin();
+						Run(LoopOf(mb.GetType()).OnGUI, mb);
+					}
 				Coroutines.Resume(Coroutines.Phase.EndOfFrame);
 				ProcessDestroys();
 				ProcessLevels();
@@ -169,7 +177,7 @@ namespace UnityEngine
 		/// The per-frame messages of a type as compiled calls, and whether it has the stand-in's hooks.
 		sealed class Loop
 		{
-			public Action<MonoBehaviour> Update, FixedUpdate, LateUpdate;
+			public Action<MonoBehaviour> Update, FixedUpdate, LateUpdate, OnGUI;
 			public bool Hooks;
 		}
 
@@ -185,6 +193,7 @@ namespace UnityEngine
 				loop.Update = Compile(FindMessage(type, "Update", false));
 				loop.FixedUpdate = Compile(FindMessage(type, "FixedUpdate", false));
 				loop.LateUpdate = Compile(FindMessage(type, "LateUpdate", false));
+				loop.OnGUI = Compile(FindMessage(type, "OnGUI", false));
 			}
 			return loops[type] = loop;
 		}
