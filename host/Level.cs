@@ -13,6 +13,9 @@ namespace Host
 		/// Runner.Prefabs.
 		static readonly string[] RunPrefabs = { "BulletBoy", "Main Camera", "MovingWall", "PowerUpManager", "CannonManager", "ComboManager" };
 
+		/// The host's --build development: the run holds the developer build's debug HUD, frame counter and playing-sources list.
+		public static bool DevelopmentBuild;
+
 		/// Every section is this wide; its start cannon aims 45 degrees up-right and, fired, lands in the next one.
 		public const float SectionWidth = 20;
 
@@ -32,6 +35,7 @@ namespace Host
 				string prefab = name;
 				Engine.RegisterAsset("Run/" + prefab, () => RunPrefab(prefab));
 			}
+			Engine.RegisterAsset("Run/Debug", () => Prefab("Debug", typeof(DebugHUD), typeof(HUDFPS), typeof(DebugPlayingSources)));
 		}
 
 		/// The run as the player sees it: the character's state, and the section and cannon it sits in (null outside a
@@ -68,6 +72,7 @@ namespace Host
 			var prefabs = new List<GameObject>();
 			foreach (string name in RunPrefabs)
 				prefabs.Add((GameObject)Resources.Load("Run/" + name));
+			if (DevelopmentBuild) prefabs.Add((GameObject)Resources.Load("Run/Debug"));
 			runner.Prefabs = prefabs.ToArray();
 			// As the scene was saved for playing it from the editor; Load replaces it with the level's scenes.
 			runner.Scenes = new[] { new RunnerScene { Name = LevelScenes[0] } };
@@ -141,6 +146,18 @@ namespace Host
 			bird.GetComponent<LinearTranslation>().translation = new GameObjectTranslation { From = new Vector3(SectionWidth / 2, 2, 0), To = new Vector3(SectionWidth / 2, 12, 0), Period = 2 };
 			Section(sections, "Easy Hop", "Easy");
 			Section(sections, "End", "End");
+			// The level's music, which the runner wakes with the sections and plays once the loading screen is gone. A web build's
+			// scenes come from bundles with their own copy of the mixer, which the runner joins to MainAudio's (AudioMixerFixer).
+			GameObject music = Child(root, "Music", typeof(AudioSource), typeof(MusicPlayAfterLoading));
+			music.SetActive(false);
+			Assets.Music(music.GetComponent<AudioSource>(), scene + " Music", Engine.InPage ? new UnityEngine.Audio.AudioMixerGroup(new UnityEngine.Audio.AudioMixer { name = "MainMixer" }, "Master/Music") : Assets.MusicGroup());
+			// Flying past the bird, the music is quieter.
+			var quieter = Child(bird.transform.parent.gameObject, "MusicChange", typeof(BoxCollider), typeof(MusicChangeTrigger));
+			quieter.transform.localPosition = new Vector3(SectionWidth / 2, 5, 0);
+			quieter.GetComponent<BoxCollider>().isTrigger = true;
+			quieter.GetComponent<BoxCollider>().size = new Vector3(4, 30, 4);
+			quieter.GetComponent<MusicChangeTrigger>().Music = music.GetComponent<AudioSource>();
+			quieter.GetComponent<MusicChangeTrigger>().Volume = 0.5f;
 			Activate(root);
 		}
 
