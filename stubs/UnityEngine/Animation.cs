@@ -15,8 +15,6 @@ namespace UnityEngine
 		public float inTangent { get; set; }
 		public float outTangent { get; set; }
 
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
@@ -27,7 +25,6 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		public Keyframe[] keys { get; set; }
-		public int length => keys.Length;
 
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
@@ -128,7 +125,6 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
 		public float length => clip != null ? clip.length : 0f;
 
@@ -162,7 +158,6 @@ namespace UnityEngine
 		AnimationClip defaultClip;
 		[NonSerialized] bool autoPlayed;
 
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 
 		public AnimationClip clip
@@ -172,8 +167,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying => states.Any(s => s.enabled);
-
-		public bool IsPlaying(string name) => states.Any(s => s.enabled && s.name == name);
 
 		public AnimationState this[string name] => State(name);
 
@@ -216,8 +209,6 @@ namespace UnityEngine
 			foreach (var s in states) { s.enabled = false; s.time = 0f; }
 		}
 
-		public void Stop(string name) { var s = State(name); s.enabled = false; s.time = 0f; }
-
 		public void Rewind() { foreach (var s in states) s.time = 0f; }
 
 		public void Sample()
@@ -227,7 +218,7 @@ namespace UnityEngine
 
 		internal override void OnEngineUpdate(float dt)
 		{
-			if (!autoPlayed) { autoPlayed = true; if (playAutomatically) Play(); }
+			if (!autoPlayed) { autoPlayed = true; Play(); }
 			foreach (var s in states.ToList())
 			{
 				if (!s.enabled) continue;

@@ -184,7 +184,6 @@ namespace UnityEngine
 	public abstract class Collider2D : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public abstract Bounds bounds { get; }
 	}
 

@@ -1,5 +1,4 @@
 // Stands in for UnityEngine.Component, Behaviour and MonoBehaviour (messages are called by the Engine loop).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -14,8 +13,6 @@ namespace UnityEngine
 		public Transform transform => go == null ? null : go.transform;
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-
-		public Component GetComponent(Type type) => go.GetComponent(type);
 
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 

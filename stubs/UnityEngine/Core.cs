@@ -89,11 +89,9 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) => Write("", message, LogType.Log);
-		public static void Log(object message, Object context) => Write("", message, LogType.Log);
 		public static void LogWarning(object message) => Write("Warning: ", message, LogType.Warning);
 		public static void LogWarning(object message, Object context) => Write("Warning: ", message, LogType.Warning);
 		public static void LogError(object message) => Write("Error: ", message, LogType.Error);
-		public static void LogError(object message, Object context) => Write("Error: ", message, LogType.Error);
 
 		public static void LogException(Exception exception)
 		{

@@ -140,13 +140,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// Sends OnApplicationPause(paused) to every active behaviour, as the device does when the app goes to the background and back.
-		public static void ApplicationPause(bool paused)
-		{
-			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (!mb.destroyed && mb.go.activeInHierarchy) Call(mb, "OnApplicationPause", paused, true);
-		}
-
 		static int OrderOf(MonoBehaviour mb) => ExecutionOrder.TryGetValue(mb.GetType().Name, out int order) ? order : 0;
 
 		/// Keeps the behaviours in execution order: after every one whose order is not higher.

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public enum KeyCode
@@ -56,8 +55,6 @@ namespace UnityEngine
 		public static void SetMouse(Vector3 position, bool down) { SetMouse(position); SetKey(KeyCode.Mouse0, down); }
 
 		public static void SetMouse(Vector3 position) { mouse = position; }
-
-		public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
 
 		// The touches of the next frame; on later frames Began/Moved become Stationary and Ended/Canceled vanish.
 		public static void SetTouches(params Touch[] t) { touches = t ?? new Touch[0]; touchFrame = Next; }

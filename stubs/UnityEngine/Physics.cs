@@ -31,8 +31,6 @@ namespace UnityEngine
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
 	}
 
 	public struct ContactPoint
@@ -44,11 +42,9 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody { get; internal set; }
 		public Vector3 relativeVelocity { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
@@ -265,7 +261,6 @@ namespace UnityEngine
 			return new Collision
 			{
 				collider = other,
-				rigidbody = ro,
 				relativeVelocity = vo - vs,
 				contacts = new[] { new ContactPoint { point = po + n * other.Radius, normal = n } },
 			};
@@ -284,7 +279,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; set; }
-		public Vector2 point { get; set; }
 		public float distance { get; set; }
 	}
 
@@ -311,7 +305,7 @@ namespace UnityEngine
 					enter = Mathf.Max(enter, t1); exit = Mathf.Min(exit, t2);
 					hit = enter <= exit;
 				}
-				if (hit) hits.Add(new RaycastHit2D { collider = c, point = origin + dir * enter, distance = enter });
+				if (hit) hits.Add(new RaycastHit2D { collider = c, distance = enter });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Random: a seedable static generator over System.Random.
+// Stands in for UnityEngine.Random: a static generator over System.Random.
 using System;
 
 namespace UnityEngine
@@ -6,10 +6,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rnd = new System.Random();
-		static int lastSeed;
-
-		public static void InitState(int seed) { lastSeed = seed; rnd = new System.Random(seed); }
-		public static int seed { get => lastSeed; set => InitState(value); }
 
 		public static float value => (float)rnd.NextDouble();
 		public static float Range(float min, float max) => min + (max - min) * value;

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 
 	public class Shader : Object
 	{
@@ -19,7 +18,6 @@ namespace UnityEngine
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 	}
 
 	public class Texture2D : Texture
@@ -73,7 +71,6 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) => props[name] = value;
 		public Color GetColor(string name) => Get(name, Color.white);
 		public void SetFloat(string name, float value) => props[name] = value;
-		public float GetFloat(string name) => Get(name, 0f);
 		public void SetTexture(string name, Texture value) => props[name] = value;
 		public Texture GetTexture(string name) => Get<Texture>(name, null);
 		public void SetVector(string name, Vector4 value) => props[name] = value;
@@ -87,7 +84,6 @@ namespace UnityEngine
 		public Vector3[] vertices { get => verts; set { verts = value ?? new Vector3[0]; RecalculateBounds(); } }
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Color[] colors { get; set; } = new Color[0];
 		public Bounds bounds { get; set; }
 
 		public int[] triangles
@@ -112,9 +108,7 @@ namespace UnityEngine
 			bounds = b;
 		}
 
-		public void RecalculateNormals() { normals = verts.Select(v => Vector3.up).ToArray(); }
-
-		public void Clear() { verts = new Vector3[0]; uv = new Vector2[0]; normals = new Vector3[0]; colors = new Color[0]; triangles = null; bounds = new Bounds(); }
+		public void Clear() { verts = new Vector3[0]; uv = new Vector2[0]; normals = new Vector3[0]; triangles = null; bounds = new Bounds(); }
 	}
 
 	public class MeshFilter : Component
@@ -207,10 +201,7 @@ namespace UnityEngine
 
 	public class ParticleEmitter : Component
 	{
-		public bool emit { get; set; } = true;
-
 		public void Emit() { }
-		public void ClearParticles() { }
 	}
 
 	public static class GL

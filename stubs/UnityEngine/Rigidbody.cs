@@ -8,7 +8,6 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
 		public float angularDrag { get; set; } = 0.05f;
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
@@ -60,7 +59,7 @@ namespace UnityEngine
 			if (isKinematic) { force = impulse = torque = angularImpulse = Vector3.zero; return; }
 			var v = velocity + impulse + force * dt;
 			if (useGravity) v += Physics.gravity * dt;
-			velocity = v * Mathf.Clamp01(1f - drag * dt);
+			velocity = v;
 			var w = angularVelocity + angularImpulse + torque * dt;
 			angularVelocity = w * Mathf.Clamp01(1f - angularDrag * dt);
 			force = impulse = torque = angularImpulse = Vector3.zero;

@@ -103,13 +103,7 @@ namespace UnityEngine
 
 		public Vector3 lossyScale => parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue);
 
-		public Vector3 eulerAngles
-		{
-			get => rotation.eulerAngles;
-			set => rotation = Quaternion.Euler(value);
-		}
-
-		public Vector3 forward => rotation * Vector3.forward;
+		public Vector3 eulerAngles => rotation.eulerAngles;
 
 		public Vector3 up => rotation * Vector3.up;
 
@@ -148,8 +142,6 @@ namespace UnityEngine
 		}
 
 		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 
 		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
