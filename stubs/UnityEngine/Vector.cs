@@ -35,7 +35,6 @@ namespace UnityEngine
 
 	public struct Vector3 : IEquatable<Vector3>
 	{
-		public const float kEpsilon = 1e-5f;
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
@@ -60,7 +59,7 @@ namespace UnityEngine
 		public void Normalize() { this = Normalize(this); }
 		public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
-		public static Vector3 Normalize(Vector3 v) { var m = v.magnitude; return m > kEpsilon ? v / m : zero; }
+		public static Vector3 Normalize(Vector3 v) { var m = v.magnitude; return m > 1e-5f ? v / m : zero; }
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -89,7 +88,7 @@ namespace UnityEngine
 		public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
 		{
 			float la = current.magnitude, lb = target.magnitude;
-			if (la < kEpsilon || lb < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
+			if (la < 1e-5f || lb < 1e-5f) return MoveTowards(current, target, maxMagnitudeDelta);
 			var angle = Angle(current, target) * Mathf.Deg2Rad;
 			var len = Mathf.MoveTowards(la, lb, maxMagnitudeDelta);
 			if (angle < 1e-6f) return current / la * len;
@@ -101,7 +100,7 @@ namespace UnityEngine
 		public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
 		{
 			float la = a.magnitude, lb = b.magnitude;
-			if (la < kEpsilon || lb < kEpsilon) return LerpUnclamped(a, b, t);
+			if (la < 1e-5f || lb < 1e-5f) return LerpUnclamped(a, b, t);
 			var angle = Angle(a, b) * Mathf.Deg2Rad;
 			var len = la + (lb - la) * t;
 			if (angle < 1e-6f) return LerpUnclamped(a, b, t).normalized * len;
@@ -148,7 +147,7 @@ namespace UnityEngine
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
 		public bool Equals(Vector3 o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z);
