@@ -531,8 +531,8 @@ public class Runner : SingletonMonoBehaviour<Runner>
 			// measure from) and keep it as the course's record.
 			int coins = (int)(lastDistance * GameVars.CoinsPerMeterOnWin);
 			ScoreCount.AddScoreCount(I2.Loc.ScriptLocalization.MetersQuantity.Replace("{Meters}", lastDistance.ToString("N0", I2.Loc.LocalizationManager.CurrentCulture)), coins);
-			RunnerSaveGame.AddCoinsGame(coins);
 			RunnerSaveGame.UpdateLevelRecord(LoadResource, lastDistance);
+			RunnerSaveGame.AddCoinsGame(coins);
 			currentLoseView.SmallTitle.text = I2.Loc.ScriptLocalization.MetersQuantity.Replace("{Meters}", lastDistance.ToString("N0", I2.Loc.LocalizationManager.CurrentCulture));
 		}
 		else
