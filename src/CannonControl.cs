@@ -22,11 +22,12 @@ public class CannonControl : BaseMonoBehaviour {
 	}
 
 	/// <summary>
-	/// Stops the rotation until the player holds.
+	/// Stops the rotation at its first direction until the player holds.
 	/// </summary>
 	public void Setup() {
 		cannon = GetComponent<Cannon>();
 		holding = false;
+		cannon.Rotation.StartMovingFromNow();
 		cannon.Rotation.Move = false;
 	}
 
