@@ -29,7 +29,7 @@ namespace Host
 				line = line.Trim();
 				if (line == "quit") return;
 				if (line.Length > 0 && !line.StartsWith("#") && !Do(line))
-					Out.WriteLine("? " + line + "  (tap X Y, down X Y, move X Y, up X Y, key NAME, press BUTTON, wait N, look, quit)");
+					Out.WriteLine("? " + line + "  (tap X Y, down X Y, move X Y, up X Y, key NAME, keydown NAME, keyup NAME, press BUTTON, wait N, look, quit)");
 			}
 		}
 
@@ -45,6 +45,8 @@ namespace Host
 				case "move" when at: InputDevice.SetMouse(new Vector3(x, y)); Step(1); return true;
 				case "up" when at: InputDevice.SetMouse(new Vector3(x, y), false); Step(1); return true;
 				case "key" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.PressKey(key); Step(2); return true;
+				case "keydown" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.SetKey(key, true); Step(1); return true;
+				case "keyup" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.SetKey(key, false); Step(1); return true;
 				case "wait" when w.Length == 2 && int.TryParse(w[1], out int n): Step(n); return true;
 				case "press" when w.Length == 2: return Press(w[1]);
 				case "look" when w.Length == 1: Look(); return true;
