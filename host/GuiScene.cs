@@ -30,6 +30,9 @@ namespace Host
 			Sequence<FGuiHideEvent>(gui.ReviveView, "Outro");
 			Sequence<FGuiHideEvent>(gui.PowerUpsView, "Outro1");
 			Sequence<FGuiHideEvent>(gui.PowerUpsView, "Outro2");
+			// The run's messages: each shows for a second and a half, then hides.
+			Scenes.Child(gui.HighStakesView.gameObject, "HighStakesMessage", typeof(Flux.FSequence)).GetComponent<Flux.FSequence>().Length = 90;
+			Sequence<FGuiHideEvent>(gui.GrabPieceView, "Intro").StartFrame = 90;
 			// The views whose intro sends them messages (Flux's message events), in the order their code reads them.
 			Messages(gui.WinView, "Intro", "ScoreCount", "Coins", "Wait");
 			Messages(gui.WinView, "IntroNoCoins", "Wait");

@@ -118,6 +118,7 @@ namespace Host
 					break;
 				case "ComboManager":
 					go.AddComponent<ComboManager>();
+					go.AddComponent<LongJumpCheer>();
 					break;
 				case "Recorder":
 					go.AddComponent<Recorder>();
@@ -128,8 +129,11 @@ namespace Host
 
 		/// A level content scene: its root named as the scene, "Sections" inactive until the runner takes them. Sections
 		/// "Hop" and "Hop #2" (any level), "Turn" (its cannon turns between up and up-right: fire on the right beat),
-		/// "Bird" (a bird flying up and down across the flight: it kills), "Easy Hop" (tag Easy) and "End" (tag End,
-		/// the end cannon).
+		/// "Bird" (a bird flying up and down across the flight: it kills; the bouncy hint on the way to it), "Easy Hop"
+		/// (tag Easy: the drill head hint and a wall that the drill head level lowers into the flight), "Hold" (a cannon
+		/// turned while held and fired on release: a tap lands in the next cannon, a hold of a fifth of a second aims over
+		/// it into the one after, a high stakes jump; the hold tutorial), "Moving" (its cannon slides to and fro along the
+		/// line of the shots, so that it catches and lands wherever it is) and "End" (tag End, the end cannon).
 		static void BuildLevelScene(string scene)
 		{
 			GameObject root = Root(scene);
@@ -142,14 +146,50 @@ namespace Host
 			bird.GetComponent<Obstacle>().Type = ObstacleType.Bird;
 			bird.transform.localPosition = new Vector3(SectionWidth / 2, 2, 0);
 			bird.GetComponent<LinearTranslation>().translation = new GameObjectTranslation { From = new Vector3(SectionWidth / 2, 2, 0), To = new Vector3(SectionWidth / 2, 12, 0), Period = 2 };
-			Section(sections, "Easy Hop", "Easy");
+			Trigger(bird.transform.parent.gameObject, "BouncyHint", new Vector3(5, 4, 0), new Vector3(6, 8, 4), typeof(BouncyInGameTutorial));
+			Cannon hold = Section(sections, "Hold", "Hold");
+			hold.Rotation.ArbitraryDirections = new float[] { 15, 45 };
+			hold.FireSpeed = 20 * (float)System.Math.Sqrt(2);
+			hold.gameObject.AddComponent<CannonControl>();
+			var holdTutorial = hold.gameObject.AddComponent<HoldTutorial>();
+			holdTutorial.Cannon = hold;
+			holdTutorial.MessageAnimationEnglish = Message(hold.gameObject, "MessageEnglish");
+			holdTutorial.MessageAnimationLocalized = Message(hold.gameObject, "MessageLocalized");
+			Section(sections, "Moving", "Moving").Translation = new GameObjectTranslation { From = new Vector3(-1.5f, 1.5f, 0), To = new Vector3(1.5f, -1.5f, 0), Period = 2 };
+			GameObject easy = Section(sections, "Easy Hop", "Easy").transform.parent.gameObject;
+			Trigger(easy, "DrillHint", new Vector3(4, 2, 0), new Vector3(8, 8, 4), typeof(HotHeadInGameTutorial));
+			var wall = Child(easy, "Wall", typeof(BoxCollider), typeof(Obstacle), typeof(DrillHeadTutorialObstacle));
+			wall.transform.localPosition = new Vector3(SectionWidth / 2, -12, 0);
+			wall.GetComponent<BoxCollider>().size = new Vector3(1, 4, 4);
+			wall.GetComponent<DrillHeadTutorialObstacle>().DrillHeadPosition = new Vector3(SectionWidth / 2, 5, 0);
 			Section(sections, "End", "End");
 			Activate(root);
 		}
 
-		/// A section: its start cannon (a safe start: the revive point), its End one section width right, a floor under
-		/// it (its playable bounds) and a boundary further down that kills who falls. It carries its Zone, as RunnerSection
-		/// finds it when it wakes (the runner's check for a fall reads it).
+		/// A trigger box at its place in a section, holding the component that acts on who enters it.
+		static GameObject Trigger(GameObject section, string name, Vector3 position, Vector3 size, System.Type component)
+		{
+			GameObject go = Child(section, name, typeof(BoxCollider), component);
+			go.transform.localPosition = position;
+			var box = go.GetComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = size;
+			return go;
+		}
+
+		/// The hold tutorial's message: its animation (blank clips) and its text.
+		static Animation Message(GameObject parent, string name)
+		{
+			GameObject message = Child(parent, name, typeof(Animation));
+			message.SetActive(false);
+			Child(message, "HoldTutorial", typeof(TMPro.TextMeshPro), typeof(I2.Loc.Localize)).GetComponent<I2.Loc.Localize>().Term = "HoldToRotate";
+			return message.GetComponent<Animation>();
+		}
+
+		/// A section: its start cannon (a safe start: the revive point; all but the end cannon show the tap prompt),
+		/// its End one section width right, a floor under it (its playable bounds) and a boundary further down that kills
+		/// who falls; an end section also holds the statue piece, a column over the last three units of the flight into
+		/// it. It carries its Zone, as RunnerSection finds it when it wakes (the runner's check for a fall reads it).
 		static Cannon Section(GameObject sections, string name, string tag)
 		{
 			GameObject section = Child(sections, name, typeof(MeshRenderer), typeof(Zone));
@@ -160,6 +200,7 @@ namespace Host
 			cannon.Rotation.ArbitraryDirections = new float[] { 45 };
 			cannon.IsSafeStart = true;
 			if (tag == "End") cannon.gameObject.AddComponent<RunnerEndCannon>();
+			else cannon.gameObject.AddComponent<RunnerFireTutorial>();
 			Transform end = Child(section, "End").transform;
 			end.localPosition = new Vector3(SectionWidth, 0, 0);
 			GameObject floor = Child(section, "Floor", typeof(BoxCollider));
@@ -168,6 +209,12 @@ namespace Host
 			GameObject boundary = Child(section, "Boundary", typeof(BoxCollider), typeof(Boundary));
 			boundary.transform.localPosition = new Vector3(SectionWidth / 2, -30, 0);
 			boundary.GetComponent<BoxCollider>().size = new Vector3(SectionWidth, 1, 4);
+			if (tag == "End")
+			{
+				var piece = Trigger(section, "Piece", new Vector3(-3, 6, 0), new Vector3(2, 12, 4), typeof(PiecePlaceholder)).GetComponent<PiecePlaceholder>();
+				piece.GrabSequence = Child(piece.gameObject, "GrabSequence", typeof(Flux.FSequence)).GetComponent<Flux.FSequence>();
+				piece.GrabSequence.Length = 60;
+			}
 			var runnerSection = section.AddComponent<RunnerSection>();
 			runnerSection.Start = cannon.transform;
 			runnerSection.End = end;

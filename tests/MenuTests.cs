@@ -77,6 +77,32 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void APieceGrabbedOnTheWayToTheEndCannonIsSavedAndTheMenuOpensItsChestAndShowsItsPart()
+	{
+		ToMenu();
+		Runner.NextSeed = 3;
+		Player.Press("Level1");
+		Player.Press("PlayButton");
+		Player.Step(150);
+		for (int i = 0; i < 40 && !Gui2.Instance.WinView.Visible; i++)
+		{
+			for (int j = 0; j < 200 && BulletBoy.Instance.State != CannoneerState.Controlled; j++) Player.Step(1);
+			Player.Step(8);
+			InputDevice.PressKey(KeyCode.Space);
+			Player.Step(20);
+		}
+		Assert.True(RunnerSaveGame.GetLevel(1).PieceGrabbed);
+
+		Player.Press("NextLevelButton");
+		Player.Step(300);
+		Assert.True(Gui2.Instance.OpenChestView.Visible);
+		Player.Press("NextButton");
+		Player.Step(60);
+		var statue = Array.Find(UnityEngine.Object.FindObjectsOfType<RunnerStatue>(), x => x.name == "Statue1");
+		Assert.True(Array.Find(statue.GetComponentsInChildren<Renderer>(), r => r.name == "Part2").enabled);
+	}
+
+	[Fact]
 	public void ALockedLevelIgnoresATapAndAPlayableOneOpensItsDetails()
 	{
 		ToMenu();
