@@ -1,53 +1,14 @@
 using System;
-using System.IO;
 using Host;
 using UnityEngine;
 using Xunit;
 
 public class MenuTests
 {
-	/// A new game process on folder (null: a new one), its save seeded by seed, booted to the splash.
-	static string Boot(Action seed = null, string folder = null)
-	{
-		World.Reset(folder);
-		KongregatePage.Install();
-		Scenes.RegisterAll();
-		UnityEngine.Object.DestroyImmediate(Characters.Instance);
-		UnityEngine.Object.DestroyImmediate(StatueMeshes.Instance);
-		Player.Out = TextWriter.Null;
-		Player.Clear();
-		if (seed != null) seed();
-		RunnerSaveGame.ClearWithoutSave();
-		InterScene.NextLevel = null;
-		Scenes.Start();
-		// Gui2 remembers across processes that it asked for GuiScene once: each test loads it itself.
-		Application.LoadLevelAdditive("GuiScene");
-		Player.Step(20);
-		return Engine.DataFolder;
-	}
-
-	static void Complete(int index, bool piece = false)
-	{
-		var level = RunnerSaveGame.GetLevel(index);
-		level.Playable = level.Completed = level.CompletedChecked = level.PlayableCheck = true;
-		level.PieceGrabbed = level.PieceChecked = piece;
-		RunnerSaveGame.SaveLevel(level);
-		var next = RunnerSaveGame.GetLevel(index + 1);
-		next.Playable = true;
-		RunnerSaveGame.SaveLevel(next);
-	}
-
-	static void ToMenu(Action seed = null)
-	{
-		Boot(() => { Complete(0, true); seed?.Invoke(); });
-		Player.Press("ContinueButton");
-		Player.Step(60);
-	}
-
 	[Fact]
 	public void BootShowsTheSplashAndContinueLoadsTheFirstLevelForANewSave()
 	{
-		Boot();
+		World.Boot();
 		Assert.True(Gui2.Instance.SplashScreenView.Visible);
 		Player.Press("ContinueButton");
 		Player.Step(30);
@@ -58,7 +19,7 @@ public class MenuTests
 	[Fact]
 	public void ContinueLoadsTheLevelMenuWhenLevelOneIsComplete()
 	{
-		ToMenu();
+		World.ToMenu();
 		Assert.Equal("RunnerLevelsMenu", Application.loadedLevelName);
 		Assert.True(RunnerMenu.HasInstance());
 		Assert.True(Gui2.Instance.SettingsView.Visible);
@@ -69,7 +30,7 @@ public class MenuTests
 	[Fact]
 	public void TheMenuChecksAGrabbedPieceAndSavesIt()
 	{
-		ToMenu(() => { Complete(1); var level = RunnerSaveGame.GetLevel(1); level.PieceGrabbed = true; RunnerSaveGame.SaveLevel(level); });
+		World.ToMenu(() => { World.Complete(1); var level = RunnerSaveGame.GetLevel(1); level.PieceGrabbed = true; RunnerSaveGame.SaveLevel(level); });
 		Assert.True(Gui2.Instance.OpenChestView.Visible);
 		RunnerSaveGame.ClearWithoutSave();
 		SaveGameBehaviour.LoadLocal();
@@ -79,18 +40,12 @@ public class MenuTests
 	[Fact]
 	public void APieceGrabbedOnTheWayToTheEndCannonIsSavedAndTheMenuOpensItsChestAndShowsItsPart()
 	{
-		ToMenu();
+		World.ToMenu();
 		Runner.NextSeed = 3;
 		Player.Press("Level1");
 		Player.Press("PlayButton");
 		Player.Step(150);
-		for (int i = 0; i < 40 && !Gui2.Instance.WinView.Visible; i++)
-		{
-			for (int j = 0; j < 200 && BulletBoy.Instance.State != CannoneerState.Controlled; j++) Player.Step(1);
-			Player.Step(8);
-			InputDevice.PressKey(KeyCode.Space);
-			Player.Step(20);
-		}
+		World.Play(() => Gui2.Instance.WinView.Visible);
 		Assert.True(RunnerSaveGame.GetLevel(1).PieceGrabbed);
 
 		Player.Press("NextLevelButton");
@@ -105,7 +60,7 @@ public class MenuTests
 	[Fact]
 	public void ALockedLevelIgnoresATapAndAPlayableOneOpensItsDetails()
 	{
-		ToMenu();
+		World.ToMenu();
 		Player.Press("Level2");
 		Player.Step(10);
 		Assert.False(Gui2.Instance.LevelView.Visible);
@@ -118,7 +73,7 @@ public class MenuTests
 	[Fact]
 	public void SelectingACharacterSavesIt()
 	{
-		ToMenu(() => RunnerSaveGame.SetCharacterOwned("Pinguino", true));
+		World.ToMenu(() => RunnerSaveGame.SetCharacterOwned("Pinguino", true));
 		Gui2.Instance.CharacterSelectView.ShowAnimated();
 		Player.Press("NextButton");
 		Player.Press("NextButton");
@@ -127,14 +82,26 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void BuyingBallisticsInTheStoreOwnsAndEquipsItForItsCoins()
+	{
+		World.ToStore(GameVars.BallisticsPrice + 10);
+		// The store's second item.
+		Player.Press("ItemBase(Clone)/BuyButton");
+		Player.Step(5);
+		Assert.True(RunnerSaveGame.PowerUpOwned("Ballistics"));
+		Assert.Equal("Ballistics", RunnerSaveGame.PowerUpEquip);
+		Assert.Equal(10, RunnerSaveGame.TotalCoins);
+	}
+
+	[Fact]
 	public void TurningMusicOffIsSavedAndReadBack()
 	{
-		ToMenu();
+		World.ToMenu();
 		Player.Press("Settings");
 		Player.Press("Music");
 		Assert.False(RunnerSaveGame.EnableMusic);
 
-		Boot(null, Engine.DataFolder);
+		World.Boot(null, Engine.DataFolder);
 		Assert.False(RunnerSaveGame.EnableMusic);
 		Assert.False(Gui2.Instance.SettingsView.Music.Active);
 	}
@@ -142,7 +109,7 @@ public class MenuTests
 	[Fact]
 	public void TheMenuMusicPlaysItsIntroOnceThenItsLoopClipsInTurn()
 	{
-		ToMenu();
+		World.ToMenu();
 		var heard = new System.Collections.Generic.List<string>();
 		for (int frame = 0; frame < 30 * 60; frame += 10)
 		{
