@@ -5,59 +5,36 @@ using Xunit;
 
 public class SaveTests
 {
-	static string NewGame(string folder = null)
-	{
-		World.Reset(folder);
-		new GameObject("SaveGame").AddComponent<SaveGameBehaviour>();
-		return Engine.DataFolder;
-	}
-
-	static void PlayLevel(int index)
-	{
-		var level = RunnerSaveGame.GetLevel(index);
-		level.Completed = true;
-		RunnerSaveGame.SaveLevel(level);
-		var next = RunnerSaveGame.GetLevel(index + 1);
-		next.Playable = true;
-		RunnerSaveGame.SaveLevel(next);
-	}
-
 	[Fact]
 	public void ProgressComesBackInANewProcess()
 	{
-		string folder = NewGame();
+		World.Boot();
 		RunnerSaveGame.AddCoinsGame(120);
 		RunnerSaveGame.SpendCoins(20);
-		PlayLevel(0);
+		World.Complete(0);
 		RunnerSaveGame.SetPowerUpOwned(StoreManager.CoinDoubler, true);
 		Engine.Step();
 
-		NewGame(folder);
+		World.Boot(null, Engine.DataFolder);
 		Assert.Equal(100, RunnerSaveGame.TotalCoins);
 		Assert.True(RunnerSaveGame.GetLevel(0).Completed);
 		Assert.Equal(1, RunnerSaveGame.MaxPlayableLevel.LevelIndex);
 		Assert.True(RunnerSaveGame.HasCoinDoubler);
 	}
 
-	/// <summary>The web build launched through the host on folder (null: a new one), the portal's page signed in as user 42.</summary>
-	static string LaunchSignedIn(string folder)
+	/// <summary>The web build launched through the host on folder, the portal's page signed in as user 42.</summary>
+	static void LaunchSignedIn(string folder)
 	{
-		World.Reset(folder);
-		Engine.Platform = RuntimePlatform.WindowsWebPlayer;
-		KongregatePage.Install();
-		KongregatePage.UserId = 42;
-		Host.Scenes.RegisterAll();
-		Host.Scenes.Start();
-		Engine.Step(10);
-		return Engine.DataFolder;
+		World.Boot(() => { Engine.Platform = RuntimePlatform.WindowsWebPlayer; KongregatePage.UserId = 42; }, folder);
 	}
 
 	[Fact]
 	public void GuestProgressMergesIntoTheAccountSave()
 	{
-		string folder = NewGame();
+		World.Boot();
+		string folder = Engine.DataFolder;
 		RunnerSaveGame.AddCoinsGame(300);
-		PlayLevel(0);
+		World.Complete(0);
 
 		// The first launch signed in: the guest save is carried into the account, then saved under its key.
 		LaunchSignedIn(folder);
@@ -76,9 +53,7 @@ public class SaveTests
 	[Fact]
 	public void UnreadableSaveGivesANewGame()
 	{
-		World.Reset();
-		PlayerPrefs.SetString("Savegame[Guest]", "CoinsIncomeGame: [{\"");
-		NewGame(Engine.DataFolder);
+		World.Boot(() => PlayerPrefs.SetString("Savegame[Guest]", "CoinsIncomeGame: [{\""));
 		Assert.Equal(0, RunnerSaveGame.TotalCoins);
 		Assert.True(RunnerSaveGame.GetLevel(0).Playable);
 		Assert.False(RunnerSaveGame.GetLevel(1).Playable);
@@ -87,7 +62,7 @@ public class SaveTests
 	[Fact]
 	public void GameVarsTakeTheFileAndDefaultMissingKeys()
 	{
-		NewGame();
+		World.Reset();
 		GameVars.Reload();
 		Assert.Equal(6, GameVars.EnableCityEndlessLevel);
 		Assert.Equal(0.2f, GameVars.CoinsPerMeterOnWin);
@@ -111,7 +86,7 @@ public class SaveTests
 	[Fact]
 	public void StatueFilesAreReadInOrderUpToTheFirstMissing()
 	{
-		NewGame();
+		World.Reset();
 		RunnerSaveGame.LevelVariation = "Hard";
 		try
 		{
@@ -141,7 +116,7 @@ public class SaveTests
 	[Fact]
 	public void AnEndlessMapIsOneLevel()
 	{
-		NewGame();
+		World.Reset();
 		var level = RunnerLevels.LoadFromResource("endlessMines.yaml");
 		Assert.Equal(-1, level.Index);
 		Assert.Equal("endlessMines.yaml", level.LoadResource);

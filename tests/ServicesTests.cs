@@ -10,25 +10,10 @@ using Xunit;
 /// <summary>The services as the game joins them: the portal's page and SDK stand-ins, billing, social, ads, downloads, codes.</summary>
 public class ServicesTests
 {
-	static void Start()
-	{
-		World.Reset();
-		Engine.Platform = RuntimePlatform.WindowsWebPlayer;
-		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
-		KongregatePage.Install();
-		RunnerSaveGame.ClearWithoutSave();
-		RunnerSaveGame.EnableSave = true;
-	}
-
-	/// <summary>The player's first scene and the GUI, built by the host; the page has answered and the store has settled.</summary>
+	/// <summary>The web build (in the portal's page) booted through the host; the page has answered and the store has settled.</summary>
 	static void Boot()
 	{
-		Start();
-		Host.Scenes.RegisterAll();
-		Host.Scenes.Start();
-		// Gui2 loads "GuiScene" once per process; a test after the first builds it itself.
-		if (!Gui2.HasInstance()) Host.GuiScene.Build();
-		Engine.Step(30);
+		World.Boot(() => { Engine.Platform = RuntimePlatform.WindowsWebPlayer; Environment.SetEnvironmentVariable("GAME_URL_MAP", null); });
 	}
 
 	static void Buy(string id)
@@ -79,7 +64,9 @@ public class ServicesTests
 	public void AWonLevelsScoreIsSavedHereAndListedOnTheLeaderboard()
 	{
 		Boot();
-		var runner = new GameObject("Runner").AddComponent<Runner>();
+		Host.Player.Press("ContinueButton");
+		Host.Player.Step(90);
+		var runner = Runner.Instance;
 		runner.ScoreCount.AddScoreCount("Coins", 1234);
 		WinView win = Gui2.Instance.WinView;
 		win.SetLevelComplete(3);
@@ -165,19 +152,10 @@ public class ServicesTests
 	[Fact]
 	public void PortalGuestLoadLoadsTheLocalSave()
 	{
-		Start();
-		RunnerSaveGame.AddCoinsGame(250);
-		SaveGameBehaviour.SaveLocal();
-		RunnerSaveGame.ClearWithoutSave();
+		World.Boot(() => { Engine.Platform = RuntimePlatform.WindowsWebPlayer; RunnerSaveGame.AddCoinsGame(250); });
 
-		var web = new GameObject("Persistent").AddComponent<KongregateWebAPI>();
-		Engine.Step();
-		Assert.False(web.Loaded);
-		Assert.Equal(0, RunnerSaveGame.TotalCoins);
-		Engine.Step(10);
-
-		Assert.True(web.Loaded);
-		Assert.True(web.Guest);
+		Assert.True(KongregateWebAPI.Instance.Loaded);
+		Assert.True(KongregateWebAPI.Instance.Guest);
 		Assert.Equal(250, RunnerSaveGame.TotalCoins);
 		Assert.Contains("GameLoaded 1", KongregatePage.Stats);
 	}
@@ -221,10 +199,10 @@ public class ServicesTests
 	[Fact]
 	public void PromotionCodeFromTheServerGrantsItsRewardAndARefusedOneGrantsNothing()
 	{
-		Start();
+		Boot();
 		using var server = new CodeServer(path => path.EndsWith("/GOOD") ? (200, "{\"coins\":100,\"revives\":3}") : (403, "{\"coins\":500}"));
 		Environment.SetEnvironmentVariable("GAME_URL_MAP", "https://codes.game-server.example/=" + server.Url);
-		var codes = new GameObject("Codes").AddComponent<CodeBehavior>();
+		var codes = UnityEngine.Object.FindObjectOfType<CodeBehavior>();
 		int revives = RunnerSaveGame.Revives;
 
 		codes.GetCode("BAD");

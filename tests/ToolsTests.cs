@@ -70,22 +70,13 @@ public class ToolsTests
 	[Fact]
 	public void MainAudioPlaysNamedSoundAndFadesMixerOverGameTime()
 	{
-		World.Reset();
-		GameTime.Resume();
-		GameTime.NormalSpeedAll();
-		Host.Assets.Register();
-		var ticker = new GameObject("GlobalTicker");
-		ticker.AddComponent<GlobalTicker>();
-		ticker.AddComponent<Ticker>();
-		var audio = (GameObject)Object.Instantiate(Resources.Load("MainAudio"));
-		Engine.Step();
-
+		World.Boot();
 		AudioSource source = MainAudio.PlaySound("SFX Button");
 
 		Assert.True(source.isPlaying);
 		Assert.Equal("SFX Button", source.clip.name);
 		MainAudio.FadeOut("musicFadeVolume", 0.3f);
-		AudioMixer mixer = audio.GetComponent<MainAudio>().Mixer;
+		AudioMixer mixer = Object.FindObjectOfType<MainAudio>().Mixer;
 		float value;
 		Engine.Step(9);
 		Assert.True(mixer.GetFloat("musicFadeVolume", out value) && value < -30 && value > -50);
