@@ -237,4 +237,53 @@ public class PlayTests {
 		for (int i = 0; i < 30 && GameTime.FixedTime < 2.1f; i++) Host.Player.Step(1);
 		Assert.Equal(CannoneerState.Flying, bulletBoy.State);
 	}
+
+	/// <summary>Seed 2 lays the hold cannon first: it stays still until held, turns while held and fires on release.</summary>
+	[Fact]
+	public void AHoldCannonTurnsWhileHeldAndFiresOnRelease() {
+		Run(2);
+		var cannon = bb.CurrentCannon;
+		Assert.NotNull(cannon.GetComponent<CannonControl>());
+		var still = cannon.LogicRotation;
+		Host.Player.Step(60);
+		Assert.Equal(still, cannon.LogicRotation);
+
+		InputDevice.SetKey(KeyCode.Space, true);
+		Host.Player.Step(20);
+		Assert.Equal(cannon, bb.CurrentCannon);
+		Assert.NotEqual(still, cannon.LogicRotation);
+		InputDevice.SetKey(KeyCode.Space, false);
+		Host.Player.Step(2);
+		Assert.Equal(CannoneerState.Flying, bb.State);
+		Assert.Equal(cannon, bb.LastCannon);
+	}
+
+	/// <summary>Seed 0 reaches the end: a section ticks while the character is near it, and stops once it is left behind.</summary>
+	[Fact]
+	public void OnlyTheSectionsNearTheCharacterTick() {
+		Run(0);
+		var sections = runner.CurrentScene.SectionSequence;
+		Zone first = sections[0].Section.GetComponent<Zone>(), fourth = sections[3].Section.GetComponent<Zone>();
+		Assert.True(first.ZoneEnabled);
+		Assert.False(fourth.ZoneEnabled);
+		for (int i = 0; i < 3; i++) FireAndLand();
+		Assert.Equal(sections[3].Section.Start, bb.CurrentCannon.transform);
+		Assert.False(first.ZoneEnabled);
+		Assert.True(fourth.ZoneEnabled);
+	}
+
+	/// <summary>Of two slow motions the higher priority's speed wins; its end gives back the other's, in the run's time.</summary>
+	[Fact]
+	public void TheHigherSlowMotionWinsAndItsEndGivesBackTheOther() {
+		Run(5);
+		GameTime.Slow(0.5f, SlowMoPriority.Trigger);
+		GameTime.Slow(2, SlowMoPriority.Highest);
+		Assert.Equal(2, Time.timeScale);
+
+		GameTime.NormalSpeed(SlowMoPriority.Highest);
+		Assert.Equal(0.5f, Time.timeScale);
+		float start = GameTime.FixedTime;
+		Host.Player.Step(60);
+		Assert.InRange(GameTime.FixedTime - start, 0.48f, 0.52f);
+	}
 }
