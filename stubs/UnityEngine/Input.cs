@@ -1,6 +1,5 @@
 // Stands in for UnityEngine.Input, Touch and KeyCode: the state the host's device (InputDevice) sets between frames, read by the game during the next frame.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -32,14 +31,12 @@ namespace UnityEngine
 
 		internal static readonly Dictionary<KeyCode, Press> presses = new Dictionary<KeyCode, Press>();
 		internal static Vector3 mouse;
-		static Touch[] touches = new Touch[0];
-		static int touchFrame;
 
 		static InputDevice() { Engine.OnReset += Clear; }
 
 		internal static int Next => Time.frameCount + 1;
 
-		public static void Clear() { presses.Clear(); mouse = Vector3.zero; touches = new Touch[0]; }
+		public static void Clear() { presses.Clear(); mouse = Vector3.zero; }
 
 		public static void SetKey(KeyCode key, bool down)
 		{
@@ -55,25 +52,13 @@ namespace UnityEngine
 		public static void SetMouse(Vector3 position, bool down) { SetMouse(position); SetKey(KeyCode.Mouse0, down); }
 
 		public static void SetMouse(Vector3 position) { mouse = position; }
-
-		// The touches of the next frame; on later frames Began/Moved become Stationary and Ended/Canceled vanish.
-		public static void SetTouches(params Touch[] t) { touches = t ?? new Touch[0]; touchFrame = Next; }
-
-		internal static Touch[] Touches
-		{
-			get
-			{
-				if (Time.frameCount <= touchFrame) return touches;
-				return touches.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
-					.Select(t => { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; return t; }).ToArray();
-			}
-		}
 	}
 
 	public static class Input
 	{
 		public static Vector3 mousePosition => InputDevice.mouse;
-		public static Touch[] touches => InputDevice.Touches;
+		// The host's device has a mouse and keys, no touch screen.
+		public static Touch[] touches => new Touch[0];
 		public static int touchCount => touches.Length;
 		public static Touch GetTouch(int index) => touches[index];
 
