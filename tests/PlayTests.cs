@@ -152,6 +152,8 @@ public class PlayTests {
 		World.Play(() => gui.LoseView.Visible);
 		Assert.Equal(CannoneerState.Falling, bb.State);
 
+		// The retry lays the sections anew: seed 0's first shot lands.
+		Runner.NextSeed = 0;
 		Host.Player.Press("RetryButton");
 		Host.Player.Step(60);
 		Assert.Equal(runner.CurrentScene.StartCannon.ActualTransform.position, bb.transform.position);
