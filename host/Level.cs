@@ -133,9 +133,9 @@ namespace Host
 		/// "Hop" and "Hop #2" (any level), "Turn" (its cannon turns between up and up-right: fire on the right beat),
 		/// "Bird" (a bird flying up and down across the flight: it kills; the bouncy hint on the way to it), "Easy Hop"
 		/// (tag Easy: the drill head hint and a wall that the drill head level lowers into the flight), "Hold" (a cannon
-		/// turned while held and fired on release: a tap lands in the next cannon, a hold of a fifth of a second aims over
+		/// turned while held and fired on release: a tap lands in the next cannon unless it is Moving, a hold of a fifth of a second aims over
 		/// it into the one after, a high stakes jump; the hold tutorial), "Moving" (its cannon slides to and fro along the
-		/// line of the shots, so that it catches and lands wherever it is) and "End" (tag End, the end cannon).
+		/// line of the up-right shots, so that it catches them wherever it is) and "End" (tag End, the end cannon).
 		static void BuildLevelScene(string scene)
 		{
 			GameObject root = Root(scene);
