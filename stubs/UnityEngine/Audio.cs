@@ -3,16 +3,13 @@ using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-	public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
-
 	public class AudioClip : Object
 	{
 		public float length { get; set; }
 		public bool preloadAudioData { get; set; } = true;
-		public AudioDataLoadState loadState { get; private set; } = AudioDataLoadState.Unloaded;
 
-		public bool LoadAudioData() { loadState = AudioDataLoadState.Loaded; return true; }
-		public bool UnloadAudioData() { loadState = AudioDataLoadState.Unloaded; return true; }
+		public bool LoadAudioData() => true;
+		public bool UnloadAudioData() => true;
 	}
 
 	public static class AudioSettings

@@ -156,11 +156,9 @@ namespace UnityEngine
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 	}
 
-	// Material.SetVector's argument; the game passes a Vector3.
+	// Material.SetVector's argument; the game passes a Vector3, and nothing reads the value back.
 	public struct Vector4
 	{
-		public float x, y, z, w;
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
+		public static implicit operator Vector4(Vector3 v) => new Vector4();
 	}
 }

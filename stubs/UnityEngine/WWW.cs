@@ -18,10 +18,7 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 	}
 
-	public class AssetBundle : Object
-	{
-		internal byte[] bytes;
-	}
+	public class AssetBundle : Object { }
 
 	// A download: done during the first frame after the request (a loopback fetch is waited for then).
 	public class WWW : CustomYieldInstruction
@@ -78,7 +75,7 @@ namespace UnityEngine
 			get
 			{
 				if (!isDone || err != null) return null;
-				return bundle ??= new AssetBundle { name = Path.GetFileNameWithoutExtension(url), bytes = data };
+				return bundle ??= new AssetBundle { name = Path.GetFileNameWithoutExtension(url) };
 			}
 		}
 
