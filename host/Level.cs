@@ -171,12 +171,9 @@ namespace Host
 			music.SetActive(false);
 			Assets.Music(music.GetComponent<AudioSource>(), scene + " Music", Engine.InPage ? new UnityEngine.Audio.AudioMixerGroup(new UnityEngine.Audio.AudioMixer { name = "MainMixer" }, "Master/Music") : Assets.MusicGroup());
 			// Flying past the bird, the music is quieter.
-			var quieter = Child(bird.transform.parent.gameObject, "MusicChange", typeof(BoxCollider), typeof(MusicChangeTrigger));
-			quieter.transform.localPosition = new Vector3(SectionWidth / 2, 5, 0);
-			quieter.GetComponent<BoxCollider>().isTrigger = true;
-			quieter.GetComponent<BoxCollider>().size = new Vector3(4, 30, 4);
-			quieter.GetComponent<MusicChangeTrigger>().Music = music.GetComponent<AudioSource>();
-			quieter.GetComponent<MusicChangeTrigger>().Volume = 0.5f;
+			var quieter = Trigger(bird.transform.parent.gameObject, "MusicChange", new Vector3(SectionWidth / 2, 5, 0), new Vector3(4, 30, 4), typeof(MusicChangeTrigger)).GetComponent<MusicChangeTrigger>();
+			quieter.Music = music.GetComponent<AudioSource>();
+			quieter.Volume = 0.5f;
 			Activate(root);
 		}
 

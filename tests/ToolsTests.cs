@@ -7,21 +7,14 @@ using Xunit;
 /// <summary>The editor's generators over the host's builders, and the audio service.</summary>
 public class ToolsTests
 {
-	static GameObject Child(Component parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	[Fact]
 	public void LevelButtonsCollectsLevelChildrenInOrder()
 	{
 		World.Reset();
 		var buttons = new GameObject("LevelButtons").AddComponent<LevelButtons>();
 		foreach (int i in new[] { 2, 0, 3, 1 })
-			Child(buttons, "Level" + i).AddComponent<Gui2LevelButton>();
-		Child(buttons, "Level5").AddComponent<Gui2LevelButton>();
+			Host.Scenes.Child(buttons.gameObject, "Level" + i, typeof(Gui2LevelButton));
+		Host.Scenes.Child(buttons.gameObject, "Level5", typeof(Gui2LevelButton));
 
 		buttons.Regenerate();
 
@@ -53,7 +46,7 @@ public class ToolsTests
 	{
 		World.Reset();
 		var curves = new GameObject("Curves");
-		Child(curves.transform, "Point").AddComponent<CameraPathBezierControlPoint>();
+		Host.Scenes.Child(curves, "Point", typeof(CameraPathBezierControlPoint));
 		var path = new GameObject("Path", typeof(MeshRenderer), typeof(CameraPathBezier), typeof(BezierMesh));
 		var generator = path.AddComponent<BezierGenerator>();
 		generator.Curves = curves;
