@@ -53,7 +53,9 @@ namespace Host
 		public static AudioClip Clip(string name, float length = 10) => new AudioClip { name = name, length = length };
 
 		/// MainAudio's music group, whose volume is the music setting's.
-		public static AudioMixerGroup MusicGroup() => ((GameObject)Resources.Load("MainAudio")).GetComponent<MainAudio>().Mixer.FindMatchingGroups("Master/Music")[0];
+		public static AudioMixerGroup MusicGroup() => Group("Master/Music");
+
+		static AudioMixerGroup Group(string path) => ((GameObject)Resources.Load("MainAudio")).GetComponent<MainAudio>().Mixer.FindMatchingGroups(path)[0];
 
 		/// Makes source a looping music source, through group.
 		public static AudioSource Music(AudioSource source, string clip, AudioMixerGroup group)
@@ -74,10 +76,10 @@ namespace Host
 			return sum <= -80;
 		}
 
-		/// A sound's variations: one blank clip.
+		/// A sound's variations: one blank clip of a second.
 		public static MainAudioClips.ClipVariation[] Blank(string name, AudioMixerGroup group = null)
 		{
-			return new[] { new MainAudioClips.ClipVariation { Group = group, Clip = new AudioClip { name = name } } };
+			return new[] { new MainAudioClips.ClipVariation { Group = group, Clip = Clip(name, 1) } };
 		}
 
 		static Object Characters()
@@ -101,7 +103,8 @@ namespace Host
 			// The ballistics laser's beam and its end, which BallisticsAbility looks up by name.
 			Scenes.Child(character.Gear.BallisticsLaser, "LaserBeam", typeof(MeshRenderer));
 			Scenes.Child(character.Gear.BallisticsLaser, "BoneBallistics2");
-			foreach (MainAudioClips clips in go.GetComponentsInChildren<MainAudioClips>(true)) clips.Clips = Blank(clips.name);
+			// The character's cheer and ouch, through the sound setting's group as MainAudio's sounds.
+			foreach (MainAudioClips clips in go.GetComponentsInChildren<MainAudioClips>(true)) clips.Clips = Blank(clips.name, Group("Master/SFX"));
 			return go;
 		}
 

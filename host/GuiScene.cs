@@ -57,7 +57,7 @@ namespace Host
 				(replay.BounceButton, replay.BounceContainer), (replay.DrillButton, replay.DrillContainer),
 				(gui.ReviveView.ReviveWithAdButton, gui.ReviveView.ReviveWithAddContainer), (gui.StoreProcessView.BackButton, gui.StoreProcessView.BackButtonRoot),
 				(gui.PauseView.MenuButton, gui.PauseView.PauseMenu), (gui.PauseView.RetryButton, gui.PauseView.PauseMenu), (gui.PauseView.ContinueButton, gui.PauseView.PauseMenu),
-				(gui.EndlessLoseView.FacebookLoginButton, gui.EndlessLoseView.LoginView.gameObject) };
+				(gui.EndlessLoseView.FacebookLoginButton, gui.EndlessLoseView.CheckLeaderboardView.gameObject) };
 			foreach ((Component part, GameObject container) in nested)
 				part.transform.SetParent(container.transform, false);
 			// Nobody is signed in at launch: the settings offer the login alone (the view's code shows them by the sign-in).

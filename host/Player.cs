@@ -45,7 +45,7 @@ namespace Host
 				case "down" when at: InputDevice.SetMouse(new Vector3(x, y), true); Step(1); return true;
 				case "move" when at: InputDevice.SetMouse(new Vector3(x, y)); Step(1); return true;
 				case "up" when at: InputDevice.SetMouse(new Vector3(x, y), false); Step(1); return true;
-				case "key" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.PressKey(key); Step(2); return true;
+				case "key" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.PressKey(key); Step(4); return true;
 				case "keydown" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.SetKey(key, true); Step(1); return true;
 				case "keyup" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.SetKey(key, false); Step(1); return true;
 				case "wait" when w.Length == 2 && int.TryParse(w[1], out int n): Step(n); return true;
@@ -66,10 +66,9 @@ namespace Host
 
 		static void Tap(Vector3 position)
 		{
-			InputDevice.SetMouse(position, true);
-			Step(1);
-			InputDevice.SetMouse(position, false);
-			Step(1);
+			InputDevice.SetMouse(position);
+			InputDevice.PressKey(KeyCode.Mouse0);
+			Step(4);
 		}
 
 		/// Taps the button of that name (or path end) at its place on the screen, as its camera shows it.

@@ -145,7 +145,7 @@ public class PlayTests {
 		Assert.Equal(bb.CurrentCannon.ActualTransform.position, bb.transform.position);
 	}
 
-	/// <summary>Seed 2 lays the hold cannon first; the beat's first shot, held, flies over the next cannons and falls.</summary>
+	/// <summary>Seed 2 lays a hold cannon before a moving one: the beat's tap there misses it and the character falls.</summary>
 	[Fact]
 	public void RetryAfterAFallSeatsTheCharacterInTheStartCannonAndItFiresAgain() {
 		Run(2);
@@ -163,7 +163,7 @@ public class PlayTests {
 
 	/// <summary>Seed 1 lays the bird's section second: the second shot flies into the bird, 30 metres on.</summary>
 	[Fact]
-	public void AnEndlessLossKeepsTheDistanceAsTheRecordAndPaysItsCoins() {
+	public void AnEndlessLossKeepsTheDistanceAsTheRecordPaysItsCoinsAndListsItsScoreOnLogin() {
 		World.Boot();
 		Runner.NextSeed = 1;
 		Runner.NextLoadResource = "endlessCity.yaml";
@@ -175,6 +175,14 @@ public class PlayTests {
 		Assert.True(sequence[sequence.Count - 1].Position.x + Host.Scenes.SectionWidth >= BulletBoy.Instance.LastCannon.transform.position.x + 70);
 		Assert.Equal(30, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
 		Assert.Equal((int)(30 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
+
+		// The leaderboard's login, once the score is counted, signs in and lists the run's score.
+		Host.Player.Step(240);
+		Host.Player.Press("FacebookLoginButton");
+		Host.Player.Step(60);
+		var global = Gui2.Instance.EndlessLoseView.LeaderboardView.GlobalList.ItemTemplate;
+		Assert.Equal("You", global.Name.text);
+		Assert.Equal(Runner.Instance.ScoreCount.GetTotalScore().ToString(), global.Score.text);
 	}
 
 	/// <summary>
@@ -258,6 +266,18 @@ public class PlayTests {
 		Host.Player.Step(2);
 		Assert.Equal(CannoneerState.Flying, bb.State);
 		Assert.Equal(cannon, bb.LastCannon);
+	}
+
+	/// <summary>A key press on the hold cannon fires it whichever of the six frames of a fixed steps' cycle it falls on.</summary>
+	[Fact]
+	public void AKeyPressOnTheHoldCannonFiresItOnEveryFrame() {
+		for (int frame = 0; frame < 6; frame++) {
+			Run(2);
+			Host.Player.Step(frame);
+			Host.Player.Do("key Space");
+			Host.Player.Step(10);
+			Assert.Equal(CannoneerState.Flying, bb.State);
+		}
 	}
 
 	/// <summary>Seed 0 reaches the end: a section ticks while the character is near it, and stops once it is left behind.</summary>

@@ -14,6 +14,7 @@ public static class World
 		Engine.Reset(folder);
 		Host.ProjectSettings.Apply();
 		GameTime.Resume();
+		GameTime.SetFixedTime(0);
 		GameTime.NormalSpeedAll();
 		RunnerSaveGame.ClearWithoutSave();
 		Runner.NextLoadLevel = Runner.NextSeed = -1;

@@ -45,8 +45,9 @@ namespace UnityEngine
 			else presses[key].up = Next;
 		}
 
-		// A press and a release: down during the next frame, up during the one after.
-		public static void PressKey(KeyCode key) { presses[key] = new Press { down = Next, up = Next + 1 }; }
+		// A press and a release: down during the next three frames (1/20 s, as a player's touch lasts: at least two fixed
+		// steps of 1/50 s see it held, so a recording keeps its press and release apart), up during the one after.
+		public static void PressKey(KeyCode key) { presses[key] = new Press { down = Next, up = Next + 3 }; }
 
 		public static void SetMouse(Vector3 position, bool down) { SetMouse(position); SetKey(KeyCode.Mouse0, down); }
 
