@@ -104,7 +104,8 @@ namespace Host
 			Scenes.Child(character.Gear.BallisticsLaser, "LaserBeam", typeof(MeshRenderer));
 			Scenes.Child(character.Gear.BallisticsLaser, "BoneBallistics2");
 			// The character's cheer and ouch, through the sound setting's group as MainAudio's sounds.
-			foreach (MainAudioClips clips in go.GetComponentsInChildren<MainAudioClips>(true)) clips.Clips = Blank(clips.name, Group("Master/SFX"));
+			AudioMixerGroup sfx = Group("Master/SFX");
+			foreach (MainAudioClips clips in go.GetComponentsInChildren<MainAudioClips>(true)) clips.Clips = Blank(clips.name, sfx);
 			return go;
 		}
 

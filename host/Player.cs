@@ -45,7 +45,7 @@ namespace Host
 				case "down" when at: InputDevice.SetMouse(new Vector3(x, y), true); Step(1); return true;
 				case "move" when at: InputDevice.SetMouse(new Vector3(x, y)); Step(1); return true;
 				case "up" when at: InputDevice.SetMouse(new Vector3(x, y), false); Step(1); return true;
-				case "key" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.PressKey(key); Step(4); return true;
+				case "key" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): Press(key); return true;
 				case "keydown" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.SetKey(key, true); Step(1); return true;
 				case "keyup" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key): InputDevice.SetKey(key, false); Step(1); return true;
 				case "wait" when w.Length == 2 && int.TryParse(w[1], out int n): Step(n); return true;
@@ -67,7 +67,13 @@ namespace Host
 		static void Tap(Vector3 position)
 		{
 			InputDevice.SetMouse(position);
-			InputDevice.PressKey(KeyCode.Mouse0);
+			Press(KeyCode.Mouse0);
+		}
+
+		/// A press and its release, as the device makes it (held three frames): four frames.
+		static void Press(KeyCode key)
+		{
+			InputDevice.PressKey(key);
 			Step(4);
 		}
 
