@@ -200,7 +200,9 @@ namespace Host
 		/// A section: its start cannon (a safe start: the revive point; all but the end cannon show the tap prompt),
 		/// its End one section width right, a floor under it (its playable bounds) and a boundary further down that kills
 		/// who falls; an end section also holds the statue piece, a column over the last three units of the flight into
-		/// it. It carries its Zone, as RunnerSection finds it when it wakes (the runner's check for a fall reads it).
+		/// it. It carries its Zone, as RunnerSection finds it when it wakes (the runner's check for a fall reads it). The
+		/// scene's section stays a reference (CanCopyUsed false): every run takes clones made under the runner, which start
+		/// with its ticker, as a section the scene wakes under its own root has none.
 		static Cannon Section(GameObject sections, string name, string tag)
 		{
 			GameObject section = Child(sections, name, typeof(MeshRenderer), typeof(Zone));
@@ -231,6 +233,7 @@ namespace Host
 			runnerSection.End = end;
 			runnerSection.Tags = new[] { tag };
 			runnerSection.PossibleEnds = new Transform[0];
+			runnerSection.CanCopyUsed = false;
 			return cannon;
 		}
 	}

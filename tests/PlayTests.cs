@@ -161,6 +161,48 @@ public class PlayTests {
 		Assert.Equal(runner.CurrentScene.SectionSequence[1].Section.Start, bb.CurrentCannon.transform);
 	}
 
+	/// <summary>
+	/// Seed 1311086157 lays level 2 without a hold section; the retry's seed 605131570 lays three, which the loaded level's
+	/// first run never took. Each fires, and the level is won.
+	/// </summary>
+	[Fact]
+	public void ARetryOfTheLoadedLevelFiresTheHoldCannonsItsFirstRunDidNotTake() {
+		World.ToMenu(() => World.Complete(1));
+		Runner.NextSeed = 1311086157;
+		Host.Player.Press("Level1");
+		Host.Player.Press("PlayButton");
+		Host.Player.Step(150);
+		// The wall sets off with the first shot: waiting in the next cannon, it kills; the revive is declined.
+		InputDevice.PressKey(KeyCode.Space);
+		for (int i = 0; i < 1200 && !Gui2.Instance.ReviveView.Visible; i++) Host.Player.Step(1);
+		Host.Player.Press("ReviveView/BackButton");
+		Host.Player.Step(60);
+		Runner.NextSeed = 605131570;
+		Host.Player.Press("RetryButton");
+		Host.Player.Step(60);
+		bb = BulletBoy.Instance;
+		var sections = Runner.Instance.CurrentScene.SectionSequence;
+		Assert.Equal(3, sections.FindAll(s => s.Section.name == "Hold").Count);
+		// Tapped on the beat, revived after a death; a hold cannon before a moving one held a quarter of a second, to aim
+		// over it.
+		for (int shot = 0; shot < 20 && !Runner.Instance.LevelEnded; shot++) {
+			if (Gui2.Instance.ReviveView.Visible) {
+				Host.Player.Press("ReviveButton");
+				Host.Player.Step(60);
+			}
+			var from = bb.CurrentCannon;
+			int at = sections.FindIndex(s => s.Section.transform == from.transform.parent);
+			bool over = from.GetComponent<CannonControl>() != null && sections[at + 1].Section.name == "Moving";
+			Host.Player.Step(8);
+			InputDevice.SetKey(KeyCode.Space, true);
+			Host.Player.Step(over ? 15 : 3);
+			InputDevice.SetKey(KeyCode.Space, false);
+			for (int i = 0; i < 300 && (bb.State != CannoneerState.Controlled || bb.CurrentCannon == from) && !Gui2.Instance.ReviveView.Visible; i++) Host.Player.Step(1);
+		}
+		for (int i = 0; i < 300 && !Gui2.Instance.WinView.Visible; i++) Host.Player.Step(1);
+		Assert.True(Gui2.Instance.WinView.Visible);
+	}
+
 	/// <summary>Seed 1 lays the bird's section second: the second shot flies into the bird, 30 metres on.</summary>
 	[Fact]
 	public void AnEndlessLossKeepsTheDistanceAsTheRecordPaysItsCoinsAndListsItsScoreOnLogin() {
