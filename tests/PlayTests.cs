@@ -191,7 +191,7 @@ public class PlayTests {
 				Host.Player.Step(60);
 			}
 			var from = bb.CurrentCannon;
-			int at = sections.FindIndex(s => s.Section.transform == from.transform.parent);
+			int at = Runner.Instance.CurrentScene.CurrentSectionInstanceFor(from.transform).Index;
 			bool over = from.GetComponent<CannonControl>() != null && sections[at + 1].Section.name == "Moving";
 			Host.Player.Step(8);
 			InputDevice.SetKey(KeyCode.Space, true);
