@@ -128,10 +128,15 @@ public class AutoBulletBoy : BaseMonoBehaviour
 		}
 		while( true )
 		{
-			// If the current cannon changes while aiming, this ends without firing.
+			// If the current cannon changes while aiming, this ends without firing and lets go of a
+			// started hold.
 			if( BulletBoy.CurrentCannon != cannon )
 			{
 				Debug.Log( "AutoBulletBoy unexpected fire" );
+				if( cannonControl )
+				{
+					BBInput.Instance.StopFiring( Vector3.zero );
+				}
 				break;
 			}
 

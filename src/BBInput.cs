@@ -103,9 +103,9 @@ public class BBInput : AutoDestroySingleton<BBInput>
 
 	public void TouchMove( Vector3 position )
 	{
-		// Listeners and the Recorder hear a move only on the frame the mouse button goes down.
+		// Listeners and the Recorder hear a move while the mouse button is held.
 		// CurrentPosition updates on every call.
-		if( Input.GetMouseButtonDown( 0 ) )
+		if( Input.GetMouseButton( 0 ) )
 		{
 			if( OnTouchMove != null )
 			{

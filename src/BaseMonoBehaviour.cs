@@ -173,8 +173,8 @@ public class BaseMonoBehaviour : MonoBehaviour {
 		// Takes the nearest Zone and nearest RunnerSection among the ancestors, and stops early
 		// once both are found.
 		for (var parent = transform.parent; (bool)parent; parent = parent.parent) {
-			Zone = Zone??parent.GetComponent<Zone> ();
-			Section = Section??parent.GetComponent <RunnerSection>();
+			Zone = Zone != null ? Zone : parent.GetComponent<Zone> ();
+			Section = Section != null ? Section : parent.GetComponent <RunnerSection>();
 			if (Zone != null && Section != null) {
 				break;
 			}

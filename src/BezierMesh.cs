@@ -58,7 +58,7 @@ public class BezierMesh : MonoBehaviour
             Init();
         }
 
-        Bounds bounds = new Bounds(transform.position, Vector3.zero);
+        Bounds bounds = new Bounds();
 
 	    EndOffset = Mathf.Clamp01(EndOffset);
 	    StartOffset = Mathf.Clamp01(StartOffset);
@@ -117,6 +117,9 @@ public class BezierMesh : MonoBehaviour
 		
         vertices[vertexCount++] = pos + top * Width;
         vertices[vertexCount++] = pos - top * Width;
+        // The bounds start at the first vertex, in the mesh's own space.
+        if (vertexCount == 2)
+            bounds = new Bounds(vertices[0], Vector3.zero);
         bounds.Encapsulate(vertices[vertexCount - 1]);
         bounds.Encapsulate(vertices[vertexCount - 2]);
 		uvs[vertexCount - 2] = new Vector2(t, 0);

@@ -68,9 +68,9 @@ public class CannonCannon : CannonContainer {
         // The cannons ride a loop of lineLength; e.g. 5 cannons 10 apart loop every 50, so at
         // distance 12 they sit at 12, 22, 32, 42 and 2.
         float lineLength = cannons.Count * Separation;
-        float partialArticheSpeed = time * Speed % lineLength;
+        float partialArticheSpeed = Mathf.Repeat(time * Speed, lineLength);
         // Distance one fixed step earlier, used to detect a cannon leaving the track.
-        float lastTimePartialSpeed = (time - GameTime.FixedDelta) * Speed % lineLength;
+        float lastTimePartialSpeed = Mathf.Repeat((time - GameTime.FixedDelta) * Speed, lineLength);
 
         int cannonCount = 0;
 

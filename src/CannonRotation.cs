@@ -79,7 +79,7 @@ public class CannonRotation {
     {
         get
         {
-            if (this.ActualDirections.Length > 1)
+            if (this.ActualDirections != null && this.ActualDirections.Length > 1)
             {
                 // Uses the signed shortest step from the first to the second direction. Example: 0
                 // then 350 gives 350, which maps to -10, so counterclockwise.

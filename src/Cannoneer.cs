@@ -289,7 +289,7 @@ public class Cannoneer : BaseMonoBehaviour
                     bounce = true;
                     // Only the first bounce, within 0.4 s of launch, sends the character straight
                     // back, unless the obstacle forbids it.
-                    shouldReturn = bounceCount == 0 && (currentTime - trajectory.startTime) < 0.4f && !obstacle.NeverReturnBounce;
+                    shouldReturn = bounceCount == 0 && currentTime < 0.4f && !obstacle.NeverReturnBounce;
                 }
 
                 if (bounce)
@@ -323,8 +323,8 @@ public class Cannoneer : BaseMonoBehaviour
 
                     if (bounce_direction == Vector3.zero)
                     {
-                        // Reflects the speed at the live game time, not at the simulated time.
-                        bounce_direction = Vector3.Reflect(trajectory.SpeedAtTime(GameTime.FixedTime), -normal);
+                        // Reflects the speed at the simulated time of the hit.
+                        bounce_direction = Vector3.Reflect(trajectory.SpeedAtTime(currentTime + trajectory.startTime), -normal);
                     }
 
                     // A MaxSpeed of 0 means no cap.
@@ -710,9 +710,8 @@ public class Cannoneer : BaseMonoBehaviour
 
         bool hit = Physics.SphereCast(this.transform.position - initialOffset, castSphereRadius, castDirection, out hitInfo, castDistance + offset, layerMask);
 
-        // hitInfo.distance counts from the offset start, so this point lies up to offset further
-        // along than the true contact.
-        hitPosition = hit ? this.transform.position + castDirection * hitInfo.distance : Vector3.zero;
+        // hitInfo.distance counts from the offset start.
+        hitPosition = hit ? lastSphereCastStart + castDirection * hitInfo.distance : Vector3.zero;
 
         return hit;
     }

@@ -56,8 +56,10 @@ public class CannoneerCollider : BaseMonoBehaviour
         foreach (Collider cld in collisions)
         {
             SphereCollider sld = cld as SphereCollider;
+            Vector3 scale = cld.transform.lossyScale;
+            float sphereRadius = sld ? sld.radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z))) : 0;
 
-            if (sld && this.CapsuleSphereCollision(sld.center + sld.transform.position, sld.radius, p1, p2, radius))
+            if (sld && this.CapsuleSphereCollision(sld.transform.TransformPoint(sld.center), sphereRadius, p1, p2, radius))
             {
                 collider = sld;
                 return true;

@@ -190,7 +190,7 @@ public class FocusCamera : SingletonMonoBehaviour<FocusCamera> {
 				max = mid;
 			}
 		}
-		var retn = transform.position;
+		var retn = center + dir * max;
 		transform.position = old;
 		return retn;
 	}

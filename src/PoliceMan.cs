@@ -286,7 +286,8 @@ public class PoliceMan : Cannoneer
 			yield return TickerWait.ForSeconds(0.1f, TickerPriority.First);
 		}
 		var bbFire = bulletBoyFires.LastOrDefault(f => f.cannon == this.CurrentCannon);
-		var cannonSettings = this.CurrentCannon.GetComponent<PoliceManCannonSettings>() ?? defaultCannonSettings;
+		var cannonSettings = this.CurrentCannon.GetComponent<PoliceManCannonSettings>();
+		cannonSettings = cannonSettings != null ? cannonSettings : defaultCannonSettings;
 		if (cannonSettings.FireDirections != null && cannonSettings.FireDirections.Length > 0)
 		{
 			while (CurrentCannon != null &&

@@ -236,8 +236,8 @@ public class Runner : SingletonMonoBehaviour<Runner>
 					instance.transform.parent = bulletboyAndStuff.transform;
 
 					// The first instance that has the component is kept.
-					Wall = Wall ?? (MovingWall) instance.GetComponent(typeof (MovingWall));
-					MainCamera = MainCamera ?? (FocusCamera) instance.GetComponent(typeof (FocusCamera));
+					Wall = Wall != null ? Wall : (MovingWall) instance.GetComponent(typeof (MovingWall));
+					MainCamera = MainCamera != null ? MainCamera : (FocusCamera) instance.GetComponent(typeof (FocusCamera));
 
 					if (Wall != null)
 					{
@@ -345,6 +345,12 @@ public class Runner : SingletonMonoBehaviour<Runner>
 		if (CannonManager.HasInstance())
 		{
 			CannonManager.Instance.OnCannonFired -= HandleOnCannonFired;
+			CannonManager.Instance.OnCannonEnter -= HandleOnCannonEnter;
+		}
+		if (BulletBoy != null)
+		{
+			BulletBoy.OnDead -= ShowLoseView;
+			BulletBoy.OnBounce -= HandleBBBounce;
 		}
 
 		base.OnDestroy();
@@ -364,8 +370,7 @@ public class Runner : SingletonMonoBehaviour<Runner>
 		lastSafeCannon = null;
 		lastSafeCannonSectionInstance = null;
 
-		// currentScene is always set back to 0 here, and nothing in this class raises it. So
-		// CurrentScene and the distance checks always read the first scene.
+		// Each run starts in the first scene; EndCannonFired moves currentScene to the next one.
 		currentScene = 0;
 		// A seed queued in NextSeed is used once and then cleared, so the next reset picks a
 		// random seed again. The same seed reproduces the same section layout.
@@ -999,6 +1004,7 @@ public class Runner : SingletonMonoBehaviour<Runner>
 		{
 			Scenes[sceneIndex].Root.SetActive(false);
 			Scenes[(sceneIndex + 1) % Scenes.Length].Root.SetActive(true);
+			currentScene = sceneIndex + 1;
 
 			// Offset applied when moving to the next scene: the end of the last section of the
 			// finished scene. It is added to the player, the trajectory, the wall and the camera
@@ -1010,7 +1016,10 @@ public class Runner : SingletonMonoBehaviour<Runner>
 			BulletBoy.trajectory.startPosition += delta;
 			BulletBoy.trajectory.position += delta;
 
-			Wall.transform.position += delta;
+			if (Wall)
+			{
+				Wall.transform.position += delta;
+			}
 
 			Camera.main.GetComponent<FocusCamera>().Move(delta);
 

@@ -6,6 +6,7 @@ public class RunnerEndCannon : BaseMonoBehaviour {
 	public float FlyTime = 1;
 
 	IEnumerator shakeCoroutine;
+	IEnumerator arriveCoroutine;
 
 	Cannon cannon;
 
@@ -26,7 +27,8 @@ public class RunnerEndCannon : BaseMonoBehaviour {
 		// The player stays in the cannon for ConsumeTime before it fires itself.
 		cannon.AutoFireDelay = ConsumeTime;
 		cannon.OnEnter += () => {
-			Runner.Instance.Wall.StopMoving();
+			if (Runner.Instance.Wall)
+				Runner.Instance.Wall.StopMoving();
 			BulletBoy.Invincible = true;
 			cannon.KeepAliveAlways = true;
 			MainAudio.FadeOut("musicFadeVolume", 0.5f);
@@ -35,7 +37,7 @@ public class RunnerEndCannon : BaseMonoBehaviour {
 			MainAudio.FadeIn("ambienceVolume", 1f);
 			this.PlayAnimation("SuperFire");
 		};
-		cannon.Fired += (_, __) => GlobalTicker.Run(Arrive());
+		cannon.Fired += (_, __) => arriveCoroutine = GlobalTicker.Run(Arrive());
 	}
 
 	/// <summary>
@@ -68,13 +70,15 @@ public class RunnerEndCannon : BaseMonoBehaviour {
 	}
 
 	/// <summary>
-	/// Re-enables the main camera and stops the shake and ambience so a retry starts from normal
-	/// view.
+	/// Re-enables the main camera and stops the arrival, the shake and ambience so a retry starts
+	/// from normal view.
 	/// </summary>
 	public void Reset() {
 		if (mainCamera != null)
 			mainCamera.enabled = true;
 		Arrived = false;
+		GlobalTicker.Stop(arriveCoroutine);
+		arriveCoroutine = null;
 		GlobalTicker.Stop(shakeCoroutine);
 		shakeCoroutine = null;
 		MainAudio.StopSound("End Lvl 3D Ambience Loop");

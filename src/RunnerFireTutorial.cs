@@ -39,7 +39,7 @@ public class RunnerFireTutorial : BaseMonoBehaviour
 
 		var input = BBInput.Instance;
 
-		if (input.enabled && !end && !Gui2.Instance.TapTutorialView.Visible)
+		if (input.enabled && !end && !Gui2.Instance.LoseView.Visible && !Gui2.Instance.TapTutorialView.Visible)
 		{
 			Gui2.Instance.TapTutorialView.ShowAnimated();
 		}

@@ -158,6 +158,7 @@ public class RunnerScene
 			for (int i = 0; i < this.Sections.transform.childCount; i++)
 			{
 				RunnerSection section = this.Sections.transform.GetChild(i).GetComponent<RunnerSection>();
+				if (section == null) continue;
 				sectionReference[section.name] = section;
 			}
         }
@@ -165,6 +166,7 @@ public class RunnerScene
 		for (int i = 0; i < this.Sections.transform.childCount; i++)
 		{
 			RunnerSection section = this.Sections.transform.GetChild(i).GetComponent<RunnerSection>();
+			if (section == null) continue;
 			// Sections that cannot be reused are kept out of the pool directly. The next loop
 			// gives the pool a clone of each one instead, and the original stays as a clean
 			// reference.
@@ -180,6 +182,7 @@ public class RunnerScene
 		for (int i = 0; i < this.Sections.transform.childCount; i++)
 		{
 			RunnerSection section = this.Sections.transform.GetChild(i).GetComponent<RunnerSection>();
+			if (section == null) continue;
 			if (!section.CanCopyUsed && sectionPool.All (delegate(RunnerSection s) {
 				return s.name != section.name;
 			})) {
@@ -406,7 +409,7 @@ public class RunnerScene
 	/// </summary>
 	public IEnumerator ActivateAll() {
 		foreach (var instance in SectionSequence) {
-			instance.Section.transform.position = Vector3.left * -100f;
+			instance.Section.transform.position = Vector3.left * 100f;
 		}
 		mainCamera.transform.position = new Vector3(-100f, 0f, mainCamera.transform.position.z);
 		yield return TickerWait.ForRenderUpdate();

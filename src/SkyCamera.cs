@@ -5,7 +5,7 @@ public class SkyCamera : MonoBehaviour {
 	public float RotationSpeed = 0.5f;
 	
 	void Start() {
-		if (mainCamera == null) {
+		if (mainCamera == null && Camera.main != null) {
 			mainCamera = Camera.main.gameObject;
 		}
 	}

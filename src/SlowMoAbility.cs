@@ -87,7 +87,6 @@ public class SlowMoAbility : Ability
 
 	public void StopSlowMo()
 	{
-		Active = false;
 		GameTime.NormalSpeed(SlowMoPriority.SlowMo);
 
 		// Skipped during teardown when the audio or ticker singletons are already gone.
@@ -96,10 +95,11 @@ public class SlowMoAbility : Ability
 
 		// The tutorial only counts as complete after the button was held for more than one real
 		// second.
-		if (Gui2.Instance != null && Gui2.Instance.SlowMoTutorialView.Visible && Time.realtimeSinceStartup - startTime > 1)
+		if (Active && Gui2.Instance != null && Gui2.Instance.SlowMoTutorialView.Visible && Time.realtimeSinceStartup - startTime > 1)
 		{
 			Gui2.Instance.SlowMoTutorialView.HideAnimated();
 			RunnerSaveGame.SlowMoTutorialComplete = true;
 		}
+		Active = false;
 	}
 }

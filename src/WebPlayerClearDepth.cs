@@ -12,6 +12,10 @@ public class WebPlayerClearDepth : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy() {
+		Camera.onPreRender -= onPreRender;
+	}
+
 	void onPreRender(Camera camera) {
 		if (camera.clearFlags == CameraClearFlags.Depth) {
 			camera.clearFlags = CameraClearFlags.Nothing;
