@@ -48,6 +48,7 @@ public class BadLight : MonoBehaviour {
 
 		RaycastHit[] points = Physics.SphereCastAll( this.capsule.transform.position,
 			this.capsuleRadius, this.capsule.transform.rotation * Vector3.up );
+		System.Array.Sort( points, ( a, b ) => a.distance.CompareTo( b.distance ) );
 		foreach( RaycastHit point in points ) {
 			GameObject obj = point.collider.gameObject;
 			if( obj.layer == 9 ) {
@@ -66,6 +67,7 @@ public class BadLight : MonoBehaviour {
 				ray.direction * 20.0f,
 				new Color( 1.0f, 0.0f, 0.0f, 1.0f ) );
 			RaycastHit[] hits = Physics.RaycastAll( ray, 30 );
+			System.Array.Sort( hits, ( a, b ) => a.distance.CompareTo( b.distance ) );
 			
 			bool hitWall = false;
 			foreach( RaycastHit hit in hits ) {

@@ -16,6 +16,7 @@ public class BossRay : BaseMonoBehaviour {
 		var distanceRay = new Ray (transform.position, transform.rotation * Vector3.up * 5);
 
 		var hits = Physics.SphereCastAll (distanceRay, ray.GetComponent<CapsuleCollider> ().radius);
+		System.Array.Sort (hits, (a, b) => a.distance.CompareTo (b.distance));
 		foreach (var hit in hits) {
 			if (hit.collider.GetComponent<Obstacle> () != null) {
 				distance = hit.distance;
