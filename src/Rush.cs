@@ -122,7 +122,8 @@ public class Rush : BaseMonoBehaviour
 
         if (Melody.Length > 0 && GetComponent<AudioSource>() != null)
         {
-            GetComponent<AudioSource>().clip = Melody[nextNote];
+            // The shared index may come from a longer melody, so it is capped to this one's last note.
+            GetComponent<AudioSource>().clip = Melody[Math.Min(nextNote, Melody.Length - 1)];
             GetComponent<AudioSource>().Play();
             // Stays on the last note once the melody runs out rather than wrapping.
             nextNote = Math.Min(nextNote + 1, Melody.Length - 1);
