@@ -89,7 +89,7 @@ public class BossCannon : BaseMonoBehaviour {
 	}
 
 	public void Escape () {
-		base.StopAllCoroutines ();
+		StopCoroutines ();
 		var angle = cannon.ActualTransform.eulerAngles.z;
 		RunCoroutine (rotate (angle, 180));
 	}

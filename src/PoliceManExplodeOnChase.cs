@@ -7,6 +7,7 @@ using UnityEngine;
 public class PoliceManExplodeOnChase : BaseMonoBehaviour
 {
 	PoliceMan PoliceMan;
+	IEnumerator explode;
 
 	protected override void Start()
 	{
@@ -17,6 +18,7 @@ public class PoliceManExplodeOnChase : BaseMonoBehaviour
 	public override void CheckpointReset()
 	{
 		base.CheckpointReset();
+		explode = null;
 		GetComponent<Rigidbody>().isKinematic = true;
 		// Removing before adding keeps repeated resets from registering Tick twice.
 		LocalTicker.Remove(Tick);
@@ -25,17 +27,16 @@ public class PoliceManExplodeOnChase : BaseMonoBehaviour
 
 	private void Tick()
 	{
-		if (PoliceMan != null && PoliceMan.PoliceState == PoliceState.Chasing)
+		if (explode == null && PoliceMan != null && PoliceMan.PoliceState == PoliceState.Chasing)
 		{
-			RunCoroutine(Explode());
+			explode = RunCoroutine(Explode());
 		}
 	}
 
 	private IEnumerator Explode()
 	{
 		yield return TickerWait.ForSeconds(0.5f, TickerPriority.First);
-		// Tick is removed only after the wait, so each tick of that half second starts another
-		// Explode.
+		// Tick is removed only after the wait; until then it starts no second Explode.
 		LocalTicker.Remove(Tick);
 		GetComponent<Rigidbody>().isKinematic = false;
 		GetComponent<Rigidbody>().AddExplosionForce(1f, PoliceMan.transform.position, 1f);

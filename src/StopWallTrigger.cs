@@ -25,9 +25,12 @@ public class StopWallTrigger : BaseMonoBehaviour
 	
 	void OnTriggerExit(Collider collider)
 	{
-		// Any collider leaving halts the coroutine, not only the player.
-		HaltCoroutine(stopWallCoroutine);
-		stopWallCoroutine = null;
+		// Only the player leaving halts the coroutine.
+		if (Cannoneer.FromCollider(collider) == global::BulletBoy.Instance)
+		{
+			HaltCoroutine(stopWallCoroutine);
+			stopWallCoroutine = null;
+		}
 	}
 	
 	IEnumerator StopWallCoroutine()

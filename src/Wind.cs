@@ -55,6 +55,7 @@ public class Wind : BaseMonoBehaviour
         base.CheckpointReset();
         // Control is handed back on reset so a stale tick does not keep moving the boy.
         LocalTicker.Remove(ControlBulletBoy);
+        controlling = false;
         focusCamera.CustomTarget = null;
     }
 
@@ -64,8 +65,8 @@ public class Wind : BaseMonoBehaviour
 
         rising = false;
         controlling = true;
-        // Forces forward speed to the rise value while keeping the entry speed's other components.
-        var newSpeed = changeSpeed(BulletBoy.trajectory.SpeedAtTime(GameTime.FixedTime), RiseForwardSpeed);
+        // Forces forward speed to the fall value while keeping the entry speed's other components.
+        var newSpeed = changeSpeed(BulletBoy.trajectory.SpeedAtTime(GameTime.FixedTime), FallForwardSpeed);
         // Caps the entry dive at the fall terminal speed, so a fast entry does not plunge past it.
         if (newSpeed.y < -FallSpeed) newSpeed.y = -FallSpeed;
         trajectory.Start(BulletBoy.trajectory.PositionAtTime(GameTime.FixedTime), newSpeed, FallAcceleration, FallSpeed);
@@ -127,7 +128,7 @@ public class Wind : BaseMonoBehaviour
         // next entry.
         if (!controlling || BulletBoy.State != CannoneerState.Controlled || BulletBoy.CurrentCannon != null)
         {
-            controlling = false;
+            OnExit();
             return;
         }
 

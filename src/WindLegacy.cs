@@ -39,7 +39,7 @@ public class WindLegacy : BaseMonoBehaviour
 
         rising = false;
         controlling = true;
-        var newSpeed = changeSpeed(BulletBoy.trajectory.SpeedAtTime(GameTime.FixedTime), RiseForwardSpeed);
+        var newSpeed = changeSpeed(BulletBoy.trajectory.SpeedAtTime(GameTime.FixedTime), FallForwardSpeed);
         // Caps the entry dive at the fall terminal speed.
         if (newSpeed.y < -FallSpeed) newSpeed.y = -FallSpeed;
         trajectory.Start(BulletBoy.trajectory.PositionAtTime(GameTime.FixedTime), newSpeed, FallAcceleration, FallSpeed);
