@@ -12,8 +12,8 @@ public class CannonSmoke : MonoBehaviour {
 
         // Maps the emitter's forward axis into camera space, then shows the child only within 50°
         // of facing toward or away from the camera.
-        var dir = transform.InverseTransformDirection(Vector3.forward);
-        dir = camera.transform.TransformDirection(dir);
+        var dir = transform.TransformDirection(Vector3.forward);
+        dir = camera.transform.InverseTransformDirection(dir);
 
         var angle = Vector3.Angle(dir, Vector3.forward);
         var backAngle = Vector3.Angle(dir, Vector3.back);

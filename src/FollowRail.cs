@@ -311,7 +311,7 @@ public class FollowRail : BaseMonoBehaviour {
 
 
         // Exit velocity is the current speed along the tangent at TF 1, the end of the spline.
-        Vector3 speed = currentSpeed * Spline.GetTangentFast(1);
+        Vector3 speed = currentSpeed * Spline.transform.TransformDirection(Spline.GetTangentFast(1));
 
         // Compares the tangent 1.5 units before the end with the end tangent to get the curve's
         // turn rate. Dividing by the time to cover 1.5 units gives degrees per second. Example:

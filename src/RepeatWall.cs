@@ -25,14 +25,14 @@ public class RepeatWall : MonoBehaviour {
 		if (mainCamera == null)
 			return;
 
-		// E.g. distance 10 and camera 25 above origin puts the pieces at 20 and 30.
+		// E.g. distance 10 and camera 25 above origin puts the pieces 20 and 30 above it.
 		var partNumber = (int)Mathf.Floor((mainCamera.transform.position.y - origin.y) / distance);
 		var pos1 = part1.transform.position;
-		pos1.y = partNumber * distance;
+		pos1.y = origin.y + partNumber * distance;
 		part1.transform.position = pos1;
 
 		var pos2 = part2.transform.position;
-		pos2.y = (partNumber + 1) * distance;
+		pos2.y = origin.y + (partNumber + 1) * distance;
 		part2.transform.position = pos2;
 	}
 }
