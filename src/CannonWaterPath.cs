@@ -72,6 +72,7 @@ public class CannonWaterPath : BaseMonoBehaviour
         base.CheckpointReset();
         state = State.Idle;
         verticalVelocity = 0;
+        verticalPosition = 0;
         ResetCamera();
     }
 

@@ -72,8 +72,8 @@ public class CannonWheel : CannonContainer {
             time -= DiscreteStillTime / 2;
 
             // Make sure we are at a good value
-            float t1 = -Speed * (time - time % segmentLength) * (int)direction / Mathf.PI * 180f;
-            float t2 = -Speed * (time - time % segmentLength + segmentLength) * (int)direction / Mathf.PI * 180f;
+            float t1 = -Speed * (Mathf.Floor(time / segmentLength) * segmentLength) * (int)direction / Mathf.PI * 180f;
+            float t2 = -Speed * (Mathf.Floor(time / segmentLength) * segmentLength + segmentLength) * (int)direction / Mathf.PI * 180f;
             // C# % keeps the dividend's sign, so time is made positive before wrapping.
             while (time <= 0) {
                 time += segmentLength;

@@ -53,6 +53,7 @@ public class CannonWheelPhysics : BaseMonoBehaviour {
         GetComponent<Rigidbody>().rotation = transform.rotation;
         GetComponent<Rigidbody>().velocity = Vector3.zero;
         GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
+        lastVelocity = Vector3.zero;
         isRiding = false;
         GetComponent<Rigidbody>().useGravity = false;
         GetComponent<Rigidbody>().isKinematic = true;

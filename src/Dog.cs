@@ -82,7 +82,7 @@ public class Dog : BaseMonoBehaviour {
 		t -= Wait;
 
 		// While biting, only the first half of the flight plays; after that the dog stays down.
-		if (!bite || t > Period / 2) {
+		if (!bite || t <= Period / 2) {
 			if (!bitefloor) {
 				var jump = innerAnimation.GetClip("Jump");
 				if (jump != null && !playedJump) {

@@ -24,7 +24,7 @@ public class Geyser : BaseMonoBehaviour
         [HideInInspector] public Transform transform;
         [HideInInspector] public AudioSource upSound;
         /// <summary>
-        /// Only y is animated during transitions; x and z keep the transform's current position.
+        /// Only y is animated; x and z keep the transform's current position.
         /// </summary>
         public Vector3 Evaluate(Vector3 up, Vector3 down)
         {
@@ -49,7 +49,7 @@ public class Geyser : BaseMonoBehaviour
             }
             else if (time < TransitionUpTime + UpTime)
             {
-                return up;
+                return new Vector3(transform.position.x, up.y, transform.position.z);
             }
             else if (time < TransitionUpTime + UpTime + TransitionDownTime)
             {
@@ -60,7 +60,7 @@ public class Geyser : BaseMonoBehaviour
             }
             else
             {
-                return down;
+                return new Vector3(transform.position.x, down.y, transform.position.z);
             }
         }
     }
@@ -123,7 +123,7 @@ public class Geyser : BaseMonoBehaviour
         if (Trigger != null && !triggered)
         {
             transform.position = down;
-            if (Secondary != null) Secondary.position = down;
+            if (Secondary != null) Secondary.position = new Vector3(Secondary.position.x, down.y, Secondary.position.z);
         }
         else
         {

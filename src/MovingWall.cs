@@ -108,7 +108,7 @@ public class MovingWall : BaseMonoBehaviour {
         }
         // Only non-kinematic bodies heavier than 0.01 are pulled. Gravity is turned off so the
         // swirl holds them.
-        if ( other.GetComponent<Rigidbody>() != null && !other.GetComponent<Rigidbody>().isKinematic && other.GetComponent<Rigidbody>().mass > 0.01f ) {
+        if ( other.GetComponent<Rigidbody>() != null && !other.GetComponent<Rigidbody>().isKinematic && other.GetComponent<Rigidbody>().mass > 0.01f && !suckedObjects.Contains( other.GetComponent<Rigidbody>() ) ) {
             other.GetComponent<Rigidbody>().useGravity = false;
             suckedObjects.Add( other.GetComponent<Rigidbody>() );
         }

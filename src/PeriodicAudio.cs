@@ -9,7 +9,7 @@ public class PeriodicAudio : BaseMonoBehaviour
 	public override void CheckpointReset()
 	{
 		base.CheckpointReset();
-		nextPeriod = GameTime.FixedTime;
+		nextPeriod = GameTime.FixedTime - GameTime.FixedTime % Period;
 		while( GameTime.FixedTime > nextPeriod )
 		{
 			nextPeriod += Period;

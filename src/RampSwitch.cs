@@ -80,4 +80,15 @@ public class RampSwitch : BaseMonoBehaviour {
 			renderer.material.SetTexture("_LightRamp", tex);
 		}
 	}
+
+	protected override void OnDestroy () {
+		base.OnDestroy();
+		// The ramp frames and the renderers' material copies live as long as this instance.
+		foreach (var renderer in renderers)
+			if (renderer != null)
+				Destroy(renderer.material);
+		if (frames != null)
+			foreach (var frame in frames)
+				Destroy(frame);
+	}
 }

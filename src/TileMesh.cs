@@ -5,6 +5,7 @@ using System.Collections.Generic;
 public class TileMesh : MonoBehaviour {
 
 	public int Tiles = 3;
+	Mesh built;
 
     /// <summary>
     /// Builds the mesh only in the editor, so play mode keeps the last mesh built.
@@ -38,7 +39,11 @@ public class TileMesh : MonoBehaviour {
             triangles.Add(new int[] { vertex - 1, vertex - 2, vertex - 4, vertex - 1, vertex - 4, vertex - 3 });
         }
 
-        var mesh = new Mesh();
+        // The mesh built on the previous editor frame is released before its replacement.
+        if (built != null) {
+            DestroyImmediate(built);
+        }
+        var mesh = built = new Mesh();
         mesh.vertices = vertices;
         mesh.uv = uv;
 
