@@ -176,7 +176,8 @@ public class AssetBundlesDownloader : MonoBehaviour
 		Debug.Log( "AssetBundles: start download of " + bundle.Name );
 
 		Debug.Log( Application.absoluteURL );
-		string finalPath = Application.absoluteURL.Replace( "Web.unity3d", "Build/AssetBundles/" + path );
+		// Only a web player has a page address; elsewhere (devices, the editor) the bundles come from Server.
+		string finalPath = string.IsNullOrEmpty( Application.absoluteURL ) ? Server + path : Application.absoluteURL.Replace( "Web.unity3d", "Build/AssetBundles/" + path );
 		// A cached copy stored with version 0 is reused instead of downloading again.
 		var www = WWW.LoadFromCacheOrDownload( finalPath, 0 );
 		bundle.Download = www;
