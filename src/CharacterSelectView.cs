@@ -225,15 +225,17 @@ public class CharacterSelectView : Gui2View
         RunCoroutine(Animate(NextCharacter, NextPosition, CurrentPosition));
         RunCoroutine(Animate(CurrentCharacter, CurrentPosition, PreviousPosition));
 
-        // Slot containers are swapped so CurrentCharacter again names the centred one. The old
-        // current slot is left in the previous position and gets filled on the next
-        // UpdateCharacters.
-        GameObject temp = CurrentCharacter;
+        // Slot containers rotate so CurrentCharacter again names the centred one. The old
+        // previous slot wraps round to the next position and takes the new next neighbour.
+        GameObject temp = PreviousCharacter;
+        PreviousCharacter = CurrentCharacter;
         CurrentCharacter = NextCharacter;
         NextCharacter = temp;
+        NextCharacter.transform.localPosition = NextPosition;
 
         selected++;
 
+        UpdateCharacters();
         UpdateButtons();
         UpdateSelected();
     }
@@ -250,12 +252,15 @@ public class CharacterSelectView : Gui2View
         RunCoroutine(Animate(PreviousCharacter, PreviousPosition, CurrentPosition));
         RunCoroutine(Animate(CurrentCharacter, CurrentPosition, NextPosition));
 
-        GameObject temp = CurrentCharacter;
+        GameObject temp = NextCharacter;
+        NextCharacter = CurrentCharacter;
         CurrentCharacter = PreviousCharacter;
         PreviousCharacter = temp;
+        PreviousCharacter.transform.localPosition = PreviousPosition;
 
         selected--;
 
+        UpdateCharacters();
         UpdateButtons();
         UpdateSelected();
     }

@@ -76,6 +76,9 @@ public class MenuTests
 		World.ToMenu(() => RunnerSaveGame.SetCharacterOwned("Pinguino", true));
 		Gui2.Instance.CharacterSelectView.ShowAnimated();
 		Player.Press("NextButton");
+		// The carousel's next slot shows the character after the one now in the middle.
+		Transform next = Gui2.Instance.CharacterSelectView.NextCharacter.transform.GetChild(0);
+		Assert.True(next.gameObject.activeInHierarchy && next.name.StartsWith("Pinguino"), next.name);
 		Player.Press("NextButton");
 		Player.Press("SelectButton");
 		Assert.Equal("Pinguino", RunnerSaveGame.CurrentCharacter);
