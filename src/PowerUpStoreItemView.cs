@@ -29,11 +29,18 @@ public class PowerUpStoreItemView : Gui2View
             Owned.SetActive(owned);
             MarketOwned.SetActive(owned);
             Price.gameObject.SetActive(!owned);
-            // Jumping to the last frame is skipped while the purchase animation plays, so it is
-            // not cut short.
+            // Jumping to the owned or unowned frame is skipped while the purchase animation plays,
+            // so it is not cut short.
             if(!IsPlayingSequence("Purchase"))
             {
-                GoToLastFrame("Purchase");
+                if (owned)
+                {
+                    GoToLastFrame("Purchase");
+                }
+                else
+                {
+                    GoToFirstFrame("Purchase");
+                }
             }
             BuyButton.Click = () =>
             {
