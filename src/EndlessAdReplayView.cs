@@ -26,6 +26,6 @@ public class EndlessAdReplayView : Gui2View {
         if (!GameVars.BounceEnabled)
             Play("OutroDrill", Hide);
         else
-            Play("OutroDrill", Hide);
+            Play("OutroBoth", Hide);
     }
 }
