@@ -22,6 +22,8 @@ public class Gui2LevelButton : Gui2Button {
 		base.Start();
 
 		Click += Tap;
+		// Tap plays the button sound itself, only for a level it opens, so the release plays none.
+		Sound = string.Empty;
 
 		foreach (TextMeshPro c in GetComponentsInChildren<TextMeshPro>(true)) {
 			// Labels are 1-based: LevelIndex 0 shows "1".
