@@ -264,14 +264,14 @@ public class RunnerMenu : SingletonMonoBehaviour<RunnerMenu>
             Gui2.Instance.LevelsButtonView.ShowAnimated();
 
         // The Christmas tutorial runs only after the power-up store intro, and only once the
-        // endless tutorial is done or endless is off.
+        // endless tutorial is done or endless is off; it is marked complete when it runs, so it
+        // is offered once.
         if (GameVars.CurrentEvent == "eventChristmas.yaml" && !RunnerSaveGame.ChristmasTutorialComplete && RunnerSaveGame.PowerUpStoreIntroComplete) {
-            if (RunnerSaveGame.EndlessTutorialComplete || !GameVars.EndlessEnabled)
-            RunCoroutine(Gui2.Instance.EventTutorialView.ShowTutorial());
+            if (RunnerSaveGame.EndlessTutorialComplete || !GameVars.EndlessEnabled) {
+                RunCoroutine(Gui2.Instance.EventTutorialView.ShowTutorial());
+                RunnerSaveGame.ChristmasTutorialComplete = true;
+            }
         }
-        // Set whatever the event, so this tutorial is never offered later, even if the event
-        // starts afterwards.
-        RunnerSaveGame.ChristmasTutorialComplete = true;
 
         Gui2.Instance.EndlessTutorialView.DoTutorial();
 
