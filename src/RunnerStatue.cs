@@ -161,10 +161,12 @@ public class RunnerStatue : BaseMonoBehaviour
             {
                 Ray ray = Camera.main.ScreenPointToRay(position);
                 RaycastHit hit;
-                MoveTransform.GetComponent<Collider>().Raycast(ray, out hit, 100.0f);
-                // The hit point is read from a second raycast at the release position; the impulse
-                // pushes along the view ray there.
-                MoveRigidbody.AddForceAtPosition(ray.direction, hit.point, ForceMode.Impulse);
+                if (MoveTransform.GetComponent<Collider>().Raycast(ray, out hit, 100.0f))
+                {
+                    // The hit point is read from a second raycast at the release position; the
+                    // impulse pushes along the view ray there. A release off the statue pushes none.
+                    MoveRigidbody.AddForceAtPosition(ray.direction, hit.point, ForceMode.Impulse);
+                }
             }
         }
     }
