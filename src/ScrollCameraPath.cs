@@ -84,6 +84,8 @@ public class ScrollCameraPath : MonoBehaviour {
 			var viewportToWorldPoint = camera.ViewportToWorldPoint(new Vector3(1, 0, Mathf.Abs(camera.transform.position.z)));
 			return EndX.CompareTo(viewportToWorldPoint.x);
         });
+		// FindOffset moves the camera while it searches, so it is put back at the current offset.
+		cameraPath.Seek(offset);
     }
 
     private IEnumerator MoveToCoroutine(float toOffset) {
