@@ -28,10 +28,9 @@ public class StatuesGenerator : GeneratorBehaviour
             // under the same container.
             Statues[s] = Instantiate(prefab);
 
-            // Position is set before parenting, so the zero is in world space and the container
-            // offset is kept.
-            Statues[s].transform.localPosition = Vector3.zero;
+            // Position is set after parenting, so the statue sits at its container.
             Statues[s].transform.parent = statueP;
+            Statues[s].transform.localPosition = Vector3.zero;
 
         }
     }
