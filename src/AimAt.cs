@@ -49,7 +49,8 @@ public class AimAt : MonoBehaviour
         Debug.DrawLine(transform.position, transform.position + dir * 20);
         return;
       }
-      dir = Vector3.RotateTowards(dir, Vector3.up, dir_inc, (float)(Math.PI));
+      // RotateTowards takes its step in radians.
+      dir = Vector3.RotateTowards(dir, Vector3.up, dir_inc * Mathf.Deg2Rad, (float)(Math.PI));
     }
   }
   
