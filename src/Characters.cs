@@ -36,7 +36,7 @@ public class Characters : ScriptableObject {
     public CharacterDef[] List = new CharacterDef[0];
 
     public GameObject FindPrefab(string character) {
-        for (int i = 0; i < Instance.List.Length; i++) {
+        for (int i = 0; i < List.Length; i++) {
             if (List[i].Id == character) {
                 return List[i].Prefab;
             }
