@@ -411,7 +411,7 @@ public class Gui2 : BaseMonoBehaviour {
 	public void CancelGrabTouches() {
 		for (int i = 0; i < touches.Count; i++) {
 			if (touches[i] != null && touches[i].Grab != null) {
-				touches[i].Grab.OnTouchCancel(i);
+				touches[i].Grab.OnTouchCancel(touches[i].Id);
 				touches[i].Grab = null;
 			}
 		}
