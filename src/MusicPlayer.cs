@@ -74,6 +74,8 @@ public class MusicPlayer : SingletonMonoBehaviour<MusicPlayer> {
                 next = temp;
 
                 MoveToNextClip();
+                // Nothing follows the last queued clip when Loop is empty: the playback ends.
+                if ( current.clip == null ) yield break;
 
                 next.clip = NextClip();
                 nextStartTime += current.clip.length;
