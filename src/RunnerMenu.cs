@@ -79,6 +79,8 @@ public class RunnerMenu : SingletonMonoBehaviour<RunnerMenu>
             // marked checked now, so it plays once; if several are pending, the last one in level
             // order wins and the others are marked checked without animating.
             if (levelSave.Completed && levelSave.PieceGrabbed && !levelSave.PieceChecked) {
+                // A piece picked before is shown now, as it no longer animates.
+                if (selectedPart != null) EnablePartRenderers(selectedPart, true);
                 selectedPart = part;
                 selectedPartLevel = level;
                 levelSave.PieceChecked = true;
