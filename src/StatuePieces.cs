@@ -26,9 +26,9 @@ public class StatuePieces : GeneratorBehaviour
             if (prefab == null)
             {
                 Debug.LogError("Can't find statue " + statue.Resource);
-                // Stops at the first missing prefab, leaving this and later entries of Statues
-                // null.
-                break;
+                // A missing prefab leaves its entry of Statues null; the later statues are still
+                // built.
+                continue;
             }
 
             Statues[s] = new Statue
@@ -106,6 +106,7 @@ public class StatuePieces : GeneratorBehaviour
     {
         for (int s = 0; s < Statues.Length; s++)
         {
+            if (Statues[s] == null) continue;
             for (int p = 0; p < Statues[s].Parts.Length; p++)
             {
                 Statues[s].Parts[p].transform.parent.gameObject.SetActive(true);

@@ -39,7 +39,8 @@ public class StatueScreenshooter : MonoBehaviour
         // Pieces are shot only after the whole statues, with the statues generator hidden.
         for (int s = 0; s < Pieces.Statues.Length; s++)
         {
-            for (int p = 0; p < Pieces.Statues[s].Parts.Length; p++)
+            // A statue whose prefab was missing has no pieces to shoot.
+            for (int p = 0; Pieces.Statues[s] != null && p < Pieces.Statues[s].Parts.Length; p++)
             {
                 Pieces.Activate(s, p);
 
