@@ -18,8 +18,9 @@ public class StatuesGenerator : GeneratorBehaviour
             if (prefab == null)
             {
                 Debug.LogError("Can't find statue " + statue.Resource);
-                // A missing prefab ends generation, leaving later entries null for Activate.
-                break;
+                // A missing prefab leaves its entry null, skipped by Activate; the later statues
+                // are still built.
+                continue;
             }
 
             var statueP = CreateOrGet("Statue" + (s + 1), transform);
@@ -56,7 +57,7 @@ public class StatuesGenerator : GeneratorBehaviour
         for (int s = 0; s < Statues.Length; s++)
         {
             // Shows only the statue at statueIndex; an out-of-range index hides all.
-            Statues[s].SetActive(s == statueIndex);
+            if (Statues[s] != null) Statues[s].SetActive(s == statueIndex);
         }
     }
 }
