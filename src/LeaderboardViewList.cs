@@ -96,8 +96,9 @@ public class LeaderboardViewList : ScrollView {
 		}
 		
 		while (!url.isDone) yield return TickerWait.ForSeconds(0.1f, TickerPriority.First);
-		// Failed loads keep whatever texture the row showed before.
-		if (url.error != null) yield break;
+		// Failed loads keep whatever texture the row showed before; a row destroyed meanwhile
+		// (the scores refreshed or cleared) takes no picture.
+		if (url.error != null || item == null) yield break;
 
 		Component avatar = item.FindChild("AvatarPlane");
 		
