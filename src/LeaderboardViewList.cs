@@ -98,11 +98,12 @@ public class LeaderboardViewList : ScrollView {
 		while (!url.isDone) yield return TickerWait.ForSeconds(0.1f, TickerPriority.First);
 		// Failed loads keep whatever texture the row showed before; a row destroyed meanwhile
 		// (the scores refreshed or cleared) takes no picture.
-		if (url.error != null || item == null) yield break;
+		if (url.error != null || item == null) { url.Dispose(); yield break; }
 
 		Component avatar = item.FindChild("AvatarPlane");
 		
 		url.LoadImageIntoTexture(textFb2);
+		url.Dispose();
 		avatar.GetComponent<Renderer>().material.mainTexture = textFb2;
 		
 	}

@@ -21,7 +21,7 @@ namespace UnityEngine
 	public class AssetBundle : Object { }
 
 	// A download: done during the first frame after the request (a loopback fetch is waited for then).
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -81,6 +81,9 @@ namespace UnityEngine
 
 		// Images are not decoded: the texture is left as it is.
 		public void LoadImageIntoTexture(Texture2D tex) { }
+
+		// Releases the downloaded data.
+		public void Dispose() => data = null;
 
 		static Task<(byte[], string)> Fetch(string url, WWWForm form, byte[] postData)
 		{
