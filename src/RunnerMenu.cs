@@ -79,6 +79,8 @@ public class RunnerMenu : SingletonMonoBehaviour<RunnerMenu>
             // marked checked now, so it plays once; if several are pending, the last one in level
             // order wins and the others are marked checked without animating.
             if (levelSave.Completed && levelSave.PieceGrabbed && !levelSave.PieceChecked) {
+                // A piece picked before is shown now, as it no longer animates.
+                if (selectedPart != null) EnablePartRenderers(selectedPart, true);
                 selectedPart = part;
                 selectedPartLevel = level;
                 levelSave.PieceChecked = true;
@@ -264,14 +266,14 @@ public class RunnerMenu : SingletonMonoBehaviour<RunnerMenu>
             Gui2.Instance.LevelsButtonView.ShowAnimated();
 
         // The Christmas tutorial runs only after the power-up store intro, and only once the
-        // endless tutorial is done or endless is off.
+        // endless tutorial is done or endless is off; it is marked complete when it runs, so it
+        // is offered once.
         if (GameVars.CurrentEvent == "eventChristmas.yaml" && !RunnerSaveGame.ChristmasTutorialComplete && RunnerSaveGame.PowerUpStoreIntroComplete) {
-            if (RunnerSaveGame.EndlessTutorialComplete || !GameVars.EndlessEnabled)
-            RunCoroutine(Gui2.Instance.EventTutorialView.ShowTutorial());
+            if (RunnerSaveGame.EndlessTutorialComplete || !GameVars.EndlessEnabled) {
+                RunCoroutine(Gui2.Instance.EventTutorialView.ShowTutorial());
+                RunnerSaveGame.ChristmasTutorialComplete = true;
+            }
         }
-        // Set whatever the event, so this tutorial is never offered later, even if the event
-        // starts afterwards.
-        RunnerSaveGame.ChristmasTutorialComplete = true;
 
         Gui2.Instance.EndlessTutorialView.DoTutorial();
 

@@ -18,8 +18,9 @@ public class StatuesGenerator : GeneratorBehaviour
             if (prefab == null)
             {
                 Debug.LogError("Can't find statue " + statue.Resource);
-                // A missing prefab ends generation, leaving later entries null for Activate.
-                break;
+                // A missing prefab leaves its entry null, skipped by Activate; the later statues
+                // are still built.
+                continue;
             }
 
             var statueP = CreateOrGet("Statue" + (s + 1), transform);
@@ -28,10 +29,9 @@ public class StatuesGenerator : GeneratorBehaviour
             // under the same container.
             Statues[s] = Instantiate(prefab);
 
-            // Position is set before parenting, so the zero is in world space and the container
-            // offset is kept.
-            Statues[s].transform.localPosition = Vector3.zero;
+            // Position is set after parenting, so the statue sits at its container.
             Statues[s].transform.parent = statueP;
+            Statues[s].transform.localPosition = Vector3.zero;
 
         }
     }
@@ -57,7 +57,7 @@ public class StatuesGenerator : GeneratorBehaviour
         for (int s = 0; s < Statues.Length; s++)
         {
             // Shows only the statue at statueIndex; an out-of-range index hides all.
-            Statues[s].SetActive(s == statueIndex);
+            if (Statues[s] != null) Statues[s].SetActive(s == statueIndex);
         }
     }
 }
