@@ -43,8 +43,8 @@ public class BossAss : BaseMonoBehaviour {
 		if (!isOpen) {
 			return;
 		}
-		Cannoneer asd = Cannoneer.FromCollider (other);
-		if (asd != null) {
+		Cannoneer cannoneer = Cannoneer.FromCollider (other);
+		if (cannoneer != null) {
 			hits++;
 			RunCoroutine (hitColor ());
 			if (hits >= MAX_HITS) {
