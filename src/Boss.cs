@@ -60,10 +60,10 @@ public class Boss : BaseMonoBehaviour {
 	}
 
 	void HitFirstStuff () {
-		var parentString = GameObject.Find ("FirstGuard");
-		foreach (var rigidbody in parentString.transform.GetComponentsInChildren<Rigidbody>()) {
+		var firstGuard = GameObject.Find ("FirstGuard");
+		foreach (var rigidbody in firstGuard.transform.GetComponentsInChildren<Rigidbody>()) {
 			rigidbody.isKinematic = false;
-			rigidbody.AddExplosionForce (100, parentString.transform.position, 5);
+			rigidbody.AddExplosionForce (100, firstGuard.transform.position, 5);
 		}
 	}
 
