@@ -68,24 +68,24 @@ public class CannonCannon : CannonContainer {
         // The cannons ride a loop of lineLength; e.g. 5 cannons 10 apart loop every 50, so at
         // distance 12 they sit at 12, 22, 32, 42 and 2.
         float lineLength = cannons.Count * Separation;
-        float partialArticheSpeed = Mathf.Repeat(time * Speed, lineLength);
+        float cannonDistance = Mathf.Repeat(time * Speed, lineLength);
         // Distance one fixed step earlier, used to detect a cannon leaving the track.
-        float lastTimePartialSpeed = Mathf.Repeat((time - GameTime.FixedDelta) * Speed, lineLength);
+        float lastCannonDistance = Mathf.Repeat((time - GameTime.FixedDelta) * Speed, lineLength);
 
-        int cannonCount = 0;
+        int sequenceIndex = 0;
 
         foreach (GameObject g in cannons) {
             // Equals the cannon's index minus Count per completed loop; the 0.1 keeps float error
             // from flooring one too low.
-            int artficheNum = Mathf.FloorToInt((partialArticheSpeed/Speed - time) * Speed/Separation + 0.1f);
+            int cannonNumber = Mathf.FloorToInt((cannonDistance/Speed - time) * Speed/Separation + 0.1f);
 
             // Break fires once, on the step a cannon passes the end or wraps back to the start.
-            if (lastTimePartialSpeed < GetLength()) {
-                if(partialArticheSpeed >= GetLength() || partialArticheSpeed < lastTimePartialSpeed) {
+            if (lastCannonDistance < GetLength()) {
+                if(cannonDistance >= GetLength() || cannonDistance < lastCannonDistance) {
                     g.GetComponent<Cannon>().Break();
                 }
             }
-            if (partialArticheSpeed < GetLength()) {
+            if (cannonDistance < GetLength()) {
                 Cannon cannon = g.GetComponent<Cannon>();
                 cannon.Activate();
 
@@ -95,44 +95,44 @@ public class CannonCannon : CannonContainer {
                 float fullDist = FullAttenuationDistance + PartialAttenuationDistance;
                 float endFullDist = EndFullAttenuationDistance + EndPartialAttenuationDistance ;
                 // Start zones are tested first, so they win where they overlap the end zones.
-                if(partialArticheSpeed < FullAttenuationDistance) {
+                if(cannonDistance < FullAttenuationDistance) {
                     cannon.Translation.Attenuation = 1;
-                } else if(partialArticheSpeed < fullDist) {
-                    cannon.Translation.Attenuation = (fullDist - partialArticheSpeed ) / PartialAttenuationDistance;
-                } else if(partialArticheSpeed > GetLength() - EndFullAttenuationDistance) {
+                } else if(cannonDistance < fullDist) {
+                    cannon.Translation.Attenuation = (fullDist - cannonDistance ) / PartialAttenuationDistance;
+                } else if(cannonDistance > GetLength() - EndFullAttenuationDistance) {
                     cannon.Translation.Attenuation = 1;
-                } else if(partialArticheSpeed > GetLength() -  endFullDist) {
-                    cannon.Translation.Attenuation = 1 - (GetLength() - EndFullAttenuationDistance - partialArticheSpeed ) / EndPartialAttenuationDistance;
+                } else if(cannonDistance > GetLength() -  endFullDist) {
+                    cannon.Translation.Attenuation = 1 - (GetLength() - EndFullAttenuationDistance - cannonDistance ) / EndPartialAttenuationDistance;
                 } else {
                     cannon.Translation.Attenuation = 0;
                 }
                 // Counts how many times the Sequence has repeated; Sequence must be non-empty.
-                int periodNumber = Mathf.FloorToInt((float)artficheNum / Sequence.Length);
+                int periodNumber = Mathf.FloorToInt((float)cannonNumber / Sequence.Length);
 
                 float rotationStartTime = 0f;
-                if (Sequence[cannonCount].RotationStartTimeIncrement != 0) {
-                    rotationStartTime = Sequence[cannonCount].RotationStartTimeIncrement * periodNumber;
+                if (Sequence[sequenceIndex].RotationStartTimeIncrement != 0) {
+                    rotationStartTime = Sequence[sequenceIndex].RotationStartTimeIncrement * periodNumber;
                 }
-                if (Sequence[cannonCount].RotationStartTime != 0) {
-                    rotationStartTime += Sequence[cannonCount].RotationStartTime;
+                if (Sequence[sequenceIndex].RotationStartTime != 0) {
+                    rotationStartTime += Sequence[sequenceIndex].RotationStartTime;
                 }
                 // A zero total leaves the cannon's previous rotation start time in place, while
                 // translation start time is always overwritten.
                 if (rotationStartTime != 0) {
                     cannon.Rotation.StartTime = rotationStartTime;
                 }
-                cannon.Translation.StartTime = Sequence[cannonCount].TranslationStartTimeIncrement * periodNumber;
-                cannon.Translation.StartTime += Sequence[cannonCount].TranslationStartTime;
+                cannon.Translation.StartTime = Sequence[sequenceIndex].TranslationStartTimeIncrement * periodNumber;
+                cannon.Translation.StartTime += Sequence[sequenceIndex].TranslationStartTime;
                
             }
             // Cannons past the track length are still positioned, just not activated.
-            updateTransform(g.transform, partialArticheSpeed);
+            updateTransform(g.transform, cannonDistance);
 
-            partialArticheSpeed = (Separation + partialArticheSpeed) % lineLength;
-            lastTimePartialSpeed = (Separation + lastTimePartialSpeed) % lineLength;
+            cannonDistance = (Separation + cannonDistance) % lineLength;
+            lastCannonDistance = (Separation + lastCannonDistance) % lineLength;
 
             // Sequence entries repeat in order across the cannons.
-            cannonCount = (cannonCount + 1) % Sequence.Length;
+            sequenceIndex = (sequenceIndex + 1) % Sequence.Length;
         }
 
     }
