@@ -53,43 +53,43 @@ public class CannonSpiral : CannonContainer {
         }
 
         float lineLength = cannons.Count * Separation;
-        float partialArticheSpeed = time * Speed % lineLength;
-        float lastTimePartialSpeed = (time - GameTime.FixedDelta) * Speed % lineLength;
-        int cannonCount = 0;
+        float cannonDistance = time * Speed % lineLength;
+        float lastCannonDistance = (time - GameTime.FixedDelta) * Speed % lineLength;
+        int sequenceIndex = 0;
 
         foreach (GameObject g in cannons) {
-            int artficheNum = Mathf.FloorToInt((partialArticheSpeed / Speed - time) * Speed / Separation + 0.1f);
+            int cannonNumber = Mathf.FloorToInt((cannonDistance / Speed - time) * Speed / Separation + 0.1f);
 
-            if (lastTimePartialSpeed < Length) {
-                if (partialArticheSpeed >= Length || partialArticheSpeed < lastTimePartialSpeed) {
+            if (lastCannonDistance < Length) {
+                if (cannonDistance >= Length || cannonDistance < lastCannonDistance) {
                     g.GetComponent<Cannon>().Break();
                 }
             }
             // Unlike the line, there is no attenuation, and rotation start time uses only the
             // increment, set only when it is non-zero.
-            if (partialArticheSpeed < Length) {
+            if (cannonDistance < Length) {
                 Cannon cannon = g.GetComponent<Cannon>();
                 cannon.Activate();
-                int periodNumber = Mathf.FloorToInt((float)artficheNum / Sequence.Length);
-                if (Sequence[cannonCount].RotationStartTimeIncrement != 0) {
-                    cannon.Rotation.StartTime = Sequence[cannonCount].RotationStartTimeIncrement * periodNumber;
+                int periodNumber = Mathf.FloorToInt((float)cannonNumber / Sequence.Length);
+                if (Sequence[sequenceIndex].RotationStartTimeIncrement != 0) {
+                    cannon.Rotation.StartTime = Sequence[sequenceIndex].RotationStartTimeIncrement * periodNumber;
                 }
-                cannon.Translation.StartTime = Sequence[cannonCount].TranslationStartTimeIncrement * periodNumber;
-                cannon.Translation.StartTime += Sequence[cannonCount].TranslationStartTime;
+                cannon.Translation.StartTime = Sequence[sequenceIndex].TranslationStartTimeIncrement * periodNumber;
+                cannon.Translation.StartTime += Sequence[sequenceIndex].TranslationStartTime;
             }
 
             // Distance becomes angle as arc length over Radius; e.g. Radius 40 and distance 62.8
             // give a quarter turn.
-            float angle = (partialArticheSpeed / Radius) % (Mathf.PI * 2);
+            float angle = (cannonDistance / Radius) % (Mathf.PI * 2);
             // Height rises 0.1 per unit travelled, independent of VerticalSpread.
-            g.transform.localPosition = new Vector3(Mathf.Cos(angle) * Radius, partialArticheSpeed * 0.1f, Mathf.Sin(angle) * Radius);
+            g.transform.localPosition = new Vector3(Mathf.Cos(angle) * Radius, cannonDistance * 0.1f, Mathf.Sin(angle) * Radius);
             // The tilt subtracts atan(0.1), about 5.7°, the climb angle of that 0.1 slope.
             g.transform.localRotation = Quaternion.Euler(0, -angle * Mathf.Rad2Deg + 90, -Mathf.Atan(0.1f) * Mathf.Rad2Deg + 90);
 
-            partialArticheSpeed = (Separation + partialArticheSpeed) % lineLength;
-            lastTimePartialSpeed = (Separation + lastTimePartialSpeed) % lineLength;
+            cannonDistance = (Separation + cannonDistance) % lineLength;
+            lastCannonDistance = (Separation + lastCannonDistance) % lineLength;
 
-            cannonCount = (cannonCount + 1) % Sequence.Length;
+            sequenceIndex = (sequenceIndex + 1) % Sequence.Length;
         }
     }
 }
