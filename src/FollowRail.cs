@@ -50,7 +50,7 @@ public class FollowRail : BaseMonoBehaviour {
     /// <summary>
     /// Audio source. If it's null, the rail has no audio source.
     /// </summary>
-    AudioSource railSoud;
+    AudioSource railSound;
 
     /// <summary>
     /// The dummy cannon game object. We need to preallocate it to avoid allocating when the player dies.
@@ -144,9 +144,9 @@ public class FollowRail : BaseMonoBehaviour {
         if (!Application.isPlaying)
             return;
 
-        // May be null; every use of railSoud is guarded, so a rail without an AudioSource plays
+        // May be null; every use of railSound is guarded, so a rail without an AudioSource plays
         // silently.
-        railSoud = GetComponent<AudioSource>();
+        railSound = GetComponent<AudioSource>();
         originalParent = transform.parent;
 
         // initialize startCannonPosition if it hasn't been initialized yet.
@@ -288,9 +288,9 @@ public class FollowRail : BaseMonoBehaviour {
         float distance = this.StartDistance;
         float currentSpeed = this.StartSpeed;
 
-        if (railSoud) {
-            railSoud.loop = true;
-            railSoud.Play();
+        if (railSound) {
+            railSound.loop = true;
+            railSound.Play();
         }
 
         // Ends on the first step where distance reaches or passes Spline.Length. The last position
@@ -302,8 +302,7 @@ public class FollowRail : BaseMonoBehaviour {
             currentSpeed += -tan.y * this.Accel * GameTime.FixedDelta;
             currentSpeed = Mathf.Clamp(currentSpeed, this.MinSpeed, this.MaxSpeed);
 
-            float increment = currentSpeed * GameTime.FixedDelta;
-            distance += increment;
+            distance += currentSpeed * GameTime.FixedDelta;
 
             yield return TickerWait.ForUpdate(TickerPriority.First);
 
@@ -362,8 +361,8 @@ public class FollowRail : BaseMonoBehaviour {
         fallingSpeed = speed;
         flying = true;
 
-        if (railSoud)
-            railSoud.Stop();
+        if (railSound)
+            railSound.Stop();
 
         // Gravity itself grows by 20 per second, so the fall speeds up faster than under constant
         // gravity.
