@@ -43,9 +43,9 @@ public class Geyser : BaseMonoBehaviour
                 // Plays once per rise, because an already playing sound is not restarted.
                 if (upSound && !upSound.isPlaying) upSound.Play();
                 float t = UpCurve.Evaluate(time / TransitionUpTime);
-                Vector3 ret = transform.position;
-                ret.y = down.y + (up.y - down.y) * t;
-                return ret;
+                Vector3 position = transform.position;
+                position.y = down.y + (up.y - down.y) * t;
+                return position;
             }
             else if (time < TransitionUpTime + UpTime)
             {
@@ -54,9 +54,9 @@ public class Geyser : BaseMonoBehaviour
             else if (time < TransitionUpTime + UpTime + TransitionDownTime)
             {
                 float t = DownCurve.Evaluate((time - (TransitionUpTime + UpTime)) / TransitionDownTime);
-                Vector3 ret = transform.position;
-                ret.y = up.y + (down.y - up.y) * t;
-                return ret;
+                Vector3 position = transform.position;
+                position.y = up.y + (down.y - up.y) * t;
+                return position;
             }
             else
             {
