@@ -28,11 +28,11 @@ public abstract class LauncherBase : BaseMonoBehaviour {
     protected override void Start()
     {
         base.Start();
-        foreach (var pair in Periods.Length > 0 ? Periods : new[] {0f})
+        foreach (var period in Periods.Length > 0 ? Periods : new[] {0f})
         {
             // An empty cycle or any non-positive period stops the launcher from ever starting,
             // since a zero cycle would make the catch-up loop in Launch never end.
-            if (pair <= 0)
+            if (period <= 0)
             {
                 Debug.LogError ("LauncherBase.Periods must be greater than 0");
                 return;
