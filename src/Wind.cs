@@ -11,7 +11,7 @@ public class Wind : BaseMonoBehaviour
     bool rising;
     bool controlling;
     bool entering;
-    Transform BBChest;
+    Transform BBNeck;
     private FocusCamera focusCamera;
 
     Trajectory trajectory = new Trajectory();
@@ -46,7 +46,7 @@ public class Wind : BaseMonoBehaviour
 
         }
         // The trail is pinned to this neck bone every control tick.
-        BBChest = GameObjectExtension.FindChild(BulletBoy.transform, "Neck").transform;
+        BBNeck = GameObjectExtension.FindChild(BulletBoy.transform, "Neck").transform;
     }
 
 
@@ -174,7 +174,7 @@ public class Wind : BaseMonoBehaviour
         // Small wobble of plus or minus 5 degrees about the flight direction.
         var directionRotation = Quaternion.AngleAxis(Mathf.Sin(Time.time * 10) * 5, BulletBoy.Speed);
         BulletBoy.transform.localRotation = Quaternion.FromToRotation(Vector3.right, xzSpeed) * directionRotation;
-        BulletBoy.TrailRenderer.transform.position = BBChest.position;
+        BulletBoy.TrailRenderer.transform.position = BBNeck.position;
 
         // Camera aims at the path point LookAhead ahead in x, so it leads the boy.
         var lookAhead = Path.GetPointAtX((BulletBoy.transform.position + LookAhead).x);
