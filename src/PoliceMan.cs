@@ -225,7 +225,7 @@ public class PoliceMan : Cannoneer
 		CannonCollider cannonCollider = other.GetComponent<CannonCollider>();
 		if (cannonCollider != null && this.State == CannoneerState.Flying)
 		{
-			var cannon = ((Cannon)cannonCollider.transform.parent.GetComponent<Cannon>());
+			var cannon = cannonCollider.transform.parent.GetComponent<Cannon>();
 
 			Encounter(cannon.Cannoneer);
 
