@@ -50,7 +50,7 @@ public class AimAt : MonoBehaviour
         return;
       }
       // RotateTowards takes its step in radians.
-      dir = Vector3.RotateTowards(dir, Vector3.up, dir_inc * Mathf.Deg2Rad, (float)(Math.PI));
+      dir = Vector3.RotateTowards(dir, Vector3.up, dir_inc * Mathf.Deg2Rad, Mathf.PI);
     }
   }
   
