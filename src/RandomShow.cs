@@ -7,8 +7,7 @@ public class RandomShow : MonoBehaviour {
 	/// Activates exactly one random child; with no children none stay active.
 	/// </summary>
 	public void EnterAsInstance(System.Random random) {
-		var childs = transform.childCount;
-		var index = random.Next(0, childs);
+		var index = random.Next(0, transform.childCount);
 		for (int i = 0; i < transform.childCount; i++) {
 			transform.GetChild(i).gameObject.SetActive(i == index);
 		}
