@@ -229,12 +229,10 @@ public class Boss : BaseMonoBehaviour {
 	}
 
 	IEnumerator lookAtAngle (float angle) {
-		var angleBB = angle;
-		var angleMe = getRotationAngle ();
-		float speed = 0, current = angleMe;
+		float speed = 0, current = getRotationAngle ();
 		while (true) {
 			var lastCurrent = current;
-			current = Mathf.SmoothDampAngle (current, angleBB, ref speed, .1f, 100);
+			current = Mathf.SmoothDampAngle (current, angle, ref speed, .1f, 100);
 			transform.rotation = degreesToRotation (current);
 			// Stops once a step moves less than .01 degrees, meaning the damp has settled.
 			if (Mathf.Abs (current - lastCurrent) < .01f) {
