@@ -190,9 +190,9 @@ public class FocusCamera : SingletonMonoBehaviour<FocusCamera> {
 				max = mid;
 			}
 		}
-		var retn = center + dir * max;
+		var result = center + dir * max;
 		transform.position = old;
-		return retn;
+		return result;
 	}
 	
 	public void JumpTo(Bounds bounds) {
