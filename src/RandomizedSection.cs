@@ -20,19 +20,19 @@ public class RandomizedSection : MonoBehaviour {
         // earlier randomisation leaves nothing behind.
         for (var c = 0; c < cannons.Length; c++)
         {
-            var cannon = cannons[c];
-            var cannon2 = cannon.gameObject.GetComponent<Cannon>();
+            var randomizedCannon = cannons[c];
+            var cannon = randomizedCannon.gameObject.GetComponent<Cannon>();
             // Index wraps around the cannon's own Directions list, so any index is valid if the
             // list is not empty.
-            var directionIndex = index % cannon.Directions.Length;
-            var direction = cannon.Directions[directionIndex];
+            var directionIndex = index % randomizedCannon.Directions.Length;
+            var direction = randomizedCannon.Directions[directionIndex];
 
-            var control = cannon2.gameObject.GetComponent<CannonControl>();
+            var control = cannon.gameObject.GetComponent<CannonControl>();
             if (control != null) control.Disable();
-            cannon2.AutoFire = false;
+            cannon.AutoFire = false;
 
-            cannon2.Rotation.OverrideTimePerDirection = 0;
-            cannon2.Rotation.Movement = MovementMode.Continuous;
+            cannon.Rotation.OverrideTimePerDirection = 0;
+            cannon.Rotation.Movement = MovementMode.Continuous;
 
             if (type == 0)
             {
@@ -49,7 +49,7 @@ public class RandomizedSection : MonoBehaviour {
                     }
                     dirs[i] = (Direction)(diff % 8);
                 }
-                cannon2.Rotation.Directions = dirs; 
+                cannon.Rotation.Directions = dirs; 
             }
             else if (type == 1)
             {
@@ -62,12 +62,12 @@ public class RandomizedSection : MonoBehaviour {
                     var diff = (int)direction + (i + 4) - offsync;
                     dirs[i] = (Direction)(diff % 8);
                 }
-                cannon2.Rotation.Directions = dirs;
-                cannon2.Rotation.ResetDirections();
-                control = cannon2.gameObject.GetComponent<CannonControl>();
+                cannon.Rotation.Directions = dirs;
+                cannon.Rotation.ResetDirections();
+                control = cannon.gameObject.GetComponent<CannonControl>();
                 if (control == null)
                 {
-                    cannon2.gameObject.AddComponent<CannonControl>();
+                    cannon.gameObject.AddComponent<CannonControl>();
                 }
                 else
                 {
@@ -77,12 +77,12 @@ public class RandomizedSection : MonoBehaviour {
             }
             else if (type == 2)
             {
-                cannon2.Rotation.Directions = new Direction[] { direction };
+                cannon.Rotation.Directions = new Direction[] { direction };
             }
             else if (type == 3)
             {
-                cannon2.Rotation.Directions = new Direction[] { direction };
-                cannon2.AutoFire = true;
+                cannon.Rotation.Directions = new Direction[] { direction };
+                cannon.AutoFire = true;
             }
             else if (type == 4)
             {
@@ -93,21 +93,21 @@ public class RandomizedSection : MonoBehaviour {
                 if (c == 1)
                 {
                     var firstDirection = (Direction)((((int)cannonDirection) + 4) % 8);
-                    cannon2.Rotation.Directions = new Direction[] { firstDirection, direction };
-                    cannon2.Rotation.OverrideTimePerDirection = 1;
-                    cannon2.Rotation.Movement = MovementMode.Discrete;
-                    cannon2.AutoFire = true;
+                    cannon.Rotation.Directions = new Direction[] { firstDirection, direction };
+                    cannon.Rotation.OverrideTimePerDirection = 1;
+                    cannon.Rotation.Movement = MovementMode.Discrete;
+                    cannon.AutoFire = true;
                 }
                 else
                 {
-                    cannon2.Rotation.Directions = new Direction[] { direction };
+                    cannon.Rotation.Directions = new Direction[] { direction };
                     cannonDirection = direction;
                 }
             }
             // Applied after every branch so the new direction list and fire mode take effect and
             // are shown at once.
-            cannon2.Rotation.ResetDirections();
-            cannon2.UpdateStyle();
+            cannon.Rotation.ResetDirections();
+            cannon.UpdateStyle();
         }
     }
 }
