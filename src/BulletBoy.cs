@@ -166,10 +166,8 @@ public class BulletBoy : Cannoneer {
 	/// <value>The actual start cannon.</value>
 	public Cannon ActualStartCannon {
 		get {
-			Cannon checkpoint = null;
-			// The local checkpoint is always null, so this returns TemporaryCheckpoint if it is
-			// set, otherwise StartCannon.
-			return TemporaryCheckpoint??(checkpoint??StartCannon);
+			// TemporaryCheckpoint if it is set, otherwise StartCannon.
+			return TemporaryCheckpoint??StartCannon;
 		}
 	}
 
@@ -336,9 +334,9 @@ public class BulletBoy : Cannoneer {
 	private Collider getCameraTarget (Collider cameraTarget) {
 		// Prefers a child called "Target" next to the trigger; otherwise it uses the trigger's
 		// parent collider.
-		var parent = cameraTarget.transform.parent.FindChild ("Target");
-		if (parent != null) {
-			return parent.GetComponent<Collider> ();
+		var target = cameraTarget.transform.parent.FindChild ("Target");
+		if (target != null) {
+			return target.GetComponent<Collider> ();
 		} else {
 			return cameraTarget.transform.parent.GetComponent<Collider> ();
 		}
