@@ -108,12 +108,12 @@ public class Runner : SingletonMonoBehaviour<Runner>
 		{
 			// Cost doubles with each revive already used: 1, 2, 4, 8. The fifth revive would cost
 			// 16 and is charged 15 instead; from the sixth on it keeps doubling (32, 64, ...).
-			int exponent = (int)Mathf.Pow(2, Runner.Instance.ReviveCount);
-			if (exponent == 16)
+			int cost = (int)Mathf.Pow(2, Runner.Instance.ReviveCount);
+			if (cost == 16)
 			{
-				exponent = 15;
+				cost = 15;
 			}
-			return exponent;
+			return cost;
 		}
 	}
 
@@ -231,7 +231,7 @@ public class Runner : SingletonMonoBehaviour<Runner>
 				{
 					if (Prefabs[i] == null)
 						continue;
-					var instance = (GameObject) Instantiate(Prefabs[i]);
+					var instance = Instantiate(Prefabs[i]);
 					instance.name = instance.name.Replace("(Clone)", string.Empty);
 					instance.transform.parent = bulletboyAndStuff.transform;
 
