@@ -587,11 +587,11 @@ public class RunnerScene
 	public RunnerSection FindSection(float x) {
 		for (int i = 0; i < SectionSequence.Count; i++)
 		{
-			SectionInstance endSection = SectionSequence[i];
+			SectionInstance sectionInstance = SectionSequence[i];
 			// Half-open range, so an x on a shared border belongs to the later section.
-			if (x >= endSection.StartX && x < endSection.EndX)
+			if (x >= sectionInstance.StartX && x < sectionInstance.EndX)
 			{
-				return endSection.Section;
+				return sectionInstance.Section;
 			}
 		}
 		return null;
