@@ -31,7 +31,7 @@ public class TickerBase : MonoBehaviour
     List<IEnumerator> coroutines = new List<IEnumerator>();
     List<IEnumerator> coroutinesToStop = new List<IEnumerator>();
 
-    List<IEnumerator>[] coroutinesByPrority = new List<IEnumerator>[11];
+    List<IEnumerator>[] coroutinesByPriority = new List<IEnumerator>[11];
     int lastFrame = 0;
 
     void Awake()
@@ -47,7 +47,7 @@ public class TickerBase : MonoBehaviour
     /// </summary>
     public void UpdatePriority(int priority)
     {
-        var cs = coroutinesByPrority[priority];
+        var cs = coroutinesByPriority[priority];
         if (cs != null)
         {
             for (var i = 0; i < cs.Count; i++)
@@ -89,9 +89,9 @@ public class TickerBase : MonoBehaviour
         }
         coroutinesToStop.Clear();
 
-        for (var i = 0; i < coroutinesByPrority.Length; i++)
-            if (coroutinesByPrority[i] != null)
-                coroutinesByPrority[i].Clear();
+        for (var i = 0; i < coroutinesByPriority.Length; i++)
+            if (coroutinesByPriority[i] != null)
+                coroutinesByPriority[i].Clear();
 
         for (var i = 0; i < coroutines.Count; i++)
         {
@@ -106,10 +106,10 @@ public class TickerBase : MonoBehaviour
 
             if (wait != null && WaitOver(wait))
             {
-                if (coroutinesByPrority[wait.Priority] == null)
-                    coroutinesByPrority[wait.Priority] = new List<IEnumerator>();
+                if (coroutinesByPriority[wait.Priority] == null)
+                    coroutinesByPriority[wait.Priority] = new List<IEnumerator>();
 
-                coroutinesByPrority[wait.Priority].Add(c);
+                coroutinesByPriority[wait.Priority].Add(c);
             }
         }
 
