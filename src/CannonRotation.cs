@@ -176,13 +176,13 @@ public class CannonRotation {
         // While stopped, the view is snapped to the direction held at StopTime.
         if (!this.Move) {
             time = this.ToLocalTime(this.StopTime);
-            this.lastViewAngle = (float)this.ActualDirections[(int)(time / this.TimePerDirection) % this.ActualDirections.Length];
+            this.lastViewAngle = this.ActualDirections[(int)(time / this.TimePerDirection) % this.ActualDirections.Length];
             return Util.AngleToQuaternion(lastViewAngle);
         }
         else { // keep the code as simple as possible, repeating the stuff a bit when not rotating (do a return before)
 
             time = ToLocalTime(time);
-            var first = (float)this.ActualDirections[(int)(time / this.TimePerDirection) % this.ActualDirections.Length];
+            var first = this.ActualDirections[(int)(time / this.TimePerDirection) % this.ActualDirections.Length];
             // Shifted by half a period, so each transition is centred on the boundary between two
             // directions.
             var column = (time / this.TimePerDirection) - .5f;
@@ -197,8 +197,8 @@ public class CannonRotation {
                 return Util.AngleToQuaternion(first);
             }
             else {
-                var at = (float)this.ActualDirections[(int)column % this.ActualDirections.Length];
-                var next = (float)this.ActualDirections[(int)(column + 1) % this.ActualDirections.Length];
+                var at = this.ActualDirections[(int)column % this.ActualDirections.Length];
+                var next = this.ActualDirections[(int)(column + 1) % this.ActualDirections.Length];
 
                 // we define that the first half it will be needle tweened (speed increase), the other 
                 // half it will be linear tweened (constant speed)
@@ -215,8 +215,8 @@ public class CannonRotation {
                         return Util.AngleToQuaternion(this.lastViewAngle);
                     }
                 } else {
-                    var before = (float)this.ActualDirections[(int)(column + this.ActualDirections.Length - 1) % this.ActualDirections.Length];
-                    var after = (float)this.ActualDirections[(int)(column + 2) % this.ActualDirections.Length];
+                    var before = this.ActualDirections[(int)(column + this.ActualDirections.Length - 1) % this.ActualDirections.Length];
+                    var after = this.ActualDirections[(int)(column + 2) % this.ActualDirections.Length];
                     // Ease-in or ease-out only on the side where the rotation reverses, so motion
                     // stays smooth through same-direction runs.
                     var changebefore = this.ChangeDirection(before, at, next);
