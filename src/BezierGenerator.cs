@@ -35,7 +35,7 @@ public class BezierGenerator:MonoBehaviour {
 			var diff = Vector3.zero;
 			for (var i = 0; i < controlPoints.Length; i++) {
 				var original = controlPoints [i];
-				var controlPoint = (CameraPathBezierControlPoint) Instantiate (original);
+				var controlPoint = Instantiate (original);
 				controlPoint.name = allControlPoints.Count.ToString ();
 				controlPoint.transform.parent = transform;
 
@@ -84,7 +84,7 @@ public class BezierGenerator:MonoBehaviour {
 		var allControlPoints = new List<CameraPathBezierControlPoint> ();
 		var BaseCurve = Curves.GetComponentInChildren<CameraPathBezierControlPoint> ();
 		foreach (var point in points) {
-			var controlPoint = (CameraPathBezierControlPoint)Instantiate (BaseCurve);
+			var controlPoint = Instantiate (BaseCurve);
 			controlPoint.transform.position = point;
 			controlPoint.transform.parent = transform;
 			allControlPoints.Add (controlPoint);

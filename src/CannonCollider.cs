@@ -9,7 +9,7 @@ public class CannonCollider : MonoBehaviour {
     public Cannon Cannon {
         get {
             if(cannon == null) {
-                cannon = (Cannon)transform.parent.GetComponent<Cannon>();
+                cannon = transform.parent.GetComponent<Cannon>();
             }
             return cannon;
         }

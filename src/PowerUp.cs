@@ -28,7 +28,7 @@ public class PowerUp : BaseMonoBehaviour {
 		if (fakeBB == null)
 		{
 			// One shared, script-free copy of the hero model used only for the grab animation.
-			fakeBB = (GameObject)Instantiate(BulletBoy.gameObject.transform.FindChild("BB").gameObject);
+			fakeBB = Instantiate(BulletBoy.gameObject.transform.FindChild("BB").gameObject);
 			fakeBB.GetComponentInChildren<Animation>().Play("Fly");
 			foreach (MonoBehaviour mb in fakeBB.GetComponentsInChildren<MonoBehaviour>())
 				Destroy(mb);
