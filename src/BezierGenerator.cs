@@ -82,9 +82,9 @@ public class BezierGenerator:MonoBehaviour {
 
 	public void GenerateFromPoints (List<Vector3> points) {
 		var allControlPoints = new List<CameraPathBezierControlPoint> ();
-		var BaseCurve = Curves.GetComponentInChildren<CameraPathBezierControlPoint> ();
+		var baseControlPoint = Curves.GetComponentInChildren<CameraPathBezierControlPoint> ();
 		foreach (var point in points) {
-			var controlPoint = Instantiate (BaseCurve);
+			var controlPoint = Instantiate (baseControlPoint);
 			controlPoint.transform.position = point;
 			controlPoint.transform.parent = transform;
 			allControlPoints.Add (controlPoint);
