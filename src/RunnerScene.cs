@@ -523,7 +523,7 @@ public class RunnerScene
         SectionSequence.Add(sectionInstance);
         Enter(sectionInstance);
         // The position stored here is a list position that shifts after RemoveRange. Only its
-        // count is read in the code shown.
+        // count is read.
         section.Instances.Add(SectionSequence.Count - 1);
         startTimeOffset += section.EndTimeDirOffset * GameVars.RotationTimePerDirection;
         var diff = section.End.transform.position - section.Start.transform.position;
