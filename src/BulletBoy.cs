@@ -98,7 +98,7 @@ public class BulletBoy : Cannoneer {
 
 	Vector3 bbMeshLocalPosition;
 	bool inDieCoroutine;
-	bool PlayedJumpClip;
+	bool playedCheerClip;
 	FocusCamera focusCamera;
 	TrailRenderer trailRenderer;
 	IEnumerator flipCoroutine;
@@ -322,12 +322,12 @@ public class BulletBoy : Cannoneer {
 			TrailRenderer.transform.position = transform.position;
 			// The cheer plays once per flight, after 0.8 s in the air and once the direction of
 			// travel is more than 45 degrees away from straight down.
-			if (!PlayedJumpClip && GameTime.FixedTime - trajectory.startTime > 0.8f && Vector3.Angle (trajectory.speed, Vector3.down) > 45f) {
-				PlayedJumpClip = true;
+			if (!playedCheerClip && GameTime.FixedTime - trajectory.startTime > 0.8f && Vector3.Angle (trajectory.speed, Vector3.down) > 45f) {
+				playedCheerClip = true;
 				Character.CheerClip.PlaySound ();
 			}
 		} else {
-			PlayedJumpClip = false;
+			playedCheerClip = false;
 		}
 	}
 
