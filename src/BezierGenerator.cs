@@ -35,7 +35,7 @@ public class BezierGenerator:MonoBehaviour {
 			var diff = Vector3.zero;
 			for (var i = 0; i < controlPoints.Length; i++) {
 				var original = controlPoints [i];
-				var controlPoint = (CameraPathBezierControlPoint) Instantiate (original);
+				var controlPoint = Instantiate (original);
 				controlPoint.name = allControlPoints.Count.ToString ();
 				controlPoint.transform.parent = transform;
 
@@ -82,9 +82,9 @@ public class BezierGenerator:MonoBehaviour {
 
 	public void GenerateFromPoints (List<Vector3> points) {
 		var allControlPoints = new List<CameraPathBezierControlPoint> ();
-		var BaseCurve = Curves.GetComponentInChildren<CameraPathBezierControlPoint> ();
+		var baseControlPoint = Curves.GetComponentInChildren<CameraPathBezierControlPoint> ();
 		foreach (var point in points) {
-			var controlPoint = (CameraPathBezierControlPoint)Instantiate (BaseCurve);
+			var controlPoint = Instantiate (baseControlPoint);
 			controlPoint.transform.position = point;
 			controlPoint.transform.parent = transform;
 			allControlPoints.Add (controlPoint);

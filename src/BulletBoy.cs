@@ -98,7 +98,7 @@ public class BulletBoy : Cannoneer {
 
 	Vector3 bbMeshLocalPosition;
 	bool inDieCoroutine;
-	bool PlayedJumpClip;
+	bool playedCheerClip;
 	FocusCamera focusCamera;
 	TrailRenderer trailRenderer;
 	IEnumerator flipCoroutine;
@@ -166,10 +166,8 @@ public class BulletBoy : Cannoneer {
 	/// <value>The actual start cannon.</value>
 	public Cannon ActualStartCannon {
 		get {
-			Cannon checkpoint = null;
-			// The local checkpoint is always null, so this returns TemporaryCheckpoint if it is
-			// set, otherwise StartCannon.
-			return TemporaryCheckpoint??(checkpoint??StartCannon);
+			// TemporaryCheckpoint if it is set, otherwise StartCannon.
+			return TemporaryCheckpoint??StartCannon;
 		}
 	}
 
@@ -324,21 +322,21 @@ public class BulletBoy : Cannoneer {
 			TrailRenderer.transform.position = transform.position;
 			// The cheer plays once per flight, after 0.8 s in the air and once the direction of
 			// travel is more than 45 degrees away from straight down.
-			if (!PlayedJumpClip && GameTime.FixedTime - trajectory.startTime > 0.8f && Vector3.Angle (trajectory.speed, Vector3.down) > 45f) {
-				PlayedJumpClip = true;
+			if (!playedCheerClip && GameTime.FixedTime - trajectory.startTime > 0.8f && Vector3.Angle (trajectory.speed, Vector3.down) > 45f) {
+				playedCheerClip = true;
 				Character.CheerClip.PlaySound ();
 			}
 		} else {
-			PlayedJumpClip = false;
+			playedCheerClip = false;
 		}
 	}
 
 	private Collider getCameraTarget (Collider cameraTarget) {
 		// Prefers a child called "Target" next to the trigger; otherwise it uses the trigger's
 		// parent collider.
-		var parent = cameraTarget.transform.parent.FindChild ("Target");
-		if (parent != null) {
-			return parent.GetComponent<Collider> ();
+		var target = cameraTarget.transform.parent.FindChild ("Target");
+		if (target != null) {
+			return target.GetComponent<Collider> ();
 		} else {
 			return cameraTarget.transform.parent.GetComponent<Collider> ();
 		}

@@ -523,7 +523,7 @@ public class RunnerScene
         SectionSequence.Add(sectionInstance);
         Enter(sectionInstance);
         // The position stored here is a list position that shifts after RemoveRange. Only its
-        // count is read in the code shown.
+        // count is read.
         section.Instances.Add(SectionSequence.Count - 1);
         startTimeOffset += section.EndTimeDirOffset * GameVars.RotationTimePerDirection;
         var diff = section.End.transform.position - section.Start.transform.position;
@@ -587,11 +587,11 @@ public class RunnerScene
 	public RunnerSection FindSection(float x) {
 		for (int i = 0; i < SectionSequence.Count; i++)
 		{
-			SectionInstance endSection = SectionSequence[i];
+			SectionInstance sectionInstance = SectionSequence[i];
 			// Half-open range, so an x on a shared border belongs to the later section.
-			if (x >= endSection.StartX && x < endSection.EndX)
+			if (x >= sectionInstance.StartX && x < sectionInstance.EndX)
 			{
-				return endSection.Section;
+				return sectionInstance.Section;
 			}
 		}
 		return null;
