@@ -33,14 +33,14 @@ public class CodeResult {
 
     }
 
-    int Int(Dictionary<string, object> values, string s) {
-        object ret;
-        if (values.TryGetValue(s, out ret)) {
-            if (ret is long) {
-                return (int)(long)ret;
+    int Int(Dictionary<string, object> values, string key) {
+        object value;
+        if (values.TryGetValue(key, out value)) {
+            if (value is long) {
+                return (int)(long)value;
             }
-            if (ret is int) { 
-                return (int)ret;
+            if (value is int) { 
+                return (int)value;
             }
         }
         return 0;
