@@ -13,8 +13,7 @@ public class ComboCounterView : Gui2View
 
     public void SetCombo(int combo)
     {
-        var s = combo + "x";
-        ComboText.text = s;
+        ComboText.text = combo + "x";
         FinalComboText.text = ScriptLocalization.ComboMessage.Replace("{Combo}", combo.ToString("N0", LocalizationManager.CurrentCulture));
     }
 

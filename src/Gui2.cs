@@ -264,8 +264,7 @@ public class Gui2 : BaseMonoBehaviour {
 		if (MainCamera != null) {
 			ray = MainCamera.ScreenPointToRay(viewportPosition);
 			RaycastHit hit;
-			bool b = Physics.Raycast(ray, out hit, 100.0f);
-			if (b) {
+			if (Physics.Raycast(ray, out hit, 100.0f)) {
 				return hit.collider.GetComponent<Gui2View>();
 			}
 

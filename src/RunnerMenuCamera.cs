@@ -242,9 +242,7 @@ public class RunnerMenuCamera : SingletonMonoBehaviour<RunnerMenuCamera>
             float w = Mathf.Abs(minCorner.x - transform.position.x);
             float h = Mathf.Abs(minCorner.y - transform.position.y);
             var box = BoundingBoxNormal ;
-            var pos = new Vector3(Mathf.Clamp(transform.position.x, box.bounds.min.x + w, box.bounds.max.x - w), Mathf.Clamp(transform.position.y, box.bounds.min.y + h, box.bounds.max.y - h), transform.position.z);
-
-            return pos;
+            return new Vector3(Mathf.Clamp(transform.position.x, box.bounds.min.x + w, box.bounds.max.x - w), Mathf.Clamp(transform.position.y, box.bounds.min.y + h, box.bounds.max.y - h), transform.position.z);
         }
     }
 
