@@ -66,7 +66,7 @@ public class CharacterSelectView : Gui2View
             Character character = Characters.Instance.FindCharacter(CharacterIds[i]);
             // One instance per character, moved between the three slot containers as the selection
             // changes.
-            GameObject go = (GameObject)Instantiate(character.CharacterSelectionPrefab);
+            GameObject go = Instantiate(character.CharacterSelectionPrefab);
             CharacterPrefabs.Add(go);
             go.transform.parent = this.transform;
         }

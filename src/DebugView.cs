@@ -85,7 +85,7 @@ public class DebugView : Gui2View
 
     private GameObject CreateButton(string title, Action<GameObject> click)
     {
-        GameObject newButton = (GameObject)Instantiate(ButtonTemplate);
+        GameObject newButton = Instantiate(ButtonTemplate);
         newButton.transform.parent = ButtonTemplate.transform.parent;
         newButton.transform.position = new Vector3(ButtonTemplate.transform.position.x, position, ButtonTemplate.transform.position.z);
         position += delta;

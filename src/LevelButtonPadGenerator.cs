@@ -21,7 +21,7 @@ public class LevelButtonPadGenerator : GeneratorBehaviour
         for (int i = 0; i < LevelButtonsParent.childCount; i++)
         {
             Transform parent = LevelButtonsParent.GetChild(i);
-            GameObject child = (GameObject)Instantiate(LevelPadPrefab);
+            GameObject child = Instantiate(LevelPadPrefab);
             child.transform.parent = transform;
             child.transform.position = parent.transform.position;
             child.transform.rotation = parent.transform.rotation;

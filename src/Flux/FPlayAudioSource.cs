@@ -4,7 +4,7 @@ namespace Flux {
     [FEvent("Audio/Play Audio Source", typeof(FLegacyAnimationTrack))]
     public class FPlayAudioSource : FEvent {
         protected override void OnTrigger(int framesSinceTrigger, float timeSinceTrigger) {
-            ((Component) Owner).GetComponent<AudioSource>().Play();
+            Owner.GetComponent<AudioSource>().Play();
         }
 
         protected override void OnUpdateEvent (int framesSinceTrigger, float timeSinceTrigger) {

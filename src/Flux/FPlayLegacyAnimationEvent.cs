@@ -9,7 +9,7 @@ namespace Flux {
 
         protected override void OnTrigger(int framesSinceTrigger, float timeSinceTrigger) {
             if (TriggerPlay) {
-                ((Component) Owner).GetComponent<Animation>().Play(Clip);
+                Owner.GetComponent<Animation>().Play(Clip);
             }
         }
 
@@ -17,17 +17,17 @@ namespace Flux {
             if (TriggerPlay) {
                 return;
             }
-            if (((Component) Owner).GetComponent<Animation>().isPlaying) {
-                ((Component) Owner).GetComponent<Animation>().Stop();
+            if (Owner.GetComponent<Animation>().isPlaying) {
+                Owner.GetComponent<Animation>().Stop();
             }
 
             float time = framesSinceTrigger * 1f / Sequence.FrameRate;
-            var clip = ((Component) Owner).GetComponent<Animation>().GetClip(Clip);
+            var clip = Owner.GetComponent<Animation>().GetClip(Clip);
             if (clip == null) {
                 return;
             }
 
-            clip.SampleAnimation(((Component) Owner).gameObject, time);
+            clip.SampleAnimation(Owner.gameObject, time);
         }
 
         public override int GetMinLength() {
@@ -42,7 +42,7 @@ namespace Flux {
                 return base.GetMaxLength();
             }
             
-            var clip = ((Component) Owner).GetComponent<Animation>().GetClip(Clip);
+            var clip = Owner.GetComponent<Animation>().GetClip(Clip);
             return clip != null ? (int)Mathf.Ceil(clip.length * Sequence.FrameRate) : 1;
         }
     }
