@@ -72,39 +72,39 @@ public class LeaderboardViewList : ScrollView {
 	
 	private IEnumerator UserImage(string userId, LeaderboardViewItem item, int index) {
 		
-		Texture2D textFb2;
+		Texture2D picture;
 		// Textures are reused by row index across refreshes instead of created per load.
 		if (index >= profilePictures.Count) {
-			textFb2 = new Texture2D(128, 128, TextureFormat.ARGB32, true);
-			profilePictures.Add(textFb2);
+			picture = new Texture2D(128, 128, TextureFormat.ARGB32, true);
+			profilePictures.Add(picture);
 		}
 		else {
-			textFb2 = profilePictures[index];
+			picture = profilePictures[index];
 		}
 		
 		string cacheDir = Application.persistentDataPath + "/profilecache/";
 		string localName = cacheDir + userId;
 		if (!Directory.Exists(cacheDir)) Directory.CreateDirectory(cacheDir);
 
-		WWW url;
+		WWW request;
 		// A cached file path is loaded locally; otherwise the picture comes from the Graph API.
 		if (File.Exists(localName)) {
-			url = new WWW("file://" + localName);
+			request = new WWW("file://" + localName);
 		}
 		else {
-			url = new WWW("https://graph.facebook.com/" + userId + "/picture?type=square");
+			request = new WWW("https://graph.facebook.com/" + userId + "/picture?type=square");
 		}
 		
-		while (!url.isDone) yield return TickerWait.ForSeconds(0.1f, TickerPriority.First);
+		while (!request.isDone) yield return TickerWait.ForSeconds(0.1f, TickerPriority.First);
 		// Failed loads keep whatever texture the row showed before; a row destroyed meanwhile
 		// (the scores refreshed or cleared) takes no picture.
-		if (url.error != null || item == null) { url.Dispose(); yield break; }
+		if (request.error != null || item == null) { request.Dispose(); yield break; }
 
 		Component avatar = item.FindChild("AvatarPlane");
 		
-		url.LoadImageIntoTexture(textFb2);
-		url.Dispose();
-		avatar.GetComponent<Renderer>().material.mainTexture = textFb2;
+		request.LoadImageIntoTexture(picture);
+		request.Dispose();
+		avatar.GetComponent<Renderer>().material.mainTexture = picture;
 		
 	}
 
