@@ -20,13 +20,13 @@ public class LevelButtonPadGenerator : GeneratorBehaviour
 
         for (int i = 0; i < LevelButtonsParent.childCount; i++)
         {
-            Transform parent = LevelButtonsParent.GetChild(i);
-            GameObject child = Instantiate(LevelPadPrefab);
-            child.transform.parent = transform;
-            child.transform.position = parent.transform.position;
-            child.transform.rotation = parent.transform.rotation;
-            child.transform.localScale = parent.transform.localScale;
-            child.SetHideFlagsRecusive(HideFlags.NotEditable);
+            Transform levelButton = LevelButtonsParent.GetChild(i);
+            GameObject pad = Instantiate(LevelPadPrefab);
+            pad.transform.parent = transform;
+            pad.transform.position = levelButton.transform.position;
+            pad.transform.rotation = levelButton.transform.rotation;
+            pad.transform.localScale = levelButton.transform.localScale;
+            pad.SetHideFlagsRecusive(HideFlags.NotEditable);
         }
     }
 }

@@ -41,8 +41,8 @@ public class StatuePieces : GeneratorBehaviour
             // Parts are numbered from 1 without gaps; the first missing "PartN" ends the scan.
             while (true)
             {
-                var pName = "Part" + partIndex;
-                var child = prefab.transform.FindChild(pName);
+                var partName = "Part" + partIndex;
+                var child = prefab.transform.FindChild(partName);
 
                 // When we don't find anymore parts, we are out of the loop.
                 if (child == null)
@@ -50,8 +50,8 @@ public class StatuePieces : GeneratorBehaviour
 
                 // Containers are reused across regenerations by name, so only their model children
                 // are replaced.
-                var statueP = CreateOrGet("Statue" + (s + 1), transform);
-                var part = CreateOrGet("Part" + partIndex, statueP);
+                var statueContainer = CreateOrGet("Statue" + (s + 1), transform);
+                var part = CreateOrGet("Part" + partIndex, statueContainer);
 
                 // Remove Old Part Model
                 while(part.childCount > 0)

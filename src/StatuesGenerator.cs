@@ -23,14 +23,14 @@ public class StatuesGenerator : GeneratorBehaviour
                 continue;
             }
 
-            var statueP = CreateOrGet("Statue" + (s + 1), transform);
+            var statueContainer = CreateOrGet("Statue" + (s + 1), transform);
 
             // Previous instances are not removed here, so repeated regeneration adds more copies
             // under the same container.
             Statues[s] = Instantiate(prefab);
 
             // Position is set after parenting, so the statue sits at its container.
-            Statues[s].transform.parent = statueP;
+            Statues[s].transform.parent = statueContainer;
             Statues[s].transform.localPosition = Vector3.zero;
 
         }
