@@ -111,11 +111,11 @@ public class RunnerMenu : SingletonMonoBehaviour<RunnerMenu>
                 SingletonMonoBehaviour<Achievements.AchievementManager>.Instance.CompleteStatue(i+1);
 
                 // Show statue complete straight away is all pieces are grabbed
-                Animation statuenAnim = Statues[i].gameObject.GetComponentInChildren<Animation>();
-                if (statuenAnim != null) {
-                    AnimationClip statueEndAnim = statuenAnim.GetClip("End");
+                Animation statueAnim = Statues[i].gameObject.GetComponentInChildren<Animation>();
+                if (statueAnim != null) {
+                    AnimationClip statueEndAnim = statueAnim.GetClip("End");
                     if (statueEndAnim != null)
-                        statueEndAnim.SampleAnimation(statuenAnim.gameObject, statueEndAnim.length);
+                        statueEndAnim.SampleAnimation(statueAnim.gameObject, statueEndAnim.length);
                 }
             }
         }
@@ -443,18 +443,18 @@ public class RunnerMenu : SingletonMonoBehaviour<RunnerMenu>
         });
     }
 
-    public void PlayLevel(string levelResource, int levelNumber)
+    public void PlayLevel(string levelResource, int levelIndex)
     {
         Gui2.Instance.LevelView.HideAnimated();
         Runner.NextLoadResource = levelResource;
-        Runner.NextLoadLevel = levelNumber;
+        Runner.NextLoadLevel = levelIndex;
         MainAudio.FadeOut("musicFadeVolume", 0.3f);
         LoadingScreen.Instance.LoadGameLevel();
     }
 
-    static void EnablePartRenderers(Component c, bool enabled)
+    static void EnablePartRenderers(Component part, bool enabled)
     {
-        foreach (var renderer in c.GetComponentsInChildren<Renderer>()) {
+        foreach (var renderer in part.GetComponentsInChildren<Renderer>()) {
             renderer.enabled = enabled;
         }
     }
