@@ -266,16 +266,16 @@ public class RunnerMenuCamera : SingletonMonoBehaviour<RunnerMenuCamera>
         }
     }
 
-    IEnumerator AxisInertia(Func<Vector3, float> gett, Func<Vector3, float, Vector3> sett)
+    IEnumerator AxisInertia(Func<Vector3, float> getAxis, Func<Vector3, float, Vector3> setAxis)
     {
-        var sign = Mathf.Sign(gett(vel));
+        var sign = Mathf.Sign(getAxis(vel));
         //decelerate
-        if (gett(transform.position) == gett(TargetPosition) || gett(vel)*sign > 0.01f)
+        if (getAxis(transform.position) == getAxis(TargetPosition) || getAxis(vel)*sign > 0.01f)
         {
             var accel = -sign * Deacceleration;
-            while (gett(vel)*sign > 0.01f)
+            while (getAxis(vel)*sign > 0.01f)
             {
-                if (gett(transform.position) != gett(TargetPosition))
+                if (getAxis(transform.position) != getAxis(TargetPosition))
                 {
                     // While out of bounds, the braking grows by 30% each frame, so overshoot stops
                     // quickly.
@@ -284,24 +284,24 @@ public class RunnerMenuCamera : SingletonMonoBehaviour<RunnerMenuCamera>
 
                 // Velocity is clamped to zero once braking reverses it, and the loop condition
                 // ends the loop on the next check.
-                if (gett(vel) * sign < 0)
+                if (getAxis(vel) * sign < 0)
                 {
-                    vel = sett(vel, 0);
+                    vel = setAxis(vel, 0);
                 }
-                transform.position = sett(transform.position, gett(transform.position) + gett(vel) * Time.fixedDeltaTime);
-                vel = sett(vel, gett(vel) + accel * Time.fixedDeltaTime);
+                transform.position = setAxis(transform.position, getAxis(transform.position) + getAxis(vel) * Time.fixedDeltaTime);
+                vel = setAxis(vel, getAxis(vel) + accel * Time.fixedDeltaTime);
 
                 yield return TickerWait.ForUpdate(TickerPriority.First);
             }
-            vel = sett(vel, 0);
+            vel = setAxis(vel, 0);
         }
         //bounce back
-        if (gett(transform.position) != gett(TargetPosition))
+        if (getAxis(transform.position) != getAxis(TargetPosition))
         {
-            vel = sett(vel, 0);
+            vel = setAxis(vel, 0);
             var startTime = Time.time;
-            var startPos = gett(transform.position);
-            var endPos = gett(TargetPosition);
+            var startPos = getAxis(transform.position);
+            var endPos = getAxis(TargetPosition);
 
             // Eases back to the clamp position that was captured when the bounce started, over
             // BounceTime. The last line snaps to a freshly computed target.
@@ -309,10 +309,10 @@ public class RunnerMenuCamera : SingletonMonoBehaviour<RunnerMenuCamera>
             {
                 var t = Mathf.Min(1, (Time.time - startTime)/BounceTime);
                 t = Tween.CubicEaseInOut(t, 0, 1, 1);
-                transform.position = sett(transform.position, Mathf.Lerp(startPos, endPos, t));
+                transform.position = setAxis(transform.position, Mathf.Lerp(startPos, endPos, t));
                 yield return TickerWait.ForUpdate(TickerPriority.First);
             }
-            transform.position = sett(transform.position, gett(TargetPosition));
+            transform.position = setAxis(transform.position, getAxis(TargetPosition));
         }
     }
 
