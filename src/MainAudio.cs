@@ -95,25 +95,25 @@ public class MainAudio : AutoDestroySingleton<MainAudio>
 	}
 
 	/// <summary>
-	/// value names an exposed mixer parameter. It goes from -80 up to 0 over duration seconds of
+	/// parameter names an exposed mixer parameter. It goes from -80 up to 0 over duration seconds of
 	/// game time.
 	/// </summary>
-	public static void FadeIn( string value, float duration = 0.3f, Action onFinish = null )
+	public static void FadeIn( string parameter, float duration = 0.3f, Action onFinish = null )
 	{
 		if( !SingletonMonoBehaviour<MainAudio>.HasInstance() )
 		{
 			return;
 		}
-		SingletonMonoBehaviour<MainAudio>.Instance.GlobalTicker.Run( SingletonMonoBehaviour<MainAudio>.Instance.FadeCoroutine( value, -80f, 0f, duration, onFinish ) );
+		SingletonMonoBehaviour<MainAudio>.Instance.GlobalTicker.Run( SingletonMonoBehaviour<MainAudio>.Instance.FadeCoroutine( parameter, -80f, 0f, duration, onFinish ) );
 	}
 
-	public static void FadeOut( string value, float duration = 0.3f, Action onFinish = null )
+	public static void FadeOut( string parameter, float duration = 0.3f, Action onFinish = null )
 	{
 		if( !SingletonMonoBehaviour<MainAudio>.HasInstance() )
 		{
 			return;
 		}
-		SingletonMonoBehaviour<MainAudio>.Instance.GlobalTicker.Run( SingletonMonoBehaviour<MainAudio>.Instance.FadeCoroutine( value, 0f, -80f, duration, onFinish ) );
+		SingletonMonoBehaviour<MainAudio>.Instance.GlobalTicker.Run( SingletonMonoBehaviour<MainAudio>.Instance.FadeCoroutine( parameter, 0f, -80f, duration, onFinish ) );
 	}
 
 	/// <summary>
