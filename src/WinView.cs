@@ -58,10 +58,10 @@ public class WinView : Gui2View
     }
 
     public void ShowLeaderBoard() {
-        RunCoroutine(showLeaerBoardCoroutine());
+        RunCoroutine(showLeaderBoardCoroutine());
     }
 
-    public IEnumerator showLeaerBoardCoroutine() {
+    public IEnumerator showLeaderBoardCoroutine() {
         // Sends this run's total and waits for the level's board. Each entry becomes one "name
         // points" line.
         SocialBB.Leaderboard.SendAndGetLeaderboard getLeaderboard = new SocialBB.Leaderboard.SendAndGetLeaderboard("level_" + currentLevel, Runner.Instance.ScoreCount.GetTotalScore());
