@@ -25,9 +25,9 @@ public class Gui2LevelButton : Gui2Button {
 		// Tap plays the button sound itself, only for a level it opens, so the release plays none.
 		Sound = string.Empty;
 
-		foreach (TextMeshPro c in GetComponentsInChildren<TextMeshPro>(true)) {
+		foreach (TextMeshPro label in GetComponentsInChildren<TextMeshPro>(true)) {
 			// Labels are 1-based: LevelIndex 0 shows "1".
-			c.text = (LevelIndex+1).ToString();
+			label.text = (LevelIndex+1).ToString();
 		}
 
 		// An empty mesh with unit bounds gives the object a renderer, so isVisible reports whether
