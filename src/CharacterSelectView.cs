@@ -47,7 +47,7 @@ public class CharacterSelectView : Gui2View
         "Pinguino"
     };
 
-    private List<GameObject> CharacterPrefabs;
+    private List<GameObject> CharacterInstances;
 
     private int selected;
 
@@ -59,7 +59,7 @@ public class CharacterSelectView : Gui2View
         PreviousPosition = PreviousCharacter.transform.localPosition;
         NextPosition = NextCharacter.transform.localPosition;
 
-        CharacterPrefabs = new List<GameObject>();
+        CharacterInstances = new List<GameObject>();
 
         for (int i = 0; i < CharacterIds.Count; i++)
         {
@@ -67,7 +67,7 @@ public class CharacterSelectView : Gui2View
             // One instance per character, moved between the three slot containers as the selection
             // changes.
             GameObject go = Instantiate(character.CharacterSelectionPrefab);
-            CharacterPrefabs.Add(go);
+            CharacterInstances.Add(go);
             go.transform.parent = this.transform;
         }
 
@@ -95,14 +95,14 @@ public class CharacterSelectView : Gui2View
     /// </summary>
     private void UpdateCharacters()
     {
-        for (int i = 0; i < CharacterPrefabs.Count; i++)
+        for (int i = 0; i < CharacterInstances.Count; i++)
         {
-            CharacterPrefabs[i].SetActive(false);
+            CharacterInstances[i].SetActive(false);
         }
 
-        PositionPrefab(selected, CurrentCharacter);
-        PositionPrefab(selected + 1, NextCharacter);
-        PositionPrefab(selected - 1, PreviousCharacter);
+        PositionInstance(selected, CurrentCharacter);
+        PositionInstance(selected + 1, NextCharacter);
+        PositionInstance(selected - 1, PreviousCharacter);
     }
 
     private void UpdateSelected()
@@ -196,14 +196,14 @@ public class CharacterSelectView : Gui2View
         NextButton.gameObject.SetActive(selected < CharacterIds.Count - 1);
     }
 
-    private void PositionPrefab(int index, GameObject container)
+    private void PositionInstance(int index, GameObject container)
     {
-        if (index < 0 || index >= CharacterPrefabs.Count)
+        if (index < 0 || index >= CharacterInstances.Count)
         {
             return;
         }
 
-        GameObject go = CharacterPrefabs[index];
+        GameObject go = CharacterInstances[index];
         go.SetActive(true);
         go.SetLayerRecursive(container.layer);
         go.transform.parent = container.transform;
@@ -213,7 +213,7 @@ public class CharacterSelectView : Gui2View
     public void GoToNextCharacter()
     {
         // Uses the instance count, which matches CharacterIds.
-        if (selected >= CharacterPrefabs.Count - 1)
+        if (selected >= CharacterInstances.Count - 1)
         {
             return;
         }
