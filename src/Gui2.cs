@@ -249,8 +249,8 @@ public class Gui2 : BaseMonoBehaviour {
 	/// Gui2View.
 	/// </summary>
 	private Gui2View FindViewInPosition(Vector3 position) {
-		Vector3 viewportPosition = new Vector3(position.x, position.y, 0);
-		Ray ray = GuiCamera.ScreenPointToRay(viewportPosition);
+		Vector3 screenPosition = new Vector3(position.x, position.y, 0);
+		Ray ray = GuiCamera.ScreenPointToRay(screenPosition);
 		RaycastHit2D[] hits = Physics2D.RaycastAll(ray.origin, ray.direction, 100.0f, 1 << guiLayer);
 		foreach (RaycastHit2D hit in hits) {
 			if (hit.collider) {
@@ -262,7 +262,7 @@ public class Gui2 : BaseMonoBehaviour {
 		}
 
 		if (MainCamera != null) {
-			ray = MainCamera.ScreenPointToRay(viewportPosition);
+			ray = MainCamera.ScreenPointToRay(screenPosition);
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit, 100.0f)) {
 				return hit.collider.GetComponent<Gui2View>();
