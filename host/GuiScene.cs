@@ -55,7 +55,7 @@ namespace Host
 				(gui.LoseView.MenuButton, gui.LoseView.MenuButtonContainer), (gui.EndlessLoseView.MenuButton, gui.EndlessLoseView.MenuButtonContainer),
 				(vr.MenuButton, vr.MenuButtonContainer), (vr.RetryBouncyButton, vr.RetryBouncyContainer), (vr.RetryDrillButton, vr.RetryDrillContainer),
 				(replay.BounceButton, replay.BounceContainer), (replay.DrillButton, replay.DrillContainer),
-				(gui.ReviveView.ReviveWithAdButton, gui.ReviveView.ReviveWithAdContainer), (gui.StoreProcessView.BackButton, gui.StoreProcessView.BackButtonRoot),
+				(gui.ReviveView.ReviveWithAdButton, gui.ReviveView.ReviveWithAddContainer), (gui.StoreProcessView.BackButton, gui.StoreProcessView.BackButtonRoot),
 				(gui.PauseView.MenuButton, gui.PauseView.PauseMenu), (gui.PauseView.RetryButton, gui.PauseView.PauseMenu), (gui.PauseView.ContinueButton, gui.PauseView.PauseMenu),
 				(gui.EndlessLoseView.FacebookLoginButton, gui.EndlessLoseView.CheckLeaderboardView.gameObject) };
 			foreach ((Component part, GameObject container) in nested)

@@ -12,7 +12,7 @@ public class InGameReviveView : Gui2View {
 	public GameObject Timer;
 	public Gui2Button MoreRevivesButton;
 	public Gui2Button ReviveWithAdButton;
-	public GameObject ReviveWithAdContainer;
+	public GameObject ReviveWithAddContainer;
 	public GameObject TutorialTexts;
 	public TMPro.TextMeshPro RevivesLeftText;
 	public TMPro.TextMeshPro TutorialReplaceCountText;
@@ -67,7 +67,7 @@ public class InGameReviveView : Gui2View {
 	}
 	
 	public void ReviveWithAd() {
-		ReviveWithAdContainer.SetActive(false);
+		ReviveWithAddContainer.SetActive(false);
 		// The ad container is hidden first, so an unavailable video also removes the offer.
 		if (!SingletonMonoBehaviour<SupersonicManager>.Instance.VRAvailable) return;
 		RunCoroutine(reviveWithAdCoroutine());
@@ -142,7 +142,7 @@ public class InGameReviveView : Gui2View {
 		
 		ReviveButton.Reset();
 		setUpButtons();
-		ReviveWithAdContainer.SetActive(SingletonMonoBehaviour<SupersonicManager>.Instance.VRAvailable && !Runner.Instance.RevivedForFree);
+		ReviveWithAddContainer.SetActive(SingletonMonoBehaviour<SupersonicManager>.Instance.VRAvailable && !Runner.Instance.RevivedForFree);
 		
 		done = false;
 		pauseTimer = false;

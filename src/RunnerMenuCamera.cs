@@ -8,7 +8,7 @@ public class RunnerMenuCamera : SingletonMonoBehaviour<RunnerMenuCamera>
     public float MaxOffset = 5;
     public float BounceTime = .6f;
     public float AnimationTime = 1;
-    public float Deceleration = 1000;
+    public float Deacceleration = 1000;
     public float StartDraggingDelay = .05f;
     public Collider BoundingBoxNormal
     {
@@ -272,7 +272,7 @@ public class RunnerMenuCamera : SingletonMonoBehaviour<RunnerMenuCamera>
         //decelerate
         if (getAxis(transform.position) == getAxis(TargetPosition) || getAxis(vel)*sign > 0.01f)
         {
-            var accel = -sign * Deceleration;
+            var accel = -sign * Deacceleration;
             while (getAxis(vel)*sign > 0.01f)
             {
                 if (getAxis(transform.position) != getAxis(TargetPosition))

@@ -17,7 +17,7 @@ public class ScrollCameraPath : MonoBehaviour {
 
 	public float Scale = 0.5f;
 
-	public float Deceleration = 2;
+	public float Deacceleration = 2;
 
 	private Vector2 dragPrevious = new Vector2(float.NaN, float.NaN);
 
@@ -230,7 +230,7 @@ public class ScrollCameraPath : MonoBehaviour {
 		}
 		else{ // Inertia
 			var sign = Mathf.Sign(vel.x);
-			var accel = -Mathf.Sign(vel.x) * Deceleration;
+			var accel = -Mathf.Sign(vel.x) * Deacceleration;
 			while (vel.x * sign > 0.01f) { // While same sign
                 offset += vel.x * Time.deltaTime;
                 
