@@ -61,10 +61,10 @@ public static class GameObjectExtension {
 		}
 	}
 
-	public static void SetHideFlagsRecusive(this GameObject gameObject, HideFlags flags) {
+	public static void SetHideFlagsRecursive(this GameObject gameObject, HideFlags flags) {
 		gameObject.hideFlags = flags;
 		foreach (Transform child in gameObject.transform) {
-			child.gameObject.SetHideFlagsRecusive(flags);
+			child.gameObject.SetHideFlagsRecursive(flags);
 		}
 	}
 }

@@ -26,7 +26,7 @@ public class LevelButtonPadGenerator : GeneratorBehaviour
             pad.transform.position = levelButton.transform.position;
             pad.transform.rotation = levelButton.transform.rotation;
             pad.transform.localScale = levelButton.transform.localScale;
-            pad.SetHideFlagsRecusive(HideFlags.NotEditable);
+            pad.SetHideFlagsRecursive(HideFlags.NotEditable);
         }
     }
 }

@@ -71,7 +71,7 @@ public class StatuePieces : GeneratorBehaviour
 
                 // Generated models are not saved with the scene, so they must be regenerated after
                 // loading.
-                partModel.SetHideFlagsRecusive(HideFlags.DontSaveInEditor);
+                partModel.SetHideFlagsRecursive(HideFlags.DontSaveInEditor);
 
                 // Assumes the prefab has no more "PartN" children than PartNames entries, or this
                 // index overflows the array.
