@@ -68,6 +68,8 @@ namespace Host
 			foreach (LeaderboardViewList list in new[] { gui.EndlessLoseView.LeaderboardView.FriendsList, gui.EndlessLoseView.LeaderboardView.GlobalList })
 			{
 				list.ItemTemplate.transform.SetParent(list.Content, false);
+				// The plane that shows the player's profile picture (LeaderboardViewList.UserImage).
+				Scenes.Child(list.ItemTemplate.gameObject, "AvatarPlane", typeof(MeshRenderer));
 				list.Window = new Bounds(new Vector3(0, -4, 0), new Vector3(4, 8.5f, 1));
 			}
 			Layout(root, 0);

@@ -218,13 +218,18 @@ public class PlayTests {
 		Assert.Equal(30, RunnerSaveGame.GetLevelRecord("endlessCity.yaml"));
 		Assert.Equal((int)(30 * GameVars.CoinsPerMeterOnWin), RunnerSaveGame.TotalCoins);
 
-		// The leaderboard's login, once the score is counted, signs in and lists the run's score.
+		// The leaderboard's login, once the score is counted, signs in and lists the run's score with the player's picture.
+		string pictures = System.IO.Directory.CreateTempSubdirectory().FullName;
+		System.IO.File.WriteAllBytes(System.IO.Path.Combine(pictures, "picture"), new byte[] { 1 });
+		Environment.SetEnvironmentVariable("GAME_URL_MAP", "https://graph.facebook.com/=" + pictures);
 		Host.Player.Step(240);
 		Host.Player.Press("FacebookLoginButton");
 		Host.Player.Step(60);
+		Environment.SetEnvironmentVariable("GAME_URL_MAP", null);
 		var global = Gui2.Instance.EndlessLoseView.LeaderboardView.GlobalList.ItemTemplate;
 		Assert.Equal("You", global.Name.text);
 		Assert.Equal(Runner.Instance.ScoreCount.GetTotalScore().ToString(), global.Score.text);
+		Assert.NotNull(global.transform.Find("AvatarPlane").GetComponent<Renderer>().material.mainTexture);
 	}
 
 	/// <summary>
