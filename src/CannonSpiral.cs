@@ -53,8 +53,8 @@ public class CannonSpiral : CannonContainer {
         }
 
         float lineLength = cannons.Count * Separation;
-        float cannonDistance = time * Speed % lineLength;
-        float lastCannonDistance = (time - GameTime.FixedDelta) * Speed % lineLength;
+        float cannonDistance = Mathf.Repeat(time * Speed, lineLength);
+        float lastCannonDistance = Mathf.Repeat((time - GameTime.FixedDelta) * Speed, lineLength);
         int sequenceIndex = 0;
 
         foreach (GameObject g in cannons) {
